@@ -1,0 +1,9 @@
+/// <summary>
+/// Default is the zero value, so an unset field reads as Default.
+/// </summary>
+public enum AudioClipPlayType
+{
+	Default,
+	OneShot,
+	ClipAtPoint
+}

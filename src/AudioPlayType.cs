@@ -1,0 +1,9 @@
+/// <summary>
+/// Mirrors AudioClipPlayType by name and value, but is a separate type.
+/// </summary>
+public enum AudioPlayType
+{
+	Default,
+	OneShot,
+	ClipAtPoint
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Normal is zero, so default(GameMode) and unset serialized fields are Normal.
+/// </summary>
+public enum GameMode
+{
+	Normal,
+	Classic,
+	Endless
+}

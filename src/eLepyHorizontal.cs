@@ -1,0 +1,9 @@
+/// <summary>
+/// NieLep is the zero value; Lewo is 1 and Prawo is 2.
+/// </summary>
+public enum eLepyHorizontal
+{
+	NieLep,
+	Lewo,
+	Prawo
+}
