@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine: Ray (origin and unit direction)
+namespace UnityEngine
+{
+	public struct Ray
+	{
+		Vector3 dir;
+		public Vector3 origin;
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
+		public Vector3 direction { get => dir; set => dir = value.normalized; }
+		public Vector3 GetPoint(float distance) => origin + dir * distance;
+	}
+}

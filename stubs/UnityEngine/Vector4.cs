@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine: Vector4 (4D vector value type, here only as mesh tangents)
+namespace UnityEngine
+{
+	public struct Vector4
+	{
+		public float x, y, z, w;
+		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+	}
+}
