@@ -1,0 +1,1 @@
+// Placeholder until the SDK stand-ins land.
