@@ -739,7 +739,7 @@ public class Ball : DynamicObject
 			if(false == powershot) {
 				GameStatusSingleplayer gm = GameStatusSingleplayer.instance;
 				// The achievement fires only on exactly the fifth powershot of a regular game.
-				if(++gm.powershots == 5 && GameStatusSingleplayer.gameMode == GameMode.REGULAR) {
+				if(++gm.powershots == 5 && GameStatusSingleplayer.gameMode == GameMode.Normal) {
 					Achievements.instance.reportAchievement("PS6");
 				}
 				
@@ -777,7 +777,7 @@ public class Ball : DynamicObject
 	public void PopupScore(float delay)
 	{
 		// create score popup
-		if(GameStatusSingleplayer.gameMode == GameMode.REGULAR && !thrown && scorePopup && GameStatusSingleplayer.instance && LevelSpawner.instance && !rigidbody.isKinematic)
+		if(GameStatusSingleplayer.gameMode == GameMode.Normal && !thrown && scorePopup && GameStatusSingleplayer.instance && LevelSpawner.instance && !rigidbody.isKinematic)
 		{
 			// block the ball
 			blocked = true;
@@ -886,7 +886,7 @@ public class Ball : DynamicObject
 					
 						// hit fx
 						GameObject fxElecHit = null;
-						if(GameStatusSingleplayer.gameMode == GameMode.REGULAR)
+						if(GameStatusSingleplayer.gameMode == GameMode.Normal)
 						{
 							fxElecHit = (GameObject) Instantiate(GameStatusSingleplayer.instance.fxPowershotHit, rigidbody.position, Quaternion.identity);
 						}

@@ -1,22 +1,5 @@
 using UnityEngine;
 
-#region BloomRenderMethod enum
-
-/// <summary>
-/// The numeric values do not follow the order of quality; OnPostRender switches on the names.
-/// </summary>
-public enum BloomRenderMethod
-{
-    Off = 0,
-        Ext2 = 1,
-		Ext = 2,
-        Full = 3,
-        Old = 4,
-        Fast = 5,
-};
-
-#endregion  // BloomRenderMethod enum
-
 [RequireComponent(typeof(Camera))]
 public class BloomRenderer : MonoBehaviour
 {

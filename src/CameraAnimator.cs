@@ -61,7 +61,7 @@ public class CameraAnimator : MonoBehaviour {
     /// <param name="time">Czas trwania animacji</param>
     /// <param name="delay">Opóźnienie animacji</param>
     /// <param name="callback">Wywołanie funkcji po zakończeniu animacji</param>
-    public void MoveCamera(Vector3 position, Vector3 offset, Vector3 rotation, AnimationClip anim, AnimationCurve time_modifier, float time, float delay, Callback callback)
+    public void MoveCamera(Vector3 position, Vector3 offset, Vector3 rotation, AnimationClip anim = null, AnimationCurve time_modifier = null, float time = 0, float delay = 0, Callback callback = null)
     {
         // A zero duration jumps straight to the target and runs the callback in the same call.
         if (Mathf.Abs(time) <= float.Epsilon)

@@ -645,9 +645,9 @@ public class DebugConsole : MonoBehaviour
 			pos.y += offset.y;
 			bloomMethod = (BloomRenderMethod)SelectionGrid(pos, System.Enum.GetNames(typeof(BloomRenderMethod)), "Bloom", (int)BloomRenderer.instance.method, TextAnchor.UpperLeft);
 			BloomRenderer.instance.method = bloomMethod;
-			// Choosing None also turns off the bloom camera. Choosing another method does not turn
+			// Choosing Off also turns off the bloom camera. Choosing another method does not turn
 			// it back on; that is done on the Camera screen.
-			if(bloomMethod == BloomRenderMethod.None)
+			if(bloomMethod == BloomRenderMethod.Off)
 			{
 				BloomRenderer.instance.camera.enabled = false;
 			}

@@ -415,7 +415,7 @@ public class MenuManager : MonoBehaviour
 				// A click counts only if it ends on the same button and the finger moved less than
 				// 50 pixels. ReleasedSpecial buttons fire on release wherever the drag started.
 				if( currentOver != null && ( 
-					( currentOver == buttonPressed && currentOver.handleTouch == HandleTouch.Click && dist < 50.0f )
+					( currentOver == buttonPressed && currentOver.handleTouch == HandleTouch.Released && dist < 50.0f )
 				    || currentOver.handleTouch == HandleTouch.ReleasedSpecial
 				) ) {
 					// The locked check uses buttonPressed, which can be null or differ from
@@ -1681,7 +1681,7 @@ public class MenuManager : MonoBehaviour
 		if( isGame ) {
 			currentMenu.gameObject.BroadcastMessage("OnFadeIn", SendMessageOptions.DontRequireReceiver);
 		} else {
-			cameraFX.FadeIn();
+			cameraFX.FadeIn(null);
 		}
 	}
 
