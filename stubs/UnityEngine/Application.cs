@@ -8,7 +8,7 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get; internal set; }
+		public virtual bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; } = true;
@@ -28,6 +28,12 @@ namespace UnityEngine
 		public static bool isLoadingLevel { get { return Engine.IsLoadingLevel; } }
 		public static ThreadPriority backgroundLoadingPriority { get; set; }
 		public static int targetFrameRate { get; set; }
+		// Device state; the host may set it.
+		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static void OpenURL(string url) { Engine.Print("[app] open URL " + url); }
+		// Nothing is drawn: the screenshot is a blank 1x1 PNG, written into persistentDataPath.
+		public static void CaptureScreenshot(string filename) { System.IO.File.WriteAllBytes(System.IO.Path.Combine(persistentDataPath, filename), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg==")); }
 
 		public static void LoadLevel(string name) { Engine.RequestLoad(name, false); }
 		public static void LoadLevel(int index) { Engine.RequestLoad(Engine.SceneName(index), false); }

@@ -205,6 +205,7 @@ namespace UnityEngine
 			RunInvokes();
 			ResumeCoroutines(false);
 			RunLoads();
+			Animation.Tick();
 			SendToAll("LateUpdate");
 			Camera.RenderFrame();
 			ResumeCoroutines(true);

@@ -9,4 +9,7 @@ namespace UnityEngine
 	public class Mesh : Object { public Bounds bounds; }
 	public class Light : Behaviour { }
 	public class GUIText : Behaviour { }
+	public enum TextureFormat { ARGB32 }
+	public class Texture2D : Object { public Texture2D(int width, int height, TextureFormat format, bool mipmap) { } public bool LoadImage(byte[] data) { return true; } }
+	public class Font : Object { }
 }
