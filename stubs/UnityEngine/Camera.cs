@@ -45,7 +45,7 @@ namespace UnityEngine
 			live.Remove(this);
 		}
 
-		float TanHalf => Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+		float TanHalf => (float)System.Math.Tan(fieldOfView * 0.5 * Mathf.Deg2Rad);
 
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{

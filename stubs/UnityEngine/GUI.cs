@@ -14,6 +14,8 @@ namespace UnityEngine
 
 		public static GUISkin skin { get; set; }
 
+		static GUI() { Engine.ResetHooks += () => { Drawn = new List<(string, Rect, string)>(); pendingClick = null; }; }
+
 		// Host side: the controls drawn by the last completed GUI pass, in drawing order.
 		public static List<(string kind, Rect rect, string text)> Drawn { get; private set; } = new List<(string, Rect, string)>();
 

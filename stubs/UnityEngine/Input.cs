@@ -27,6 +27,16 @@ namespace UnityEngine
 		static Touch[] current = new Touch[0];
 		static bool mouseHeld, mouseDown, mouseUp;
 
+		static Input()
+		{
+			Engine.ResetHooks += () => {
+				fingers.Clear(); fed.Clear(); keys.Clear(); down.Clear(); up.Clear(); fedDown.Clear(); fedUp.Clear();
+				current = new Touch[0];
+				mouseHeld = mouseDown = mouseUp = false;
+				acceleration = new Vector3(0, 0, -1);
+			};
+		}
+
 		public static Vector3 acceleration { get; private set; } = new Vector3(0, 0, -1);
 		public static Vector3 mousePosition { get; private set; }
 		public static Touch[] touches => (Touch[])current.Clone();

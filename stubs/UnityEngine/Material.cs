@@ -26,6 +26,7 @@ namespace UnityEngine
 		public Shader shader { get; set; }
 		public int renderQueue { get; set; } = 2000;
 
+		Material() { }
 		public Material(Shader shader) { this.shader = shader; }
 
 		public Material(Material source)
