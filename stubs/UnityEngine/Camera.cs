@@ -2,6 +2,7 @@
 // and the render step: OnPreRender, OnRenderImage, OnPostRender on camera behaviours, then the OnGUI pass.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -72,15 +73,20 @@ namespace UnityEngine
 			MonoBehaviour[] bs = gameObject.GetComponents<MonoBehaviour>();
 			Send(bs, "OnPreRender");
 			RenderTexture src = RenderTexture.GetTemporary((int)pixelWidth, (int)pixelHeight, 24);
-			Send(bs, "OnRenderImage", src, targetTexture);
+			foreach (MonoBehaviour b in bs) {
+				MethodInfo m = b.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (m == null || !b || !b.enabled) continue;
+				try { m.Invoke(b, new object[] { src, targetTexture }); }
+				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+			}
 			RenderTexture.ReleaseTemporary(src);
 			Send(bs, "OnPostRender");
 		}
 
-		static void Send(MonoBehaviour[] bs, string method, params object[] args)
+		static void Send(MonoBehaviour[] bs, string method)
 		{
 			foreach (MonoBehaviour b in bs)
-				if (b && b.enabled) Engine.Call(b, method, args);
+				if (b && b.enabled) Engine.Call(b, method);
 		}
 
 		internal static void RenderFrame()
