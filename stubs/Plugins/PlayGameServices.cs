@@ -1,0 +1,161 @@
+// Stand-in for the Google Play Games plugin (PlayGameServices, GPGManager, GPGPlayerInfo, GPGScore):
+// one local player signs in when asked; scores, achievements and cloud slots live in a file in the data folder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using UnityEngine;
+
+public class GPGPlayerInfo
+{
+	public string playerId, name, avatarUrl;
+}
+
+public class GPGScore
+{
+	public string playerId, displayName;
+	public long value;
+}
+
+public static class GPGManager
+{
+	public static Action<string> authenticationSucceededEvent;
+	public static Action userSignedOutEvent;
+	public static Action<GPGPlayerInfo, string> loadPlayerCompletedEvent;
+	public static Action<int, string> loadCloudDataForKeySucceededEvent;
+	public static Action<string> loadCloudDataForKeyFailedEvent;
+	public static Action<string, List<GPGScore>> loadScoresSucceededEvent;
+}
+
+public static class PlayGameServices
+{
+	class Store
+	{
+		public Dictionary<string, long> scores { get; set; } = new Dictionary<string, long>();
+		public Dictionary<string, float> achievements { get; set; } = new Dictionary<string, float>();
+		public Dictionary<string, string> cloud { get; set; } = new Dictionary<string, string>();
+	}
+
+	static readonly GPGPlayerInfo player = new GPGPlayerInfo { playerId = "g0001", name = "Player", avatarUrl = "" };
+	static bool signedIn;
+
+	static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playgames.json"); } }
+	static Store Load() { return File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : new Store(); }
+	static void Save(Store s) { File.WriteAllText(FilePath, JsonSerializer.Serialize(s)); }
+	static void Print(string s) { Engine.Print("[playgames] " + s); }
+	static bool SignedIn(string what)
+	{
+		if (!signedIn) Print(what + ": not signed in");
+		return signedIn;
+	}
+
+	public static bool isSignedIn() { return signedIn; }
+	public static GPGPlayerInfo getLocalPlayerInfo() { return signedIn ? player : null; }
+
+	public static void authenticate()
+	{
+		signedIn = true;
+		Print("signed in: " + player.name + " (" + player.playerId + ")");
+		GPGManager.authenticationSucceededEvent?.Invoke(player.playerId);
+	}
+
+	public static void signOut()
+	{
+		signedIn = false;
+		Print("signed out");
+		GPGManager.userSignedOutEvent?.Invoke();
+	}
+
+	public static void loadPlayer(string playerId)
+	{
+		bool me = signedIn && playerId == player.playerId;
+		Print("load player " + playerId + (me ? "" : ": unknown"));
+		GPGManager.loadPlayerCompletedEvent?.Invoke(me ? player : null, me ? null : "unknown player");
+	}
+
+	public static void submitScore(string leaderboardId, long score)
+	{
+		if (!SignedIn("score")) return;
+		Store s = Load();
+		long old;
+		if (!s.scores.TryGetValue(leaderboardId, out old) || score > old) s.scores[leaderboardId] = score;
+		Save(s);
+		Print("score " + score + " posted to " + leaderboardId + ", best " + s.scores[leaderboardId]);
+	}
+
+	public static void loadScoresForLeaderboard(string leaderboardId)
+	{
+		if (!SignedIn("scores")) return;
+		List<GPGScore> list = new List<GPGScore>();
+		long v;
+		if (Load().scores.TryGetValue(leaderboardId, out v))
+			list.Add(new GPGScore { playerId = player.playerId, displayName = player.name, value = v });
+		GPGManager.loadScoresSucceededEvent?.Invoke(leaderboardId, list);
+	}
+
+	public static void setAchievementProgress(string id, float percent)
+	{
+		if (!SignedIn("achievement")) return;
+		Store s = Load();
+		float old;
+		s.achievements.TryGetValue(id, out old);
+		s.achievements[id] = Math.Min(100f, Math.Max(old, percent));
+		Save(s);
+		Print("achievement " + id + ": " + s.achievements[id] + "%");
+	}
+
+	public static List<string> getUnlockedAchievements()
+	{
+		List<string> list = new List<string>();
+		if (signedIn)
+			foreach (KeyValuePair<string, float> a in Load().achievements)
+				if (a.Value >= 100f) list.Add(a.Key);
+		return list;
+	}
+
+	public static void resetAchievements()
+	{
+		if (!SignedIn("reset achievements")) return;
+		Store s = Load();
+		s.achievements.Clear();
+		Save(s);
+		Print("achievements reset");
+	}
+
+	public static void showAchievements()
+	{
+		if (SignedIn("achievements")) Print("shows achievements: " + string.Join(", ", getUnlockedAchievements()));
+	}
+
+	public static void showLeaderboard(string leaderboardId)
+	{
+		long v;
+		if (SignedIn("leaderboard")) Print("shows leaderboard " + leaderboardId + ": " + (Load().scores.TryGetValue(leaderboardId, out v) ? player.name + " " + v : "no scores"));
+	}
+
+	public static void showLeaderboards()
+	{
+		if (SignedIn("leaderboards")) Print("shows leaderboards: " + JsonSerializer.Serialize(Load().scores));
+	}
+
+	public static void setStateData(string data, int key)
+	{
+		if (!SignedIn("cloud save")) return;
+		Store s = Load();
+		s.cloud[key.ToString()] = data;
+		Save(s);
+		Print("cloud slot " + key + " saved (" + data.Length + " chars)");
+	}
+
+	public static void loadCloudDataForKey(int key, bool useRemoteDataForConflictResolution)
+	{
+		if (!SignedIn("cloud load")) {
+			GPGManager.loadCloudDataForKeyFailedEvent?.Invoke("not signed in");
+			return;
+		}
+		string data;
+		if (!Load().cloud.TryGetValue(key.ToString(), out data)) data = "";
+		Print("cloud slot " + key + " loaded (" + data.Length + " chars)");
+		GPGManager.loadCloudDataForKeySucceededEvent?.Invoke(key, data);
+	}
+}
