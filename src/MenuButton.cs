@@ -66,8 +66,8 @@ public class MenuButton : MonoBehaviour
 
         if (googleIcon)
 		{
-            googleIcon.SetActive(!BrateZoGameServices.isAuthenticated);
-            BrateZoGameServices.ShowGooglePlusIconsEvent += EvShowGooglePlusIcons;
+            googleIcon.SetActive(!IDPlayGameServices.isAuthenticated);
+            IDPlayGameServices.ShowGooglePlusIconsEvent += EvShowGooglePlusIcons;
 		}
 
         if (buttonType == ButtonType.Leaderboards)
@@ -109,7 +109,7 @@ public class MenuButton : MonoBehaviour
     {
         if (googleIcon)
         {
-            BrateZoGameServices.ShowGooglePlusIconsEvent -= EvShowGooglePlusIcons;
+            IDPlayGameServices.ShowGooglePlusIconsEvent -= EvShowGooglePlusIcons;
         }
     }
 

@@ -35,13 +35,13 @@ public class MenuOption : MonoBehaviour
 
 	void OnEnable() {
 		if (type == OptionType.iCloud || type == OptionType.GooglePlus) {
-			BrateZoGameServices.ShowGooglePlusIconsEvent += EvShowGooglePlusIcons;
+			IDPlayGameServices.ShowGooglePlusIconsEvent += EvShowGooglePlusIcons;
 		}
 	}
 	
 	void OnDisable() {
 		if (type == OptionType.iCloud || type == OptionType.GooglePlus) {
-			BrateZoGameServices.ShowGooglePlusIconsEvent -= EvShowGooglePlusIcons;
+			IDPlayGameServices.ShowGooglePlusIconsEvent -= EvShowGooglePlusIcons;
 		}		
 	}
 
@@ -102,10 +102,10 @@ public class MenuOption : MonoBehaviour
 			//nothing to do here
 			break;
 		case OptionType.GooglePlus:
-			on =  BrateZoGameServices.isAuthenticated;
+			on =  IDPlayGameServices.isAuthenticated;
 			break;
 		case OptionType.iCloud:
-			on = BrateZoGameServices.isAuthenticated && iCloudPrefsWrapper.CloudEnabled;
+			on = IDPlayGameServices.isAuthenticated && iCloudPrefsWrapper.CloudEnabled;
 			break;
 		}
 	}
@@ -135,7 +135,7 @@ public class MenuOption : MonoBehaviour
 					}
 					if (!GameCenterWrapper.instance.checkGCLogged()) {
 						on = false;
-						BrateZoGameServices.singleton.requestedButton = button;
+						IDPlayGameServices.singleton.requestedButton = button;
 					}
 				} else {
 					// Cloud data is flushed before switching off so the last state is kept.
@@ -150,7 +150,7 @@ public class MenuOption : MonoBehaviour
 					if (Application.internetReachability == NetworkReachability.NotReachable) {
 						on = false;
 					}
-					BrateZoGameServices.singleton.Reinit();
+					IDPlayGameServices.singleton.Reinit();
 				} else {
 					// Signing out also turns off the linked option, which is expected to be the
 					// iCloud toggle.
@@ -162,7 +162,7 @@ public class MenuOption : MonoBehaviour
 						iCloudPrefsWrapper.Save();
 					}
 
-					BrateZoGameServices.singleton.signOut();
+					IDPlayGameServices.singleton.signOut();
 				}
 				break;
 			}
