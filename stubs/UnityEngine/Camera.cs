@@ -32,6 +32,7 @@ namespace UnityEngine
 		static IEnumerable<Camera> Enabled => live.Where(c => c && c.enabled && c.gameObject.activeInHierarchy);
 		public static Camera main => Enabled.FirstOrDefault(c => c.CompareTag("MainCamera"));
 		public static Camera mainCamera => main;
+		public static Camera[] allCameras => Enabled.ToArray();
 
 		protected internal override void OnEngineActivate(bool active)
 		{
