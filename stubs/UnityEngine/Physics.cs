@@ -131,17 +131,19 @@ namespace UnityEngine
 
 		static void Collide(List<Collider> live)
 		{
+			// Only pairs with a rigidbody on at least one side are tested.
 			var box = live.ConvertAll(c => c.bounds);
+			var moves = live.ConvertAll(c => (bool)c.body);
 			var solid = new List<Pair>();
 			for (int i = 0; i < live.Count; i++)
-				for (int j = i + 1; j < live.Count; j++)
+				for (int j = 0; moves[i] && j < live.Count; j++)
 				{
 					Collider a = live[i], b = live[j];
 					bool trigger = a.isTrigger || b.isTrigger;
-					if (!a.body && !b.body || ReferenceEquals(a.body, b.body) || !trigger && !Dyn(a) && !Dyn(b)
+					if (moves[j] && j <= i || ReferenceEquals(a.body, b.body) || !trigger && !Dyn(a) && !Dyn(b)
 						|| !Near(box[i], box[j]) || Ignored(a, b) || !Contact(a, b, out _, out float depth, out Vector3 point) || trigger && depth <= 0)
 						continue;
-					(int, int) key = (a.seq, b.seq);
+					(int, int) key = a.seq < b.seq ? (a.seq, b.seq) : (b.seq, a.seq);
 					if (!pairs.TryGetValue(key, out Pair p))
 						pairs[key] = p = new Pair { a = a, b = b, trigger = trigger, isNew = true };
 					if (!p.touching)
@@ -219,7 +221,7 @@ namespace UnityEngine
 
 		static void SphereBox(Vector3 c, float r, Bounds box, out Vector3 n, out float depth, out Vector3 point)
 		{
-			Vector3 q = Vector3.Max(box.min, Vector3.Min(box.max, c)), d = q - c;
+			Vector3 q = box.ClosestPoint(c), d = q - c;
 			float len = d.magnitude;
 			point = q;
 			if (len > 1e-6f)
@@ -249,43 +251,25 @@ namespace UnityEngine
 
 		internal static bool RayHit(Collider c, Ray ray, float distance, ref RaycastHit hit)
 		{
-			Vector3 o = ray.origin, d = ray.direction, n = Vector3.zero;
+			Vector3 o = ray.origin, d = ray.direction, n;
 			float t, r = c.Sphere(out Vector3 s);
 			if (r >= 0)
 			{
 				Vector3 m = o - s;
 				float b = Vector3.Dot(m, d), disc = b * b - m.sqrMagnitude + r * r;
-				if (disc < 0)
-					return false;
-				t = -b - MathF.Sqrt(disc);
+				t = disc < 0 ? -1 : -b - MathF.Sqrt(disc);
 				n = (o + d * t - s).normalized;
 			}
 			else
 			{
 				Bounds box = c.Box();
-				float t1 = float.MaxValue;
-				t = float.MinValue;
-				for (int i = 0; i < 3; i++)
-				{
-					float oi = Axis(o, i), di = Axis(d, i), lo = Axis(box.min, i), hi = Axis(box.max, i);
-					if (MathF.Abs(di) < 1e-9f)
-					{
-						if (oi < lo || oi > hi)
-							return false;
-						continue;
-					}
-					float a = (lo - oi) / di, b = (hi - oi) / di;
-					if (a > b)
-						(a, b) = (b, a);
-					if (a > t)
-					{
-						t = a;
-						n = Unit(i, di > 0 ? -1 : 1);
-					}
-					t1 = MathF.Min(t1, b);
-				}
-				if (t > t1)
+				if (!box.IntersectRay(ray, out t))
 					return false;
+				// The face entered is the one the hit point lies on; it faces against the ray.
+				Vector3 q = o + d * t - box.center, e = box.extents;
+				Vector3 f = new Vector3(MathF.Abs(MathF.Abs(q.x) - e.x), MathF.Abs(MathF.Abs(q.y) - e.y), MathF.Abs(MathF.Abs(q.z) - e.z));
+				int i = f.x <= f.y && f.x <= f.z ? 0 : f.y <= f.z ? 1 : 2;
+				n = Unit(i, Axis(d, i) > 0 ? -1 : 1);
 			}
 			// A ray starting inside a collider does not hit it.
 			if (t < 0 || t > distance)
