@@ -108,6 +108,7 @@ namespace UnityEngine
 		internal static void MakeAsset(GameObject go)
 		{
 			go.isAsset = true;
+			go.live = false;
 			objects.Remove(go);
 			foreach (Component c in go.components) if (c is MonoBehaviour mb) behaviours.Remove(mb);
 			foreach (Transform child in go.transform.children) MakeAsset(child.gameObject);
@@ -117,6 +118,7 @@ namespace UnityEngine
 		{
 			objects.Add(go);
 			if (buildDepth > 0) { go.building = true; built.Add(go); }
+			else go.live = true; // a new object is active at once: components added to it Awake
 		}
 
 		// Hands Awake/OnEnable/OnDisable to the components whose activity in the hierarchy changed.
