@@ -29,12 +29,76 @@ namespace Player
 			{
 				case "wait": Engine.Run(Num(p, 1, 1f)); break;
 				case "show": Engine.Print(Show()); break;
+				case "tap": Tap(Arg(p)); break;
+				case "drag": Drag(string.Join(" ", p, 1, p.Length - 4), Num(p, p.Length - 3, 0f), Num(p, p.Length - 2, 0f), Num(p, p.Length - 1, 0.2f)); break;
+				case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), p[1])); break;
+				case "answer": if (!EtceteraAndroid.Answer(Arg(p))) Engine.Print("no alert with the button " + Arg(p)); break;
 				case "quit": quit = true; break;
 				default: Engine.Print("unknown command: " + p[0]); break;
 			}
 		}
 
 		public void Stop() { Engine.Quit(); }
+
+		static string Arg(string[] p) { return string.Join(" ", p, 1, p.Length - 1); }
+
+		// The screen point of an active object: its collider's centre seen through the enabled camera
+		// (highest depth first) that renders its layer.
+		public static Vector2? ScreenPoint(string name)
+		{
+			GameObject target = null;
+			foreach (GameObject go in Engine.AllGameObjects)
+				if (go.name == name && go.activeInHierarchy && (target == null || (target.collider == null && go.collider != null))) target = go;
+			if (target == null) target = GameObject.Find(name);
+			if (target == null) return null;
+			Vector3 centre = target.collider != null ? target.collider.bounds.center : target.transform.position;
+			Camera cam = null;
+			foreach (Camera c in Camera.allCameras)
+				if ((c.cullingMask & (1 << target.layer)) != 0 && (cam == null || c.depth > cam.depth)) cam = c;
+			if (cam == null) return null;
+			Vector3 s = cam.WorldToScreenPoint(centre);
+			return new Vector2(s.x, s.y);
+		}
+
+		void Tap(string name)
+		{
+			Vector2? at = ScreenPoint(name);
+			if (at == null)
+			{
+				if (!GUI.Drawn.Exists(d => d.text == name)) { Engine.Print("nothing to tap: " + name); return; }
+				GUI.ClickText(name);
+				Engine.Frame();
+				return;
+			}
+			Input.FeedTouch(0, at.Value, TouchPhase.Began);
+			Engine.Frame();
+			Input.FeedTouch(0, at.Value, TouchPhase.Ended);
+			Engine.Frame();
+		}
+
+		void Drag(string name, float dx, float dy, float seconds)
+		{
+			Vector2? at = ScreenPoint(name);
+			if (at == null) { Engine.Print("nothing to drag: " + name); return; }
+			Input.FeedTouch(0, at.Value, TouchPhase.Began);
+			Engine.Frame();
+			int steps = Math.Max(1, (int)Math.Round(seconds / Engine.frameDeltaTime));
+			for (int i = 1; i <= steps; i++)
+			{
+				Input.FeedTouch(0, at.Value + new Vector2(dx, dy) * ((float)i / steps), TouchPhase.Moved);
+				Engine.Frame();
+			}
+			Input.FeedTouch(0, at.Value + new Vector2(dx, dy), TouchPhase.Ended);
+			Engine.Frame();
+		}
+
+		void Key(KeyCode key)
+		{
+			Input.FeedKeyDown(key);
+			Engine.Frame();
+			Input.FeedKeyUp(key);
+			Engine.Frame();
+		}
 
 		static float Num(string[] p, int i, float def)
 		{
@@ -50,6 +114,15 @@ namespace Player
 			foreach (GameObject go in Engine.AllGameObjects)
 				if (go.transform.parent == null && go.activeInHierarchy) roots.Add(go.name);
 			sb.Append("objects: ").Append(string.Join(", ", roots));
+			if (MenuManager.instance != null && MenuManager.instance.currentMenu != null)
+				sb.Append("\nmenu: ").Append(MenuManager.instance.currentMenu.name);
+			foreach (GameObject go in Engine.AllGameObjects)
+			{
+				TextMesh text = go.GetComponent<TextMesh>();
+				if (text == null || string.IsNullOrEmpty(text.text) || !go.activeInHierarchy || (go.renderer != null && !go.renderer.enabled)) continue;
+				sb.Append("\n  ").Append(go.name).Append(": ").Append(text.text.Replace("\n", " / "));
+			}
+			foreach (var d in GUI.Drawn) sb.Append("\n  [").Append(d.kind).Append("] ").Append(d.text);
 			return sb.ToString();
 		}
 	}
