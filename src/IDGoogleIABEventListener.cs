@@ -3,13 +3,11 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Listens to the billing events. The full version is set only by a purchase of it, made now or
-/// found in the store's inventory.
+/// Listens to the billing events. The full version (the one product the game sells) is set only by a
+/// purchase of it, made now or found in the store's inventory.
 /// </summary>
 public class IDGoogleIABEventListener : TSingleton<IDGoogleIABEventListener>
 {
-	public const string fullVersionSku = "pl.lorlarix.canknockdown3full";
-
 	public static event Action noAdsPurchasedEvent;
 	public static bool billingSupported;
 
@@ -42,7 +40,7 @@ public class IDGoogleIABEventListener : TSingleton<IDGoogleIABEventListener>
 	{
 		if (!billingSupported)
 			return false;
-		GoogleIAB.queryInventory(new string[] { fullVersionSku });
+		GoogleIAB.queryInventory(new string[0]);
 		return true;
 	}
 
@@ -54,7 +52,7 @@ public class IDGoogleIABEventListener : TSingleton<IDGoogleIABEventListener>
 
 	void EvPurchased(GooglePurchase purchase)
 	{
-		if (purchase.productId == fullVersionSku && !GameSettings.fullVersion)
+		if (!GameSettings.fullVersion)
 		{
 			GameSettings.fullVersion = true;
 			Debug.Log("Full version purchased");

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static class GooglePlayDownloader
 {
-	const string Package = "pl.lorlarix.canknockdown3";
+	const string Package = "com.example.game";
 	const int Version = 1;
 
 	public static bool RunningOnAndroid() { return true; }
