@@ -16,6 +16,10 @@ namespace Player
 		public Host(string dataFolder)
 		{
 			Engine.Reset(dataFolder);
+			// As an install from the store does: the main expansion file in the expansion folder.
+			string obb = GooglePlayDownloader.GetExpansionFilePath();
+			System.IO.Directory.CreateDirectory(obb);
+			System.IO.File.WriteAllBytes(System.IO.Path.Combine(obb, GooglePlayDownloader.MainOBBFileName()), new byte[0]);
 			Scenes.Register();
 			Engine.LoadLevel(0);
 		}

@@ -1,5 +1,9 @@
-// The boot scene (build index 0): the persistent managers the game's code expects at start.
+// The boot scene (build index 0): the persistent managers the game's code expects at start, the
+// loader, the splash (Preloader) and the expansion-file check (DownloadObb) that launches the menu.
+using System.Collections.Generic;
 using UnityEngine;
+using static Player.Kit;
+using L = LocalizationManager.ELanguageID;
 
 namespace Player
 {
@@ -7,7 +11,34 @@ namespace Player
 	{
 		public static void Build()
 		{
-			new GameObject("Boot");
+			var managers = Obj("Managers");
+			// Services of the Android build, made by ManagersLoader.
+			var android = Prefab("AndroidServices");
+			Add<IDPlayGameServices>(android);
+			Add<IDGoogleIABEventListener>(android);
+			Add<ReklamyManaga>(android);
+			Add<ManagersLoader>(managers, m => { m.platformSpecificAndroid = new[] { android }; m.platformSpecificDir = managers; });
+			Add<LocalizationManager>(Obj("LocalizationManager", managers), Localization);
+			Add<AudioManager>(Obj("AudioManager", managers));
+			Add<Achievements>(Obj("Achievements", managers));
+			Add<GameCenterWrapper>(Obj("GameCenterWrapper", managers));
+			Add<DebugConsole>(Obj("DebugConsole", managers));
+			Add<Loader>(Obj("Loader"));
+			Add<Preloader>(Obj("Preloader"));
+			Add<DownloadObb>(Obj("DownloadObb"));
+		}
+
+		// English and Polish, with the text table of src/Resources/Localization.txt: one row a line, the
+		// columns (ID, notes, then one a language in ELanguageID order) split by tabs; the first row names them.
+		static void Localization(LocalizationManager l)
+		{
+			l.m_SupportedLanguagesAndroid = new[] { L.ENGLISH, L.POLISH };
+			l._LanguagesData = new LocalizationManager.LanguageData[3];
+			for (int i = 0; i < 3; i++) l._LanguagesData[i] = new LocalizationManager.LanguageData { _LanguageID = (L)i, _defaultFont = true, _CharactersList = "" };
+			var rows = new List<LocalizationManager.Row>();
+			foreach (string line in ((TextAsset)Resources.Load("Localization", typeof(TextAsset))).text.Split('\n'))
+				if (line.Trim().Length > 0) rows.Add(new LocalizationManager.Row { _Columns = line.TrimEnd('\r').Split('\t') });
+			l._Text = rows.ToArray();
 		}
 	}
 }

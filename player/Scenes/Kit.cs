@@ -1,6 +1,8 @@
 // Small helpers the scene builders share: objects in a hierarchy, components with inspector values.
 using System;
+using System.Reflection;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace Player
 {
@@ -16,9 +18,27 @@ namespace Player
 		public static T Add<T>(GameObject go, Action<T> inspector = null) where T : Component
 		{
 			T c = go.AddComponent<T>();
+			if (!(c is Transform) && typeof(T).Assembly != typeof(Object).Assembly) Serialized(c);
 			inspector?.Invoke(c);
 			return c;
 		}
 		public static GameObject Prefab(string name) { return Engine.NewPrefab(name); }
+
+		// What Unity's serializer gives a saved scene's script where the inspector left a field empty:
+		// an empty array, list or string, a new [Serializable] value or curve.
+		static void Serialized(object o)
+		{
+			for (Type t = o.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (f.GetValue(o) != null || f.IsNotSerialized || !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null || typeof(Object).IsAssignableFrom(ft)) continue;
+					object v = ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : ft == typeof(string) ? ""
+						: (ft == typeof(AnimationCurve) || ft.IsSerializable && ft.IsClass) && ft.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(ft) : null;
+					if (v == null) continue;
+					f.SetValue(o, v);
+					if (!ft.IsArray && ft.IsSerializable) Serialized(v);
+				}
+		}
 	}
 }

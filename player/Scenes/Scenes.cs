@@ -9,6 +9,7 @@ namespace Player
 		public static void Register()
 		{
 			Engine.RegisterScene("Boot", Boot.Build);
+			Engine.RegisterScene(GameSettings.menuSceneName, Menu.Build);
 		}
 	}
 }

@@ -1,0 +1,240 @@
+// The menu scene (GameSettings.menuSceneName): the camera pivot the menus move, the fade, the light,
+// and the menus MenuManager switches between: main, world selector (pager, dots, world plates),
+// level selector, options (with the scrolling credits) and info. Art is blank placeholders.
+using UnityEngine;
+using static Player.Kit;
+
+namespace Player
+{
+	public static class Menu
+	{
+		public const int Worlds = 9, Levels = 20;
+		const float Step = 10f;
+		static int gui;
+		static AudioClip clip;
+
+		public static void Build()
+		{
+			gui = LayerMask.NameToLayer("GUI");
+			clip = new AudioClip();
+			var pivot = Obj("GuiCamera", null, 0, -30, -5);
+			var cam = Obj("Main Camera", pivot);
+			cam.tag = "MainCamera";
+			Add<Camera>(cam);
+			Add<CameraAnimator>(pivot, a => a.anim = AnimationCurve.EaseInOut(0, 0, 1, 1));
+			var bkg = Obj("Background", pivot, 0, 0, 20);
+			Add<MeshRenderer>(bkg);
+
+			var fx = Obj("CameraFX", null, 0, -30, -5);
+			fx.tag = "cameraFX";
+			Add<Camera>(fx, c => { c.depth = 10; c.cullingMask = 2; });
+			var fade = Obj("Fade", fx, 0, 0, 1);
+			fade.layer = 1;
+			Add<MeshRenderer>(fade).material.color = Color.black;
+			var cfx = Add<CameraFX>(fx, f =>
+			{
+				f.animFadeIn = new CustomAnimation { curve = AnimationCurve.Linear(0, 0, 1, 1), time = 0.5f, targetColor = new Color(0, 0, 0, 0) };
+				f.animFadeOut = new CustomAnimation { curve = AnimationCurve.Linear(0, 0, 1, 1), time = 0.5f, targetColor = Color.black };
+			});
+
+			var light = Obj("MenuLight");
+			Add<Light>(light, l => { l.intensity = 1; l.range = 20; l.color = Color.white; });
+			Add<MenuLight>(light, l => l.backgroundPlane = bkg.GetComponent<MeshRenderer>());
+
+			var root = Obj("Menu");
+			Add<AudioSource>(root);
+			var mm = Add<MenuManager>(root, m => { m.guiCamera = pivot; m.cameraFX = cfx; m.pressedSfx = m.lockedSfx = m.swapScreenSfx = clip; });
+
+			var touch = Prefab("TouchFX");
+			Add<ParticleSystem>(touch);
+			Add<AudioSource>(Obj("flare", touch));
+			mm.touchFX = Add<TouchFX>(touch);
+
+			var main = Page(root, "MainMenu", 0, -30, MenuType.Main);
+			var worlds = Page(root, "WorldSelector", 0, 0, MenuType.SelectWorld);
+			var levels = Page(root, "LevelSelector", 0, 15, MenuType.SelectLevel);
+			var options = Page(root, "Options", -20, -30, MenuType.Options);
+			var info = Page(root, "Info", 20, -30, MenuType.Info);
+			mm.mainMenu = mm.currentMenu = mm.targetMenu = main;
+			mm.worldSelector = worlds;
+			mm.levelSelector = levels;
+
+			// Main menu: Back (the device key) shows the quit icon, Quit then ends the game.
+			Btn("Play", main.gameObject, 0, 1, ButtonType.Play, worlds, "ID_M_PLAY");
+			Btn("Options", main.gameObject, 0, 0, ButtonType.Options, options, "ID_M_OPTIONS");
+			Btn("Info", main.gameObject, 0, -1, ButtonType.Scores, info, "ID_M_INFO");
+			main.backButton = Btn("Back", main.gameObject, -4, 2.2f, ButtonType.Back);
+			var quit = Icon("QuitIcon", main.gameObject, 3.5f, 2.2f);
+			Btn("Quit", quit.pivot, 0, 0, ButtonType.Quit, null, "ID_M_QUIT");
+			Add<MenuSlider>(main.gameObject, s => s.homeIcon = quit);
+
+			// World selector: one plate a world, Step apart; the dots and the home icon go with the camera.
+			var home = Icon("HomeIcon", pivot, -4.3f, 2.4f, 5);
+			worlds.backButton = Btn("Home", home.pivot, 0, 0, ButtonType.Back, main, "ID_M_BACK");
+			var dots = new GuiDot[Worlds];
+			var plates = new MenuWorld[Worlds];
+			for (int i = 0; i < Worlds; i++)
+			{
+				var dot = Btn("Dot" + (i + 1), pivot, (i - (Worlds - 1) / 2f) * 0.5f, -2.5f, ButtonType.Dot, null, null, i + 1, 5).gameObject;
+				dot.GetComponent<BoxCollider>().size = Vector3.one * 0.4f;
+				dots[i] = Add<GuiDot>(dot, d => { d.icon = Add<MeshRenderer>(Obj("Icon", dot)); d.highlight = Add<MeshRenderer>(Obj("Highlight", dot)); });
+				plates[i] = Plate(worlds.gameObject, i, levels);
+			}
+			Add<BoxCollider>(worlds.gameObject, c => { c.center = new Vector3(Step * (Worlds - 1) / 2, 0, 1); c.size = new Vector3(Step * (Worlds + 1), 10, 0.1f); });
+			Add<MenuSlider>(worlds.gameObject, s =>
+			{
+				s.step = Step; s.range = Step * (Worlds - 1); s.guiCamera = pivot;
+				s.dots = dots; s.worldList = plates; s.homeIcon = home; s.customSlideSfx = clip;
+			});
+			var unlockAll = Btn("UnlockAll", worlds.gameObject, 0, -2, ButtonType.Unlock).gameObject;
+			Add<MeshRenderer>(unlockAll);
+			mm.unlockAll = unlockAll;
+
+			// Level selector: the levels of the selected world, five a row.
+			levels.backButton = Btn("Back", levels.gameObject, -4, 2.2f, ButtonType.Back, worlds, "ID_M_BACK");
+			Btn("Scores", levels.gameObject, 4, 2.2f, ButtonType.Scores, null, "ID_M_SCORES");
+			for (int i = 0; i < Levels; i++) Level(levels.gameObject, i);
+
+			// Options: sound and music switches, language, reset; the credits scroll beside them.
+			options.backButton = Btn("Back", options.gameObject, -4, 2.2f, ButtonType.Back, main, "ID_M_BACK");
+			Option("Sound", options.gameObject, 1.5f, OptionType.Sound);
+			Option("Music", options.gameObject, 0.5f, OptionType.Music);
+			Btn("Language", options.gameObject, -2, -0.5f, ButtonType.SwitchLanguage, null, "ID_M_LANGUAGE");
+			Btn("Reset", options.gameObject, -2, -1.5f, ButtonType.Restart, null, "ID_M_RESET");
+			var credits = Obj("Credits", options.gameObject, 2.5f, -2, 0.5f);
+			Loc("CreditsTitle", credits, 0, 0, "ID_M_CREDITS");
+			Add<MenuScroll>(credits, s => { s.scrollCollider = Add<BoxCollider>(credits); s.maxSpeed = 0.3f; s.startOffset = 0; s.maxOffset = 3; });
+			mm.credits = credits;
+
+			// Info: collected stars, total score, speedy count, the score to beat.
+			info.backButton = Btn("Back", info.gameObject, -4, 2.2f, ButtonType.Back, main, "ID_M_BACK");
+			Add<MenuInfo>(info.gameObject, m =>
+			{
+				m.collectedStars = Txt("Stars", info.gameObject, 0, 1); m.totalScore = Txt("Score", info.gameObject, 0, 0);
+				m.speedyValue = Txt("Speedy", info.gameObject, 0, -1);
+				m.challengeButton = Btn("Challenge", info.gameObject, 3, -2, ButtonType.ChallengeFriends);
+				ToBeat(info.gameObject, out m.scoreToBeatNick, out m.scoreToBeatValue, out m.scoreToBeatAvatar);
+			});
+			Loc("StarsLabel", info.gameObject, -2, 1, "ID_M_STARS");
+			Loc("ScoreLabel", info.gameObject, -2, 0, "ID_M_SCORE");
+			Loc("SpeedyLabel", info.gameObject, -2, -1, "ID_M_SPEEDY");
+		}
+
+		static MenuObject Page(GameObject root, string name, float x, float y, MenuType type)
+		{
+			return Add<MenuObject>(Obj(name, root, x, y), m => m.menuType = type);
+		}
+
+		static MenuButton Btn(string name, GameObject parent, float x, float y, ButtonType type, MenuObject to = null, string text = null, int value = 0, float z = 0)
+		{
+			var go = Obj(name, parent, x, y, z);
+			go.layer = gui;
+			Add<BoxCollider>(go);
+			if (text != null) Loc("Label", go, 0, 0, text);
+			return Add<MenuButton>(go, b => { b.buttonType = type; b.activateMenu = to; b.intValue = value; });
+		}
+
+		// A back/quit icon: a pivot shown and hidden by its animations (the out clip ends in Hide).
+		static MenuBack Icon(string name, GameObject parent, float x, float y, float z = 0)
+		{
+			var go = Obj(name, parent, x, y, z);
+			Add<Animation>(go);
+			var hide = new AnimationClip();
+			hide.events = new[] { new AnimationEvent { functionName = "Hide", time = hide.length } };
+			return Add<MenuBack>(go, b => { b.pivot = Obj("Pivot", go); b.animIn = new AnimationClip(); b.animOut = hide; });
+		}
+
+		static TextMesh Text(GameObject go)
+		{
+			Add<MeshRenderer>(go);
+			return Add<TextMesh>(go);
+		}
+
+		static CustomTextMesh Txt(string name, GameObject parent, float x, float y)
+		{
+			var go = Obj(name, parent, x, y);
+			Text(go);
+			return Add<CustomTextMesh>(go);
+		}
+
+		static LocalizationTextMesh Loc(string name, GameObject parent, float x, float y, string id)
+		{
+			var go = Obj(name, parent, x, y);
+			Text(go);
+			return Add<LocalizationTextMesh>(go, l => l._TextID = id);
+		}
+
+		static void ToBeat(GameObject parent, out CustomTextMesh nick, out CustomTextMesh value, out Renderer avatar)
+		{
+			nick = Txt("ToBeatNick", parent, 2, 2);
+			value = Txt("ToBeatValue", parent, 3.5f, 2);
+			avatar = Add<MeshRenderer>(Obj("ToBeatAvatar", parent, 1, 2));
+		}
+
+		static GuiStar Star(string name, GameObject parent, float x, float y)
+		{
+			var go = Obj(name, parent, x, y);
+			var on = Obj("on", go);
+			Add<MeshRenderer>(on);
+			return Add<GuiStar>(go, s => s.on = on.transform);
+		}
+
+		// A world plate: its button, name, stars "N/60", scores, the stars still missing and the padlock.
+		static MenuWorld Plate(GameObject parent, int i, MenuObject levels)
+		{
+			var plate = Obj("Plate" + (i + 1), parent, i * Step, 0);
+			Add<AudioSource>(plate);
+			var button = Btn("World" + (i + 1), plate, 0, 0.5f, ButtonType.World, levels, null, i + 1);
+			Loc("Name", plate, 0, 1.5f, "ID_W_" + (i + 1).ToString("d2"));
+			var fx = Prefab("FxUpdate");
+			return Add<MenuWorld>(plate, w =>
+			{
+				w.buttons = new[] { button };
+				w.stars = Txt("Stars", plate, 0, -0.5f); w.starsEndlessUnlock = Txt("StarsEndless", plate, 2, -0.5f);
+				w.score = Txt("Score", plate, 0, -1); w.scoreClassic = Txt("ScoreClassic", plate, 2, -1);
+				w.starIcon = Star("StarIcon", plate, -1, -0.5f);
+				w.required = Txt("Required", Obj("RequiredPlate", plate, 0, -1.5f), 0, 0);
+				w.padlock = Obj("Padlock" + (i + 1), plate, 0, 0.5f, -0.5f);
+				Add<MeshRenderer>(w.padlock);
+				ToBeat(plate, out w.scoreToBeatNick, out w.scoreToBeatValue, out w.scoreToBeatAvatar);
+				w.fxUpdate = fx;
+				w.lightColor = Color.white; w.lightIntensity = 1; w.lightRange = 20;
+				w.audioClick = w.audioScoreStart = w.audioScoreUpdated = clip;
+			});
+		}
+
+		// A level button: its number, three stars or the score (flipped by Scores), the speedy sticker, a lock.
+		static void Level(GameObject parent, int i)
+		{
+			var button = Btn("Level" + (i + 1), parent, (i % 5 - 2) * 1.8f, 1 - i / 5 * 1.2f, ButtonType.Level, null, null, i + 1);
+			var go = button.gameObject;
+			button.lockIcon = Obj("Lock", go, 0, 0, -0.2f);
+			Add<MeshRenderer>(button.lockIcon);
+			var name = Obj("LevelName", go, 0, 0.2f);
+			Text(name).text = (i + 1).ToString();
+			var sticker = Obj("Speedy", go, 0.5f, 0.3f);
+			Add<MeshRenderer>(sticker);
+			Add<Animation>(sticker);
+			var card = Obj("Card", go, 0, -0.25f);
+			Add<MenuLevel>(go, l =>
+			{
+				l.levelName = name; l.speedySticker = sticker;
+				l.score = Txt("LevelScore", card, 0, 0);
+				l.stars = new[] { Star("Star1", card, -0.3f, 0), Star("Star2", card, 0, 0), Star("Star3", card, 0.3f, 0) };
+			});
+		}
+
+		static void Option(string name, GameObject parent, float y, OptionType type)
+		{
+			var button = Btn(name, parent, -2, y, ButtonType.Option, null, "ID_M_" + name.ToUpper());
+			var go = button.gameObject;
+			Add<Animation>(go);
+			Add<MenuOption>(go, o =>
+			{
+				o.type = type; o.on = true;
+				o.iconOn = Obj("On", go, 1.2f, 0); Add<MeshRenderer>(o.iconOn);
+				o.iconOff = Obj("Off", go, 1.2f, 0); Add<MeshRenderer>(o.iconOff);
+			});
+		}
+	}
+}
