@@ -185,7 +185,7 @@ namespace Player
 			var plate = Obj("Plate" + (i + 1), parent, i * Step, 0);
 			Add<AudioSource>(plate);
 			var button = Btn("World" + (i + 1), plate, 0, 0.5f, ButtonType.World, levels, null, i + 1);
-			Loc("Name", plate, 0, 1.5f, "ID_W_" + (i + 1).ToString("d2"));
+			Loc("Name", plate, 0, 1.5f, "ID_W" + (i + 1).ToString("d2"));
 			var fx = Prefab("FxUpdate");
 			return Add<MenuWorld>(plate, w =>
 			{
