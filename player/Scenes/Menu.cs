@@ -66,7 +66,8 @@ namespace Player
 			main.backButton = Btn("Back", main.gameObject, -4, 2.2f, ButtonType.Back);
 			var quit = Icon("QuitIcon", main.gameObject, 3.5f, 2.2f);
 			Btn("Quit", quit.pivot, 0, 0, ButtonType.Quit, null, "ID_M_QUIT");
-			Add<MenuSlider>(main.gameObject, s => s.homeIcon = quit);
+			Add<BoxCollider>(main.gameObject, c => { c.center = new Vector3(0, 0, 1); c.size = new Vector3(12, 8, 0.1f); });
+			Add<MenuSlider>(main.gameObject, s => { s.homeIcon = quit; s.guiCamera = pivot; });
 
 			// World selector: one plate a world, Step apart; the dots and the home icon go with the camera.
 			var home = Icon("HomeIcon", pivot, -4.3f, 2.4f, 5);
