@@ -32,12 +32,12 @@ namespace Player
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					Type ft = f.FieldType;
-					if (f.GetValue(o) != null || f.IsNotSerialized || !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null || typeof(Object).IsAssignableFrom(ft)) continue;
+					if (f.GetValue(o) != null || f.IsDefined(typeof(NonSerializedAttribute), false) || !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null || typeof(Object).IsAssignableFrom(ft)) continue;
 					object v = ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : ft == typeof(string) ? ""
-						: (ft == typeof(AnimationCurve) || ft.IsSerializable && ft.IsClass) && ft.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(ft) : null;
+						: (ft == typeof(AnimationCurve) || ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false)) && ft.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(ft) : null;
 					if (v == null) continue;
 					f.SetValue(o, v);
-					if (!ft.IsArray && ft.IsSerializable) Serialized(v);
+					if (!ft.IsArray) Serialized(v);
 				}
 		}
 	}
