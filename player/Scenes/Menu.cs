@@ -131,7 +131,7 @@ namespace Player
 			var go = Obj(name, parent, x, y, z);
 			go.layer = gui;
 			Add<BoxCollider>(go);
-			if (text != null) Loc("Label", go, 0, 0, text);
+			if (text != null) Loc(name + "Label", go, 0, 0, text);
 			return Add<MenuButton>(go, b => { b.buttonType = type; b.activateMenu = to; b.intValue = value; });
 		}
 
@@ -172,30 +172,33 @@ namespace Player
 			avatar = Add<MeshRenderer>(Obj("ToBeatAvatar", parent, 1, 2));
 		}
 
-		static GuiStar Star(string name, GameObject parent, float x, float y)
+		// A star: its lit face ("on") is a "*" where it has a text.
+		static GuiStar Star(string name, GameObject parent, float x, float y, bool text = false)
 		{
 			var go = Obj(name, parent, x, y);
-			var on = Obj("on", go);
-			Add<MeshRenderer>(on);
+			var on = Obj(name + "Lit", go);
+			if (text) Text(on).text = "*";
+			else Add<MeshRenderer>(on);
 			return Add<GuiStar>(go, s => s.on = on.transform);
 		}
 
 		// A world plate: its button, name, stars "N/60", scores, the stars still missing and the padlock.
 		static MenuWorld Plate(GameObject parent, int i, MenuObject levels)
 		{
-			var plate = Obj("Plate" + (i + 1), parent, i * Step, 0);
+			int n = i + 1;
+			var plate = Obj("Plate" + n, parent, i * Step, 0);
 			Add<AudioSource>(plate);
-			var button = Btn("World" + (i + 1), plate, 0, 0.5f, ButtonType.World, levels, null, i + 1);
-			Loc("Name", plate, 0, 1.5f, "ID_W" + (i + 1).ToString("d2"));
+			var button = Btn("World" + n, plate, 0, 0.5f, ButtonType.World, levels, null, n);
+			Loc("Name" + n, plate, 0, 1.5f, "ID_W" + n.ToString("d2"));
 			var fx = Prefab("FxUpdate");
 			return Add<MenuWorld>(plate, w =>
 			{
 				w.buttons = new[] { button };
-				w.stars = Txt("Stars", plate, 0, -0.5f); w.starsEndlessUnlock = Txt("StarsEndless", plate, 2, -0.5f);
-				w.score = Txt("Score", plate, 0, -1); w.scoreClassic = Txt("ScoreClassic", plate, 2, -1);
+				w.stars = Txt("Stars" + n, plate, 0, -0.5f); w.starsEndlessUnlock = Txt("StarsEndless" + n, plate, 2, -0.5f);
+				w.score = Txt("Score" + n, plate, 0, -1); w.scoreClassic = Txt("ScoreClassic" + n, plate, 2, -1);
 				w.starIcon = Star("StarIcon", plate, -1, -0.5f);
-				w.required = Txt("Required", Obj("RequiredPlate", plate, 0, -1.5f), 0, 0);
-				w.padlock = Obj("Padlock" + (i + 1), plate, 0, 0.5f, -0.5f);
+				w.required = Txt("Required" + n, Obj("RequiredPlate", plate, 0, -1.5f), 0, 0);
+				w.padlock = Obj("Padlock" + n, plate, 0, 0.5f, -0.5f);
 				Add<MeshRenderer>(w.padlock);
 				ToBeat(plate, out w.scoreToBeatNick, out w.scoreToBeatValue, out w.scoreToBeatAvatar);
 				w.fxUpdate = fx;
@@ -211,7 +214,7 @@ namespace Player
 			var go = button.gameObject;
 			button.lockIcon = Obj("Lock", go, 0, 0, -0.2f);
 			Add<MeshRenderer>(button.lockIcon);
-			var name = Obj("LevelName", go, 0, 0.2f);
+			var name = Obj("Level" + (i + 1) + "Name", go, 0, 0.2f);
 			Text(name).text = (i + 1).ToString();
 			var sticker = Obj("Speedy", go, 0.5f, 0.3f);
 			Add<MeshRenderer>(sticker);
@@ -220,8 +223,9 @@ namespace Player
 			Add<MenuLevel>(go, l =>
 			{
 				l.levelName = name; l.speedySticker = sticker;
-				l.score = Txt("LevelScore", card, 0, 0);
-				l.stars = new[] { Star("Star1", card, -0.3f, 0), Star("Star2", card, 0, 0), Star("Star3", card, 0.3f, 0) };
+				l.score = Txt("Level" + (i + 1) + "Score", card, 0, 0);
+				l.stars = new GuiStar[3];
+				for (int k = 0; k < 3; k++) l.stars[k] = Star("Level" + (i + 1) + "Star" + (k + 1), card, (k - 1) * 0.3f, 0, true);
 			});
 		}
 
