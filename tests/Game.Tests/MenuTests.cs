@@ -38,6 +38,6 @@ public class MenuTests
 		Start("tap Play", "wait 2", "tap Dot2", "wait 2", "tap World2", "wait 2");
 		Assert.Equal(MenuType.SelectWorld, MenuManager.instance.currentMenu.menuType);
 		Assert.True(GameObject.Find("Padlock2").activeInHierarchy);
-		Assert.Contains("Required: 40", Host.Show());
+		Assert.Contains("Required2: 40", Host.Show());
 	}
 }
