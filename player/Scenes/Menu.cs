@@ -53,8 +53,9 @@ namespace Player
 			var main = Page(root, "MainMenu", 0, -30, MenuType.Main);
 			var worlds = Page(root, "WorldSelector", 0, 0, MenuType.SelectWorld);
 			var levels = Page(root, "LevelSelector", 0, 15, MenuType.SelectLevel);
-			var options = Page(root, "Options", -20, -30, MenuType.Options);
-			var info = Page(root, "Info", 20, -30, MenuType.Info);
+			var options = Page(root, "OptionsMenu", -20, -30, MenuType.Options);
+			var info = Page(root, "InfoMenu", 20, -30, MenuType.Info);
+			// targetMenu too, as a saved scene holds it: the Loader may call StartMenu before MenuManager.Start.
 			mm.mainMenu = mm.currentMenu = mm.targetMenu = main;
 			mm.worldSelector = worlds;
 			mm.levelSelector = levels;
