@@ -1,5 +1,6 @@
 // Stand-in for the Google Play Games plugin (PlayGameServices, GPGManager, GPGPlayerInfo, GPGScore):
-// one local player signs in when asked; scores, achievements and cloud slots live in a file in the data folder.
+// one local player signs in when asked; scores, achievements and cloud slots live in a file in the data folder,
+// with other players' scores on the boards ("rivals": board -> name -> score) where the folder's file holds them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,10 +35,13 @@ public static class PlayGameServices
 		public Dictionary<string, long> scores { get; set; } = new Dictionary<string, long>();
 		public Dictionary<string, float> achievements { get; set; } = new Dictionary<string, float>();
 		public Dictionary<string, string> cloud { get; set; } = new Dictionary<string, string>();
+		public Dictionary<string, Dictionary<string, long>> rivals { get; set; } = new Dictionary<string, Dictionary<string, long>>();
 	}
 
 	static readonly GPGPlayerInfo player = new GPGPlayerInfo { playerId = "g0001", name = "Player", avatarUrl = "" };
 	static bool signedIn;
+	// A new start of the game signs in again.
+	static PlayGameServices() { Engine.ResetHooks += () => signedIn = false; }
 
 	static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playgames.json"); } }
 	static Store Load() { return File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : new Store(); }
@@ -86,11 +90,21 @@ public static class PlayGameServices
 	public static void loadScoresForLeaderboard(string leaderboardId)
 	{
 		if (!SignedIn("scores")) return;
+		GPGManager.loadScoresSucceededEvent?.Invoke(leaderboardId, Board(leaderboardId));
+	}
+
+	static List<GPGScore> Board(string leaderboardId)
+	{
+		Store s = Load();
 		List<GPGScore> list = new List<GPGScore>();
 		long v;
-		if (Load().scores.TryGetValue(leaderboardId, out v))
+		if (s.scores.TryGetValue(leaderboardId, out v))
 			list.Add(new GPGScore { playerId = player.playerId, displayName = player.name, value = v });
-		GPGManager.loadScoresSucceededEvent?.Invoke(leaderboardId, list);
+		Dictionary<string, long> r;
+		if (s.rivals.TryGetValue(leaderboardId, out r))
+			foreach (KeyValuePair<string, long> e in r) list.Add(new GPGScore { playerId = e.Key, displayName = e.Key, value = e.Value });
+		list.Sort((a, b) => b.value.CompareTo(a.value));
+		return list;
 	}
 
 	public static void setAchievementProgress(string id, float percent)
@@ -129,8 +143,7 @@ public static class PlayGameServices
 
 	public static void showLeaderboard(string leaderboardId)
 	{
-		long v;
-		if (SignedIn("leaderboard")) Print("shows leaderboard " + leaderboardId + ": " + (Load().scores.TryGetValue(leaderboardId, out v) ? player.name + " " + v : "no scores"));
+		if (SignedIn("leaderboard")) Print("shows leaderboard " + leaderboardId + ": " + string.Join(", ", Board(leaderboardId).ConvertAll(e => e.displayName + " " + e.value)));
 	}
 
 	public static void showLeaderboards()
