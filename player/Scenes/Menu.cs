@@ -64,6 +64,9 @@ namespace Player
 			Btn("Play", main.gameObject, 0, 1, ButtonType.Play, worlds, "ID_M_PLAY");
 			Btn("Options", main.gameObject, 0, 0, ButtonType.Options, options, "ID_M_OPTIONS");
 			Btn("Info", main.gameObject, 0, -1, ButtonType.Scores, info, "ID_M_INFO");
+			// Play Games: the achievements and the leaderboards it shows.
+			Btn("Achievements", main.gameObject, 3, 0.5f, ButtonType.Achievements, null, "ID_M_ACHIEVEMENTS");
+			Btn("Leaderboards", main.gameObject, 3, -0.5f, ButtonType.Leaderboards, null, "ID_M_LEADERBOARDS");
 			main.backButton = Btn("Back", main.gameObject, -4, 2.2f, ButtonType.Back);
 			var quit = Icon("QuitIcon", main.gameObject, 3.5f, 2.2f);
 			Btn("Quit", quit.pivot, 0, 0, ButtonType.Quit, null, "ID_M_QUIT");
@@ -72,6 +75,11 @@ namespace Player
 
 			// World selector: one plate a world, Step apart; the dots and the home icon go with the camera.
 			var home = Icon("HomeIcon", pivot, -4.3f, 2.4f, 5);
+			// Beside the first plate: the social links, the trailer and the news (push notifications).
+			Btn("Fanpage", worlds.gameObject, -4, 1, ButtonType.Facebook, null, "ID_M_FANPAGE");
+			Btn("Microblog", worlds.gameObject, -4, 0, ButtonType.Twitter, null, "ID_M_MICROBLOG");
+			Btn("Trailer", worlds.gameObject, -4, -1, ButtonType.Trailer, null, "ID_M_TRAILER");
+			Btn("News", worlds.gameObject, 4, -1, ButtonType.News, null, "ID_M_NEWS");
 			worlds.backButton = Btn("Home", home.pivot, 0, 0, ButtonType.Back, main, "ID_M_BACK");
 			var dots = new GuiDot[Worlds];
 			var plates = new MenuWorld[Worlds];
@@ -95,12 +103,14 @@ namespace Player
 			// Level selector: the levels of the selected world, five a row.
 			levels.backButton = Btn("Back", levels.gameObject, -4, 2.2f, ButtonType.Back, worlds, "ID_M_BACK");
 			Btn("Scores", levels.gameObject, 4, 2.2f, ButtonType.Scores, null, "ID_M_SCORES");
+			Btn("ShareWorld", levels.gameObject, 2, 2.2f, ButtonType.Share, null, "ID_M_SHARE");
 			for (int i = 0; i < Levels; i++) Level(levels.gameObject, i);
 
 			// Options: sound and music switches, language, reset; the credits scroll beside them.
 			options.backButton = Btn("Back", options.gameObject, -4, 2.2f, ButtonType.Back, main, "ID_M_BACK");
 			Option("Sound", options.gameObject, 1.5f, OptionType.Sound);
 			Option("Music", options.gameObject, 0.5f, OptionType.Music);
+			Option("Cloud", options.gameObject, -2.5f, OptionType.iCloud);
 			Btn("Language", options.gameObject, -2, -0.5f, ButtonType.SwitchLanguage, null, "ID_M_LANGUAGE");
 			Btn("Reset", options.gameObject, -2, -1.5f, ButtonType.Restart, null, "ID_M_RESET");
 			var credits = Obj("Credits", options.gameObject, 2.5f, -2, 0.5f);
@@ -115,6 +125,8 @@ namespace Player
 				m.collectedStars = Txt("Stars", info.gameObject, 0, 1); m.totalScore = Txt("Score", info.gameObject, 0, 0);
 				m.speedyValue = Txt("Speedy", info.gameObject, 0, -1);
 				m.challengeButton = Btn("Challenge", info.gameObject, 3, -2, ButtonType.ChallengeFriends);
+				Btn("Share", info.gameObject, 3, -1, ButtonType.Share, null, "ID_M_SHARE");
+				Btn("Leaderboard", info.gameObject, 3, 0, ButtonType.Leaderboards, null, "ID_M_LEADERBOARDS");
 				ToBeat(info.gameObject, out m.scoreToBeatNick, out m.scoreToBeatValue, out m.scoreToBeatAvatar);
 			});
 			Loc("StarsLabel", info.gameObject, -2, 1, "ID_M_STARS");
@@ -194,7 +206,8 @@ namespace Player
 			var fx = Prefab("FxUpdate");
 			return Add<MenuWorld>(plate, w =>
 			{
-				w.buttons = new[] { button };
+				// The world's leaderboard button sits under its world button, whose number it takes.
+				w.buttons = new[] { button, Btn("Leaderboard" + n, button.gameObject, 1.5f, 0, ButtonType.Leaderboards) };
 				w.stars = Txt("Stars" + n, plate, 0, -0.5f); w.starsEndlessUnlock = Txt("StarsEndless" + n, plate, 2, -0.5f);
 				w.score = Txt("Score" + n, plate, 0, -1); w.scoreClassic = Txt("ScoreClassic" + n, plate, 2, -1);
 				w.starIcon = Star("StarIcon", plate, -1, -0.5f);
