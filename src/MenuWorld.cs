@@ -96,7 +96,7 @@ public class MenuWorld : MonoBehaviour
         GameCenterWrapper.EventUpdateScoreToBeat += EvUpdateScoreToBeat;
 	}
 
-    void Start()
+    void OnEnable()
     {
         scoreToBeatValue.text = string.Empty;
         scoreToBeatNick.text = string.Empty;
