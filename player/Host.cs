@@ -66,14 +66,11 @@ namespace Player
 
 		void Tap(string name)
 		{
+			// GUI controls are drawn over the scene: one showing NAME takes the tap, the next frame shows its outcome.
+			int g = GUI.Drawn.FindIndex(d => d.text.Trim() == name);
+			if (g >= 0) { GUI.ClickText(GUI.Drawn[g].text); Engine.Frame(); Engine.Frame(); return; }
 			Vector2? at = ScreenPoint(name);
-			if (at == null)
-			{
-				if (!GUI.Drawn.Exists(d => d.text == name)) { Engine.Print("nothing to tap: " + name); return; }
-				GUI.ClickText(name);
-				Engine.Frame();
-				return;
-			}
+			if (at == null) { Engine.Print("nothing to tap: " + name); return; }
 			Input.FeedTouch(0, at.Value, TouchPhase.Began);
 			Engine.Frame();
 			Input.FeedTouch(0, at.Value, TouchPhase.Ended);

@@ -89,6 +89,11 @@ public class DebugConsole : MonoBehaviour
 		instance = this;
 	}
 
+	void OnGUI()
+	{
+		SendMessage("ConsoleScreen_" + activeScreen);
+	}
+
 	/// <summary>
 	/// Shown while the console is closed: a single button that opens the main menu.
 	/// </summary>
