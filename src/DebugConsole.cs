@@ -1031,7 +1031,7 @@ public class DebugConsole : MonoBehaviour
 		string worldIdxStr = "default";
 		if(forceWorldIdx >= 0)
 		{
-			worldIdxStr = string.Format("W{0:d2}", forceWorldIdx);
+			worldIdxStr = string.Format("W{0:d2}", forceWorldIdx + 1);
 		}
 		Label(pos, worldIdxStr, TextAnchor.UpperLeft);
 
@@ -1104,7 +1104,7 @@ public class DebugConsole : MonoBehaviour
 		}
 		else
 		{
-			Application.LoadLevel("World" + (GameSettings.instance.selectedWorld + 1).ToString());
+			Application.LoadLevel(GameSettings.instance.GetSelectedWorldName());
 		}
 	}
 
