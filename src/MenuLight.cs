@@ -33,6 +33,7 @@ public class MenuLight : MonoBehaviour
         // The last instance to wake replaces any earlier one.
         instance = this;
         SetupLight(light.color, startIntensity = light.intensity, light.range);
+        QualityManager.EventQualityChanged += EvQualityChanged;
     }
 
 

@@ -39,7 +39,10 @@ namespace Player
 
 			var light = Obj("MenuLight");
 			Add<Light>(light, l => { l.intensity = 1; l.range = 20; l.color = Color.white; });
-			Add<MenuLight>(light, l => l.backgroundPlane = bkg.GetComponent<MeshRenderer>());
+			// The halo and the particles that quality turns on or off (particles off at the start's High).
+			GameObject halo = Obj("Halo", light), sparks = Obj("MenuParticles", light);
+			sparks.SetActive(false);
+			Add<MenuLight>(light, l => { l.backgroundPlane = bkg.GetComponent<MeshRenderer>(); l.halo = halo; l.particleFx = new[] { sparks }; });
 
 			var root = Obj("Menu");
 			Add<AudioSource>(root);
