@@ -89,6 +89,11 @@ public class DebugConsole : MonoBehaviour
 		instance = this;
 	}
 
+	void OnGUI()
+	{
+		SendMessage("ConsoleScreen_" + activeScreen);
+	}
+
 	/// <summary>
 	/// Shown while the console is closed: a single button that opens the main menu.
 	/// </summary>
@@ -1026,7 +1031,7 @@ public class DebugConsole : MonoBehaviour
 		string worldIdxStr = "default";
 		if(forceWorldIdx >= 0)
 		{
-			worldIdxStr = string.Format("W{0:d2}", forceWorldIdx);
+			worldIdxStr = string.Format("W{0:d2}", forceWorldIdx + 1);
 		}
 		Label(pos, worldIdxStr, TextAnchor.UpperLeft);
 
@@ -1099,7 +1104,7 @@ public class DebugConsole : MonoBehaviour
 		}
 		else
 		{
-			Application.LoadLevel("World" + (GameSettings.instance.selectedWorld + 1).ToString());
+			Application.LoadLevel(GameSettings.instance.GetSelectedWorldName());
 		}
 	}
 
