@@ -2059,7 +2059,7 @@ public class MenuManager : MonoBehaviour
     /// </summary>
     IEnumerator ShareScreenshotC(string text)
     {
-		string file_name = "CK3_score.png";
+		string file_name = "CK3_score.jpg";
 		string path = Application.persistentDataPath + "/" + file_name;
 		bool saved = true;
 		EnableInput(false);
@@ -2108,9 +2108,8 @@ public class MenuManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This can return without writing anything: on Low or VeryLow quality, or when the network is
-	/// not reachable over a local area network. The polling loop in ShareScreenshotC then times out
-	/// and reports the save as failed.
+	/// This can return without writing anything: on Low or VeryLow quality, or with no network. The
+	/// polling loop in ShareScreenshotC then times out and reports the save as failed.
 	/// </summary>
 	void CaptureScreenshot(string pathToScreenshot)
 	{
@@ -2118,7 +2117,7 @@ public class MenuManager : MonoBehaviour
 			return;
 		}
 
-		if(Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork) {
+		if(Application.internetReachability != NetworkReachability.NotReachable) {
 			int res = Screen.width;
 			int resHeight = Screen.height;
 			int max_res = 1024;
