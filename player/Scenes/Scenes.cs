@@ -9,6 +9,17 @@ namespace Player
 		public static void Register()
 		{
 			Engine.RegisterScene("Boot", Boot.Build);
+			Engine.RegisterScene("Loading", LoadingScene.Build);
+			Engine.RegisterScene("GUI", GuiScene.Build);
+			for (int w = 0; w < WorldScene.Worlds; w++)
+			{
+				Engine.RegisterScene(WorldScene.SceneName(w), WorldScene.Build);
+				for (int l = 1; l <= WorldScene.Levels; l++)
+				{
+					int level = l;
+					Engine.RegisterScene(WorldScene.LevelPrefix(w) + "_" + l.ToString("d2"), () => LevelScene.Build(level));
+				}
+			}
 		}
 	}
 }

@@ -1,0 +1,128 @@
+// The "GUI" scene, loaded additively over a world: the in-game MenuManager, its camera and menus side by
+// side (main, pause, success, failed, classic, tutorial, shop, congratulations), their buttons and texts.
+using UnityEngine;
+using static Player.WorldScene;
+
+namespace Player
+{
+	public static class GuiScene
+	{
+		static GameObject G(string name, GameObject parent, float x = 0, float y = 0)
+		{
+			GameObject go = Kit.Obj(name, parent, x, y, 0);
+			go.layer = GUI;
+			return go;
+		}
+		static CustomTextMesh Text(string name, GameObject parent, float x = 0, float y = 0)
+		{
+			GameObject go = G(name, parent, x, y);
+			Kit.Add<TextMesh>(go);
+			return Kit.Add<CustomTextMesh>(go);
+		}
+		static MenuButton Button(string name, MenuObject menu, ButtonType type, float x, float y, MenuObject activate = null)
+		{
+			GameObject go = G(name, menu.gameObject, x, y);
+			Kit.Add<BoxCollider>(go, c => c.size = new Vector3(2.5f, 1.2f, 0.5f));
+			return Kit.Add<MenuButton>(go, b => { b.buttonType = type; b.activateMenu = activate; });
+		}
+		static MenuObject Menu(GameObject root, string name, MenuType type, int slot, string tag, MenuObject previous)
+		{
+			GameObject go = G(name, root, slot * 30);
+			if (tag != null) go.tag = tag;
+			return Kit.Add<MenuObject>(go, m => {
+				m.menuType = type; m.hideMenus = new GameObject[0]; m.pivots = new GameObject[0];
+				m.previousMenu = previous ? previous.gameObject : null;
+			});
+		}
+		static Animation Anim(GameObject go, params string[] clips)
+		{
+			Animation a = Kit.Add<Animation>(go);
+			foreach (string c in clips) a.AddClip(new AnimationClip { name = c }, c);
+			return a;
+		}
+
+		public static void Build()
+		{
+			GameObject root = G("GUI", null, 1000);
+			GameObject cam = G("GuiCamera", root);
+			cam.transform.localPosition = new Vector3(0, 0, -10);
+			Kit.Add<Camera>(cam, c => { c.cullingMask = 1 << GUI | 1 << Plates | 1 << Chain; c.depth = 5; c.clearFlags = CameraClearFlags.Depth; });
+
+			MenuObject main = Menu(root, "GuiMain", MenuType.GUIMain, 0, null, null);
+			MenuObject pause = Menu(root, "PauseMenu", MenuType.GUIPause, 1, null, main);
+			MenuObject success = Menu(root, "SuccessMenu", MenuType.GUISuccess, 2, "success", main);
+			MenuObject failed = Menu(root, "FailedMenu", MenuType.GUIFailed, 3, "failed", main);
+			Menu(root, "ClassicMenu", MenuType.GUISuccess, 4, "classic", main);
+			Menu(root, "TutorialMenu", MenuType.GUITutorial, 5, "tutorial", main);
+			MenuObject shop = Menu(root, "ShopMenu", MenuType.GUIBalls, 6, null, main);
+			MenuObject congratulations = Menu(root, "CongratulationsMenu", MenuType.GUIUnlocked, 7, null, main);
+
+			// In play: the pause button and the score panels (classic mode shows them).
+			main.backButton = Button("Pause", main, ButtonType.Pause, -9, 5, pause);
+			GameObject scorePanel = G("ScorePanel", main.gameObject, 7, 5);
+			GameObject scorePivot = G("ScorePivot", scorePanel);
+			GameObject toBeat = G("ScoreToBeat", main.gameObject, 7, 3);
+			pause.backButton = Button("Resume", pause, ButtonType.Back, 0, 2);
+			Button("PauseRestart", pause, ButtonType.Restart, 0, 0);
+			Button("PauseQuit", pause, ButtonType.Quit, 0, -2);
+
+			// The success screen: the counted score, bonuses, stars and hiscore on a plate; next, restart, quit.
+			GameObject plate = G("SuccessPlate", success.gameObject);
+			Kit.Add<Rigidbody>(plate, r => { r.isKinematic = true; r.useGravity = false; });
+			GuiStar[] stars = new GuiStar[3];
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject star = G("Star" + (i + 1), plate, i * 2 - 2, 3);
+				G("on", star); G("off", star);
+				stars[i] = Kit.Add<GuiStar>(star);
+			}
+			GameObject community = G("Community", success.gameObject, 6, 0);
+			Kit.Add<AudioSource>(success.gameObject, a => a.playOnAwake = false);
+			Kit.Add<GuiSuccess>(success.gameObject, s => {
+				s.levelNumberText = Text("LevelNumber", plate, 0, 4.5f);
+				s.levelScoreText = Text("LevelScore", G("LevelScoreRow", plate, 0, 1.5f));
+				s.ballsBonusText = Text("BallsBonus", G("BallsBonusRow", plate, 0, 0.8f));
+				s.timeBonusText = Text("TimeBonus", G("TimeBonusRow", plate, 0, 0.1f));
+				s.totalScoreText = Text("TotalScore", plate, 0, -0.8f);
+				s.hiscoreText = Text("Hiscore", plate, 0, -1.5f);
+				s.perfectIcon = G("Speedy", plate, 3, 1.5f);
+				s.hiscoreIcon = G("NewHiscore", plate, 3, -1.5f);
+				s.stars = stars;
+				s.mainPlateBody = plate.GetComponent<Rigidbody>();
+				s.slideAnimation = Anim(G("SuccessSlide", success.gameObject), "Slide_Success_out");
+				s.slideCommunityAnimation = Anim(G("CommunitySlide", community), "Slide_Community_new_out");
+				s.audioStars = new[] { Clip(), Clip(), Clip() };
+				s.audioFinish = Clip(); s.audioPerfect = Clip(); s.audioNewHiscore = Clip();
+			});
+			Button("Next", success, ButtonType.Next, 3, -3.5f);
+			Button("SuccessRestart", success, ButtonType.Restart, 0, -3.5f);
+			Button("SuccessQuit", success, ButtonType.Quit, -3, -3.5f);
+
+			GameObject failedPlate = G("FailedPlate", failed.gameObject);
+			Anim(failedPlate);
+			Kit.Add<GuiFailed>(failed.gameObject, f => f.plate = failedPlate);
+			Button("FailedRestart", failed, ButtonType.Restart, 1.5f, -3);
+			Button("FailedQuit", failed, ButtonType.Quit, -1.5f, -3);
+
+			GameObject touchFX = Kit.Prefab("TouchFX");
+			Kit.Add<ParticleSystem>(touchFX);
+			Kit.Add<AudioSource>(Kit.Obj("flare", touchFX));
+			GameObject shadow = G("MenuShadowProjector", root);
+			shadow.SetActive(false);
+			Kit.Add<AudioSource>(root, a => a.playOnAwake = false);
+			Kit.Add<MenuManager>(root, m => {
+				m.guiCamera = cam; m.currentMenu = m.mainMenu = main; m.ballSelector = shop; m.congratulationsMenu = congratulations;
+				m.touchFX = Kit.Add<TouchFX>(touchFX);
+				m.scoreText = Text("Score", scorePivot); m.scoreTextGlow = Text("ScoreGlow", scorePivot);
+				m.scoreToBeatPivot = toBeat;
+				m.scoreToBeatNick = Text("ScoreToBeatNick", toBeat); m.scoreToBeatValue = Text("ScoreToBeatValue", toBeat);
+				m.scoreMyBest = Text("ScoreMyBest", toBeat);
+				m.scoreToBeatAvatar = Kit.Add<MeshRenderer>(G("ScoreToBeatAvatar", toBeat));
+				m.notificationsButtons = new GameObject[0]; m.whiteFonts = new Material[0]; m.redFonts = new Material[0];
+				m.menuShadowProjector = shadow;
+				m.cameraSpringAnim = Line(0, 0);
+				m.pressedSfx = Clip(); m.lockedSfx = Clip(); m.swapScreenSfx = Clip();
+			});
+		}
+	}
+}
