@@ -10,7 +10,7 @@ namespace Player
 		static GameObject G(string name, GameObject parent, float x = 0, float y = 0)
 		{
 			GameObject go = Kit.Obj(name, parent, x, y, 0);
-			go.layer = GUI;
+			go.layer = Gui;
 			return go;
 		}
 		static CustomTextMesh Text(string name, GameObject parent, float x = 0, float y = 0)
@@ -46,7 +46,7 @@ namespace Player
 			GameObject root = G("GUI", null, 1000);
 			GameObject cam = G("GuiCamera", root);
 			cam.transform.localPosition = new Vector3(0, 0, -10);
-			Kit.Add<Camera>(cam, c => { c.cullingMask = 1 << GUI | 1 << Plates | 1 << Chain; c.depth = 5; c.clearFlags = CameraClearFlags.Depth; });
+			Kit.Add<Camera>(cam, c => { c.cullingMask = 1 << Gui | 1 << Plates | 1 << Chain; c.depth = 5; c.clearFlags = CameraClearFlags.Depth; });
 
 			MenuObject main = Menu(root, "GuiMain", MenuType.GUIMain, 0, null, null);
 			MenuObject pause = Menu(root, "PauseMenu", MenuType.GUIPause, 1, null, main);

@@ -1,5 +1,5 @@
 // The level scenes "<prefix>_<nn>", loaded additively into their world: a root "Level" with its
-// LevelConfig, a platform 20 units ahead of the camera and a pyramid of cans, more in later levels.
+// LevelConfig, a narrow platform 20 units ahead of the camera and a row of cans, more in later levels.
 using UnityEngine;
 
 namespace Player
@@ -12,17 +12,16 @@ namespace Player
 
 		public static void Build(int level)
 		{
-			int cans = Cans(level), bottom = (cans + 1) / 2, score = cans * CanScore;
+			int cans = Cans(level), score = cans * CanScore;
 			GameObject root = Kit.Obj("Level");
 			Kit.Add<LevelConfig>(root, c => {
 				c.timeLimit = 30; c.speedyScore = 2000;
 				c.starScores = new[] { score, score + 1500, score + 3000 };
 			});
-			WorldScene.Box("Platform", root, new Vector3(0, -0.2f, 0), new Vector3(bottom * 0.9f + 0.4f, 0.4f, 1.2f));
+			WorldScene.Box("Platform", root, new Vector3(0, -0.2f, 0), new Vector3(cans * 1.2f, 0.4f, 0.8f));
 			for (int i = 0; i < cans; i++)
 			{
-				int row = i < bottom ? 0 : 1, n = row == 0 ? bottom : cans - bottom, k = row == 0 ? i : i - bottom;
-				GameObject can = WorldScene.Box("Can" + (i + 1), root, new Vector3((k - (n - 1) * 0.5f) * 0.9f, 0.5f + row, 0), new Vector3(0.7f, 1, 0.7f), WorldScene.Dynamic);
+				GameObject can = WorldScene.Box("Can" + (i + 1), root, new Vector3((i - (cans - 1) * 0.5f) * 1.2f, 0.5f, 0), new Vector3(0.7f, 1, 0.7f), WorldScene.Dynamic);
 				Kit.Add<MeshRenderer>(can);
 				Kit.Add<Rigidbody>(can);
 				Kit.Add<Puszka>(can, p => { p.fixRotation = false; p.score = CanScore; p.dentMeshes = new Mesh[0]; });

@@ -7,12 +7,12 @@ namespace Player
 {
 	public static class WorldScene
 	{
-		public const int Worlds = 11, Levels = 20;
+		public const int Worlds = 9, Levels = 20;
 		public static string SceneName(int world) { return "W" + (world + 1).ToString("d2"); }
-		public static string LevelPrefix(int world) { return "W" + (world + 1); }
+		public static string LevelPrefix(int world) { return SceneName(world); }
 
 		// Layers of the project (LayerMask.NameToLayer).
-		internal const int FX = 1, IgnoreRaycast = 2, Dynamic = 9, StaticFull = 11, GUI = 12, Plates = 13, Chain = 14, Balls = 15, Barrier = 16;
+		internal const int FX = 1, IgnoreRaycast = 2, Dynamic = 9, StaticFull = 11, Gui = 12, Plates = 13, Chain = 14, Balls = 15, Barrier = 16;
 
 		internal static GameObject Box(string name, GameObject parent, Vector3 pos, Vector3 size, int layer = 0, bool trigger = false)
 		{
@@ -38,7 +38,7 @@ namespace Player
 		{
 			GameObject cam = Kit.Obj("Main Camera", null, 0, 2, -20);
 			cam.tag = "MainCamera";
-			Kit.Add<Camera>(cam, c => c.cullingMask = ~(1 << FX | 1 << GUI | 1 << Plates | 1 << Chain));
+			Kit.Add<Camera>(cam, c => c.cullingMask = ~(1 << FX | 1 << Gui | 1 << Plates | 1 << Chain));
 			Kit.Add<CameraControl>(cam, c => c.blurAnim = Line(0, 1));
 
 			GameObject fade = Kit.Obj("CameraFX", null, 0, 2, -20);
@@ -59,7 +59,7 @@ namespace Player
 			GameObject up = Box("UpBarrier", null, new Vector3(0, 4, -16), new Vector3(12, 0.2f, 6), Barrier);
 			GameObject left = Box("LeftBarrier", null, new Vector3(-6, 1, -16), new Vector3(0.2f, 3, 6), Barrier);
 			GameObject right = Box("RightBarrier", null, new Vector3(6, 1, -16), new Vector3(0.2f, 3, 6), Barrier);
-			Box("Ground", null, new Vector3(0, -5.5f, 0), new Vector3(200, 1, 200), StaticFull);
+			Box("Ground", null, new Vector3(0, -60, 0), new Vector3(400, 1, 400), StaticFull);
 			GameObject plane = Box("ShootPlane", null, new Vector3(0, 5, 0), new Vector3(80, 40, 0.1f), IgnoreRaycast, true);
 			GameObject spawn = Kit.Obj("BallSpawnPoint", null, 3, 1, -16);
 			SpawnPoint spawnPoint = Kit.Add<SpawnPoint>(spawn, s => { s.spawnPlayerBall = true; s.prefabs = new GameObject[0]; });
