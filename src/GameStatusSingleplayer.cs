@@ -369,7 +369,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 		ShowPlates();
 		ShowBkgParticles();
 
-		if(gameMode == GameMode.Levels && GameSettings.instance.selectedLevel == 0 && GameSettings.instance.selectedWorld == 0)
+		if(gameMode == GameMode.Normal && GameSettings.instance.selectedLevel == 0 && GameSettings.instance.selectedWorld == 0)
 		{
 			arrowTimer = Mathf.Infinity;
 			var arr = (GameObject)Instantiate(tutorialThrowArrow);
@@ -822,7 +822,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 	{
 		ballsThrown --;
 
-		if(gameMode == GameMode.Levels)
+		if(gameMode == GameMode.Normal)
 		{
 			AddBall ("Ball");
 		}
@@ -1218,7 +1218,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 		{
 			MenuManager.instance.guiCamera.camera.depth = 15;
 		}
-		else if(gameMode == GameMode.Levels && GameSettings.instance.selectedLevel == 0 && GameSettings.instance.selectedWorld == 0)
+		else if(gameMode == GameMode.Normal && GameSettings.instance.selectedLevel == 0 && GameSettings.instance.selectedWorld == 0)
 		{
 			arrowTimer = 4;
 		}
@@ -1357,7 +1357,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 				}
 				newRecordDisplayed = false;
 
-				Destroy(MenuManager.instance.gameObject);
+				DestroyImmediate(MenuManager.instance.gameObject);
 				scoreMultiplier = newScoreMultiplier = 1;
 				endlessLoop = 0;
 				endlessLoopTimer = GameSettings.instance.GetWorldEndlessTimeLimit();
@@ -1387,7 +1387,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 		}
 		else
 		{
-			Destroy(MenuManager.instance.gameObject);
+			DestroyImmediate(MenuManager.instance.gameObject);
 		}
 
 		isLoading = true;
