@@ -16,6 +16,10 @@ namespace Player
 		public Host(string dataFolder)
 		{
 			Engine.Reset(dataFolder);
+			// As an install from the store does: the main expansion file in the expansion folder.
+			string obb = GooglePlayDownloader.GetExpansionFilePath();
+			System.IO.Directory.CreateDirectory(obb);
+			System.IO.File.WriteAllBytes(System.IO.Path.Combine(obb, GooglePlayDownloader.MainOBBFileName()), new byte[0]);
 			Scenes.Register();
 			Engine.LoadLevel(0);
 		}
@@ -52,10 +56,11 @@ namespace Player
 			return true;
 		}
 
-		// Where the first active object NAME (or its clone) that is on screen shows: its collider's centre seen
-		// through the enabled camera (highest depth) that renders its layer.
+		// Where the active object NAME (or its clone) shows on screen: its collider's centre seen through the
+		// enabled camera (highest depth) that renders its layer; of several, the nearest, as a touch finds it.
 		public static bool OnScreen(string name, ref Vector3 at)
 		{
+			bool found = false;
 			foreach (GameObject go in Engine.AllGameObjects)
 			{
 				if (go.name != name && go.name != name + "(Clone)" || !go.activeInHierarchy) continue;
@@ -64,9 +69,9 @@ namespace Player
 					if (c.enabled && c.gameObject.activeInHierarchy && (c.cullingMask & 1 << go.layer) != 0 && (!cam || c.depth > cam.depth)) cam = c;
 				Collider col = go.GetComponent<Collider>();
 				Vector3 p = cam ? cam.WorldToScreenPoint(col ? col.bounds.center : go.transform.position) : Vector3.zero;
-				if (p.z > 0 && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height) { at = p; return true; }
+				if (p.z > 0 && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height && (!found || p.z < at.z)) { at = p; found = true; }
 			}
-			return false;
+			return found;
 		}
 
 		public void Stop() { Engine.Quit(); }

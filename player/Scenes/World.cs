@@ -59,11 +59,11 @@ namespace Player
 			GameObject up = Box("UpBarrier", null, new Vector3(0, 4, -16), new Vector3(12, 0.2f, 6), Barrier);
 			GameObject left = Box("LeftBarrier", null, new Vector3(-6, 1, -16), new Vector3(0.2f, 3, 6), Barrier);
 			GameObject right = Box("RightBarrier", null, new Vector3(6, 1, -16), new Vector3(0.2f, 3, 6), Barrier);
-			Box("Ground", null, new Vector3(0, -60, 0), new Vector3(400, 1, 400), StaticFull);
+			Box("Ground", null, new Vector3(0, -3.5f, 0), new Vector3(400, 1, 400), StaticFull);
 			GameObject plane = Box("ShootPlane", null, new Vector3(0, 5, 0), new Vector3(80, 40, 0.1f), IgnoreRaycast, true);
 			GameObject spawn = Kit.Obj("BallSpawnPoint", null, 3, 1, -16);
 			SpawnPoint spawnPoint = Kit.Add<SpawnPoint>(spawn, s => { s.spawnPlayerBall = true; s.prefabs = new GameObject[0]; });
-			GameObject area = Box("ShootArea", null, new Vector3(0, 1.5f, -17), new Vector3(20, 10, 7), IgnoreRaycast, true);
+			GameObject area = Box("ShootArea", null, new Vector3(0, 2.5f, -17), new Vector3(20, 8, 7), IgnoreRaycast, true);
 			Kit.Add<ShootArea>(area, s => { s.leftBarrier = left; s.rightBarrier = right; s.ballSpawnPoint = spawn; });
 
 			GameObject ball = BallPrefab();
