@@ -16,10 +16,6 @@ namespace Player
 		public Host(string dataFolder)
 		{
 			Engine.Reset(dataFolder);
-			// As an install from the store does: the main expansion file in the expansion folder.
-			string obb = GooglePlayDownloader.GetExpansionFilePath();
-			System.IO.Directory.CreateDirectory(obb);
-			System.IO.File.WriteAllBytes(System.IO.Path.Combine(obb, GooglePlayDownloader.MainOBBFileName()), new byte[0]);
 			Scenes.Register();
 			Engine.LoadLevel(0);
 		}
@@ -33,48 +29,88 @@ namespace Player
 			{
 				case "wait": Engine.Run(Num(p, 1, 1f)); break;
 				case "show": Engine.Print(Show()); break;
-				case "tap": if (!Drag(p[1], 0, 0, 0)) { GUI.ClickText(line.Trim().Substring(4).Trim()); Engine.Frame(); } break;
-				case "drag": if (!Drag(p[1], Num(p, 2, 0), Num(p, 3, 0), Num(p, 4, 0.3f))) Engine.Print("no " + p[1]); break;
+				case "tap": Tap(Arg(p)); break;
+				case "drag": Drag(string.Join(" ", p, 1, p.Length - 4), Num(p, p.Length - 3, 0f), Num(p, p.Length - 2, 0f), Num(p, p.Length - 1, 0.2f)); break;
+				case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), p[1])); break;
+				case "answer": if (!EtceteraAndroid.Answer(Arg(p))) Engine.Print("no alert with the button " + Arg(p)); break;
 				case "quit": quit = true; break;
 				default: Engine.Print("unknown command: " + p[0]); break;
 			}
 		}
 
-		// A finger on the active object's collider centre, seen through the enabled camera (highest depth) that
-		// renders its layer; moved by dx, dy pixels over s seconds, one step a frame, then lifted.
-		static bool Drag(string name, float dx, float dy, float s)
-		{
-			Vector3 p = Vector3.zero;
-			if (!OnScreen(name, ref p)) return false;
-			Vector2 from = new Vector2(p.x, p.y), by = new Vector2(dx, dy);
-			Input.FeedTouch(0, from, TouchPhase.Began);
-			Engine.Frame();
-			int steps = (int)Math.Round(s / Engine.frameDeltaTime);
-			for (int i = 1; i <= steps; i++) { Input.FeedTouch(0, from + by * ((float)i / steps), TouchPhase.Moved); Engine.Frame(); }
-			Input.FeedTouch(0, from + by, TouchPhase.Ended);
-			Engine.Frame();
-			return true;
-		}
+		public void Stop() { Engine.Quit(); }
 
-		// Where the active object NAME (or its clone) shows on screen: its collider's centre seen through the
-		// enabled camera (highest depth) that renders its layer; of several, the nearest, as a touch finds it.
-		public static bool OnScreen(string name, ref Vector3 at)
+		static string Arg(string[] p) { return string.Join(" ", p, 1, p.Length - 1); }
+
+		// The screen point of an active object: its collider's centre seen through the enabled camera
+		// (highest depth first) that renders its layer.
+		public static Vector2? ScreenPoint(string name)
 		{
-			bool found = false;
+			Vector3? at = null;
+			bool withCollider = false;
 			foreach (GameObject go in Engine.AllGameObjects)
 			{
 				if (go.name != name && go.name != name + "(Clone)" || !go.activeInHierarchy) continue;
-				Camera cam = null;
-				foreach (Camera c in UnityEngine.Object.FindObjectsOfType(typeof(Camera)))
-					if (c.enabled && c.gameObject.activeInHierarchy && (c.cullingMask & 1 << go.layer) != 0 && (!cam || c.depth > cam.depth)) cam = c;
-				Collider col = go.GetComponent<Collider>();
-				Vector3 p = cam ? cam.WorldToScreenPoint(col ? col.bounds.center : go.transform.position) : Vector3.zero;
-				if (p.z > 0 && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height && (!found || p.z < at.z)) { at = p; found = true; }
+				Vector3? s = Seen(go);
+				// Of several (clones), the one a touch reaches first: with a collider, then the nearest.
+				if (s != null && (at == null || go.collider != null && !withCollider || (go.collider != null) == withCollider && s.Value.z < at.Value.z))
+				{
+					at = s;
+					withCollider = go.collider != null;
+				}
 			}
-			return found;
+			if (at == null && GameObject.Find(name) != null) at = Seen(GameObject.Find(name));
+			return at == null ? (Vector2?)null : new Vector2(at.Value.x, at.Value.y);
 		}
 
-		public void Stop() { Engine.Quit(); }
+		static Vector3? Seen(GameObject target)
+		{
+			Vector3 centre = target.collider != null ? target.collider.bounds.center : target.transform.position;
+			Camera cam = null;
+			foreach (Camera c in Camera.allCameras)
+				if ((c.cullingMask & (1 << target.layer)) != 0 && (cam == null || c.depth > cam.depth)) cam = c;
+			return cam == null ? (Vector3?)null : cam.WorldToScreenPoint(centre);
+		}
+
+		void Tap(string name)
+		{
+			Vector2? at = ScreenPoint(name);
+			if (at == null)
+			{
+				if (!GUI.Drawn.Exists(d => d.text == name)) { Engine.Print("nothing to tap: " + name); return; }
+				GUI.ClickText(name);
+				Engine.Frame();
+				return;
+			}
+			Input.FeedTouch(0, at.Value, TouchPhase.Began);
+			Engine.Frame();
+			Input.FeedTouch(0, at.Value, TouchPhase.Ended);
+			Engine.Frame();
+		}
+
+		void Drag(string name, float dx, float dy, float seconds)
+		{
+			Vector2? at = ScreenPoint(name);
+			if (at == null) { Engine.Print("nothing to drag: " + name); return; }
+			Input.FeedTouch(0, at.Value, TouchPhase.Began);
+			Engine.Frame();
+			int steps = Math.Max(1, (int)Math.Round(seconds / Engine.frameDeltaTime));
+			for (int i = 1; i <= steps; i++)
+			{
+				Input.FeedTouch(0, at.Value + new Vector2(dx, dy) * ((float)i / steps), TouchPhase.Moved);
+				Engine.Frame();
+			}
+			Input.FeedTouch(0, at.Value + new Vector2(dx, dy), TouchPhase.Ended);
+			Engine.Frame();
+		}
+
+		void Key(KeyCode key)
+		{
+			Input.FeedKeyDown(key);
+			Engine.Frame();
+			Input.FeedKeyUp(key);
+			Engine.Frame();
+		}
 
 		static float Num(string[] p, int i, float def)
 		{
@@ -90,6 +126,15 @@ namespace Player
 			foreach (GameObject go in Engine.AllGameObjects)
 				if (go.transform.parent == null && go.activeInHierarchy) roots.Add(go.name);
 			sb.Append("objects: ").Append(string.Join(", ", roots));
+			if (MenuManager.instance != null && MenuManager.instance.currentMenu != null)
+				sb.Append("\nmenu: ").Append(MenuManager.instance.currentMenu.name);
+			foreach (GameObject go in Engine.AllGameObjects)
+			{
+				TextMesh text = go.GetComponent<TextMesh>();
+				if (text == null || string.IsNullOrEmpty(text.text) || !go.activeInHierarchy || (go.renderer != null && !go.renderer.enabled)) continue;
+				sb.Append("\n  ").Append(go.name).Append(": ").Append(text.text.Replace("\n", " / "));
+			}
+			foreach (var d in GUI.Drawn) sb.Append("\n  [").Append(d.kind).Append("] ").Append(d.text);
 			return sb.ToString();
 		}
 	}
