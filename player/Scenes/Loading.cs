@@ -1,5 +1,5 @@
-// The "Loading" scene: the loading screen object that outlives the scene change, loads Loading.loadLevel
-// and goes once the level reports it is ready.
+// The "Loading" scene: the loading screen that outlives the scene change, loads Loading.loadLevel and
+// goes once the level (or the menu) is ready; its spinning icon listens for that.
 using UnityEngine;
 
 namespace Player
@@ -8,7 +8,9 @@ namespace Player
 	{
 		public static void Build()
 		{
-			Kit.Add<global::Loading>(Kit.Obj("Loading"), l => l.textID = "");
+			GameObject loading = Kit.Obj("Loading");
+			Kit.Add<global::Loading>(loading, l => l.textID = "");
+			Kit.Add<LoadingIcon>(Kit.Obj("LoadingIcon", loading), i => { i.scaleAnim = AnimationCurve.Linear(0, 0, 1, 1); i.scaleDownSpeed = 2; });
 		}
 	}
 }
