@@ -40,6 +40,10 @@ namespace Player
 			cam.tag = "MainCamera";
 			Kit.Add<Camera>(cam, c => c.cullingMask = ~(1 << FX | 1 << Gui | 1 << Plates | 1 << Chain));
 			Kit.Add<CameraControl>(cam, c => c.blurAnim = Line(0, 1));
+			// The camera that draws CameraControl's blend of the sharp and blurred frame over the scene.
+			GameObject layers = Kit.Obj("RenderLayers", cam);
+			Kit.Add<Camera>(layers, c => { c.cullingMask = 0; c.depth = 1; c.clearFlags = CameraClearFlags.Depth; });
+			Kit.Add<RenderLayers>(layers);
 
 			GameObject fade = Kit.Obj("CameraFX", null, 0, 2, -20);
 			fade.tag = "cameraFX";
