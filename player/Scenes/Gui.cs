@@ -72,9 +72,9 @@ namespace Player
 			GuiStar[] stars = new GuiStar[3];
 			for (int i = 0; i < 3; i++)
 			{
-				GameObject star = G("Star" + (i + 1), plate, i * 2 - 2, 3);
-				G("on", star); G("off", star);
-				stars[i] = Kit.Add<GuiStar>(star);
+				GameObject star = G("Star" + (i + 1), plate, i * 2 - 2, 3), lit = G(star.name + "Lit", star);
+				Kit.Add<TextMesh>(lit).text = "*";
+				stars[i] = Kit.Add<GuiStar>(star, g => { g.on = lit.transform; g.off = G(star.name + "Unlit", star).transform; });
 			}
 			GameObject community = G("Community", success.gameObject, 6, 0);
 			Kit.Add<AudioSource>(success.gameObject, a => a.playOnAwake = false);
