@@ -79,7 +79,10 @@ public class LevelTests
 	{
 		StartLevel(1);
 		ClearLevel();
-		Assert.Contains("menu: SuccessMenu", Screen());
+		string screen = Screen();
+		Assert.Contains("menu: SuccessMenu", screen);
+		Assert.Contains("Star2Lit", screen);
+		Assert.DoesNotContain("Star3Lit", screen);
 		int total = Shown("TotalScore");
 		Assert.Equal(3 * LevelScene.CanScore, Shown("LevelScore"));
 		Assert.Equal(total, Shown("Hiscore"));
