@@ -16,6 +16,10 @@ namespace Player
 		public Host(string dataFolder)
 		{
 			Engine.Reset(dataFolder);
+			// As an install from the store does: the main expansion file in the expansion folder.
+			string obb = GooglePlayDownloader.GetExpansionFilePath();
+			System.IO.Directory.CreateDirectory(obb);
+			System.IO.File.WriteAllBytes(System.IO.Path.Combine(obb, GooglePlayDownloader.MainOBBFileName()), new byte[0]);
 			Scenes.Register();
 			Engine.LoadLevel(0);
 		}
@@ -74,14 +78,11 @@ namespace Player
 
 		void Tap(string name)
 		{
+			// GUI controls are drawn over the scene: one showing NAME takes the tap, the next frame shows its outcome.
+			int g = GUI.Drawn.FindIndex(d => d.text.Trim() == name);
+			if (g >= 0) { GUI.ClickText(GUI.Drawn[g].text); Engine.Frame(); Engine.Frame(); return; }
 			Vector2? at = ScreenPoint(name);
-			if (at == null)
-			{
-				if (!GUI.Drawn.Exists(d => d.text == name)) { Engine.Print("nothing to tap: " + name); return; }
-				GUI.ClickText(name);
-				Engine.Frame();
-				return;
-			}
+			if (at == null) { Engine.Print("nothing to tap: " + name); return; }
 			Input.FeedTouch(0, at.Value, TouchPhase.Began);
 			Engine.Frame();
 			Input.FeedTouch(0, at.Value, TouchPhase.Ended);
