@@ -30,7 +30,7 @@ namespace Player
 			GameObject go = G(name, root, slot * 30);
 			if (tag != null) go.tag = tag;
 			return Kit.Add<MenuObject>(go, m => {
-				m.menuType = type; m.hideMenus = new GameObject[0]; m.pivots = new GameObject[0];
+				m.menuType = type;
 				m.previousMenu = previous ? previous.gameObject : null;
 			});
 		}
@@ -118,9 +118,7 @@ namespace Player
 				m.scoreToBeatNick = Text("ScoreToBeatNick", toBeat); m.scoreToBeatValue = Text("ScoreToBeatValue", toBeat);
 				m.scoreMyBest = Text("ScoreMyBest", toBeat);
 				m.scoreToBeatAvatar = Kit.Add<MeshRenderer>(G("ScoreToBeatAvatar", toBeat));
-				m.notificationsButtons = new GameObject[0]; m.whiteFonts = new Material[0]; m.redFonts = new Material[0];
 				m.menuShadowProjector = shadow;
-				m.cameraSpringAnim = Line(0, 0);
 				m.pressedSfx = Clip(); m.lockedSfx = Clip(); m.swapScreenSfx = Clip();
 			});
 		}

@@ -25,7 +25,7 @@ namespace Player
 				GameObject can = WorldScene.Box(name, root, new Vector3((i - (n - 1) * 0.5f) * 1.2f, 0.5f, 0), new Vector3(0.7f, 1, 0.7f), WorldScene.Dynamic);
 				Kit.Add<MeshRenderer>(can);
 				Kit.Add<Rigidbody>(can);
-				Kit.Add<Puszka>(can, p => { p.isRequired = required; p.fixRotation = false; p.score = CanScore; p.dentMeshes = new Mesh[0]; });
+				Kit.Add<Puszka>(can, p => { p.isRequired = required; p.fixRotation = false; p.score = CanScore; });
 			}
 		}
 	}

@@ -9,8 +9,8 @@ namespace Player
 		public static void Build()
 		{
 			GameObject loading = Kit.Obj("Loading");
-			Kit.Add<global::Loading>(loading, l => l.textID = "");
-			Kit.Add<LoadingIcon>(Kit.Obj("LoadingIcon", loading), i => { i.scaleAnim = AnimationCurve.Linear(0, 0, 1, 1); i.scaleDownSpeed = 2; });
+			Kit.Add<global::Loading>(loading);
+			Kit.Add<LoadingIcon>(Kit.Obj("LoadingIcon", loading));
 		}
 	}
 }

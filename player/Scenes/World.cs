@@ -23,10 +23,7 @@ namespace Player
 		}
 		internal static AnimationCurve Line(float from, float to) { return AnimationCurve.Linear(0, from, 1, to); }
 		internal static AudioClip Clip() { return new AudioClip(); }
-		internal static CustomAudioSourceData Sfx(bool clip = true)
-		{
-			return new CustomAudioSourceData { audioClips = clip ? new[] { Clip() } : new AudioClip[0] };
-		}
+		internal static CustomAudioSourceData Sfx() { return new CustomAudioSourceData { audioClips = new[] { Clip() } }; }
 		internal static GameObject Fx(string name, params Type[] components)
 		{
 			GameObject go = Kit.Prefab(name);
@@ -52,10 +49,7 @@ namespace Player
 			plate.layer = FX;
 			Kit.Add<MeshRenderer>(plate);
 			Func<Color, CustomAnimation> anim = col => new CustomAnimation { curve = Line(0, 1), time = 0.5f, targetColor = col };
-			CameraFX cameraFX = Kit.Add<CameraFX>(fade, f => {
-				f.animFadeIn = anim(new Color(0, 0, 0, 0)); f.animFadeOut = anim(Color.black); f.animFlash = anim(Color.white);
-				f.animAmbientIn = anim(Color.white); f.animAmbientOut = anim(Color.black);
-			});
+			CameraFX cameraFX = Kit.Add<CameraFX>(fade, f => { f.animFadeIn = anim(new Color(0, 0, 0, 0)); f.animFadeOut = anim(Color.black); });
 
 			// The balls wait on a table in front of the camera, between barriers; the cans stand 20 units ahead.
 			Box("Table", null, new Vector3(0, -0.3f, -16), new Vector3(12, 1, 5));
@@ -66,7 +60,7 @@ namespace Player
 			Box("Ground", null, new Vector3(0, -3.5f, 0), new Vector3(400, 1, 400), StaticFull);
 			GameObject plane = Box("ShootPlane", null, new Vector3(0, 5, 0), new Vector3(80, 40, 0.1f), IgnoreRaycast, true);
 			GameObject spawn = Kit.Obj("BallSpawnPoint", null, 3, 1, -16);
-			SpawnPoint spawnPoint = Kit.Add<SpawnPoint>(spawn, s => { s.spawnPlayerBall = true; s.prefabs = new GameObject[0]; });
+			SpawnPoint spawnPoint = Kit.Add<SpawnPoint>(spawn, s => s.spawnPlayerBall = true);
 			GameObject area = Box("ShootArea", null, new Vector3(0, 2.5f, -17), new Vector3(20, 8, 7), IgnoreRaycast, true);
 			Kit.Add<ShootArea>(area, s => { s.leftBarrier = left; s.rightBarrier = right; s.ballSpawnPoint = spawn; });
 
@@ -84,17 +78,12 @@ namespace Player
 				g.ballDemo = ball;
 				g.ballUpgrades = new ShopItem[5];
 				for (int i = 0; i < 5; i++) g.ballUpgrades[i] = new ShopItem { prefab = ball, cost = 500 };
-				g.ballPowerups = new ShopItem[0];
-				g.plates = new GameObject[0];
 				g.fxPowershotStart = blank; g.fxPowershotHit = hitFx; g.fxPowershotEndlessHit = hitFx; g.fxStrike = new[] { blank };
 				g.tutorialThrowArrow = arrow; g.tutorialShopArrow = arrow;
 				g.ballHitFx = blank; g.canFloorHitFx = blank; g.toxicFailFx = blank;
 				g.floorHeight = -2;
-				g.flightTimeScale = Line(1, 1); g.throwForceMult = Line(0.5f, 1); g.defaultBulletTime = Line(1, 1);
 				g.canCollisionAudio = Sfx(); g.canHitAudio = Sfx(); g.ballHitAudio = Sfx(); g.ballHitMetalAudio = Sfx(); g.ballThrowAudio = Sfx();
 				g.bulletTimeOnClip = Clip(); g.bulletTimeOffClip = Clip();
-				g.audienceStartGameAudio = Sfx(false); g.audienceSuccessAudio = Sfx(false); g.audienceSuccessLastCanAudio = Sfx(false);
-				g.audienceThrowFailedAudio = Sfx(false); g.audienceFailedAudio = Sfx(false); g.audienceFailedMissedAudio = Sfx(false);
 			});
 			Kit.Add<LevelSpawner>(Kit.Obj("LevelSpawner"));
 		}
@@ -113,7 +102,7 @@ namespace Player
 			Kit.Add<ParticleSystem>(flare);
 			Kit.Add<MeshRenderer>(flare);
 			trail.SetActive(false); hit.SetActive(false); flare.SetActive(false);
-			Kit.Add<Ball>(ball, b => { b.fxTrail = trail; b.fxHit = hit; b.fxFlare = flare; b.powershotFadeAnim = Line(1, 0); });
+			Kit.Add<Ball>(ball, b => { b.fxTrail = trail; b.fxHit = hit; b.fxFlare = flare; });
 			return ball;
 		}
 	}
