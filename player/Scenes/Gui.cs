@@ -68,7 +68,7 @@ namespace Player
 
 			// The success screen: the counted score, bonuses, stars and hiscore on a plate; next, restart, quit.
 			GameObject plate = G("SuccessPlate", success.gameObject);
-			Kit.Add<Rigidbody>(plate, r => { r.isKinematic = true; r.useGravity = false; });
+			Kit.Add<Rigidbody>(plate, r => r.isKinematic = true);
 			GuiStar[] stars = new GuiStar[3];
 			for (int i = 0; i < 3; i++)
 			{

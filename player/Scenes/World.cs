@@ -1,5 +1,5 @@
 // The world scenes (one builder for all; GameSettings.worlds names them "W01", "W02"..., their levels
-// "W1_01"...): the game status, the spawner, the cameras and the shoot area where the balls wait.
+// "W01_01"...): the game status, the spawner, the cameras and the shoot area where the balls wait.
 using System;
 using UnityEngine;
 
@@ -49,7 +49,7 @@ namespace Player
 			plate.layer = FX;
 			Kit.Add<MeshRenderer>(plate);
 			Func<Color, CustomAnimation> anim = col => new CustomAnimation { curve = Line(0, 1), time = 0.5f, targetColor = col };
-			CameraFX cameraFX = Kit.Add<CameraFX>(fade, f => { f.animFadeIn = anim(new Color(0, 0, 0, 0)); f.animFadeOut = anim(Color.black); });
+			Kit.Add<CameraFX>(fade, f => { f.animFadeIn = anim(new Color(0, 0, 0, 0)); f.animFadeOut = anim(Color.black); });
 
 			// The balls wait on a table in front of the camera, between barriers; the cans stand 20 units ahead.
 			Box("Table", null, new Vector3(0, -0.3f, -16), new Vector3(12, 1, 5));
@@ -71,18 +71,17 @@ namespace Player
 			GameObject status = Kit.Obj("GameStatus");
 			Kit.Add<AudioSource>(status, a => a.playOnAwake = false);
 			Kit.Add<GameStatusSingleplayer>(status, g => {
-				g.shootPlane = plane; g.shootCamera = cam; g.frontBarrier = front; g.upBarrier = up;
-				g.debugHitPoint = Kit.Obj("DebugHitPoint"); g.ballSpawnPoint = spawnPoint; g.cameraFX = cameraFX;
+				g.shootPlane = plane; g.frontBarrier = front; g.upBarrier = up;
+				g.debugHitPoint = Kit.Obj("DebugHitPoint"); g.ballSpawnPoint = spawnPoint;
 				g.startBallLocalPositions = new[] { new Vector3(-1.5f, -1.3f, 4), new Vector3(0, -1.3f, 4), new Vector3(1.5f, -1.3f, 4) };
-				g.ballSpawnForceDir = Vector3.forward;
 				g.ballDemo = ball;
-				g.ballUpgrades = new ShopItem[5];
+				g.ballUpgrades = new ShopItem[5]; // ball levels 0-4 (the shop's upgrades): the plain ball
 				for (int i = 0; i < 5; i++) g.ballUpgrades[i] = new ShopItem { prefab = ball, cost = 500 };
 				g.fxPowershotStart = blank; g.fxPowershotHit = hitFx; g.fxPowershotEndlessHit = hitFx; g.fxStrike = new[] { blank };
-				g.tutorialThrowArrow = arrow; g.tutorialShopArrow = arrow;
+				g.tutorialThrowArrow = arrow;
 				g.ballHitFx = blank; g.canFloorHitFx = blank; g.toxicFailFx = blank;
 				g.floorHeight = -2;
-				g.canCollisionAudio = Sfx(); g.canHitAudio = Sfx(); g.ballHitAudio = Sfx(); g.ballHitMetalAudio = Sfx(); g.ballThrowAudio = Sfx();
+				g.canCollisionAudio = Sfx(); g.canHitAudio = Sfx(); g.ballHitAudio = Sfx(); g.ballThrowAudio = Sfx();
 				g.bulletTimeOnClip = Clip(); g.bulletTimeOffClip = Clip();
 			});
 			Kit.Add<LevelSpawner>(Kit.Obj("LevelSpawner"));
