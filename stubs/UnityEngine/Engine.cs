@@ -33,7 +33,12 @@ namespace UnityEngine
 
 		public static IEnumerable<GameObject> AllGameObjects { get { return objects.ToArray(); } }
 		public static MonoBehaviour[] Behaviours { get { return behaviours.ToArray(); } }
-		public static IList<string> LoadedScenes { get { return loadedScenes.ToArray(); } }
+		// The loaded scenes: the last level loaded, then the additive ones that still hold objects.
+		public static IList<string> LoadedScenes
+		{
+			get { return loadedScenes.FindAll(n => n == loadedLevelName || objects.Exists(go => go.sceneName == n)); }
+		}
+		static string buildingScene;
 		public static bool IsLoadingLevel { get { return loads.Count > 0; } }
 		public static IList<string> SceneNames { get { return scenes.ConvertAll(s => s.Key); } }
 
@@ -78,8 +83,10 @@ namespace UnityEngine
 				Time.levelLoadTime = Time.time;
 				loadedScenes.Clear();
 			}
+			loadedScenes.Remove(name);
 			loadedScenes.Add(name);
-			Build(scenes[index].Value);
+			buildingScene = name;
+			try { Build(scenes[index].Value); } finally { buildingScene = null; }
 		}
 
 		// Runs a builder with Awake/OnEnable held back until it ends, as a scene or prefab is loaded whole.
@@ -117,6 +124,7 @@ namespace UnityEngine
 		internal static void Register(GameObject go)
 		{
 			objects.Add(go);
+			go.sceneName = buildingScene;
 			if (buildDepth > 0) { go.building = true; built.Add(go); }
 			else go.live = true; // a new object is active at once: components added to it Awake
 		}

@@ -14,6 +14,7 @@ namespace UnityEngine
 		internal bool activeSelfFlag = true;
 		internal bool live;          // Awake/OnEnable state last handed to the components
 		internal bool keepOnLoad;
+		internal string sceneName;   // the scene that built it
 		internal bool isAsset;
 		internal bool building;      // created inside Engine.Build, not live until the builder ends
 		readonly Transform t;
