@@ -4,18 +4,10 @@ using Xunit;
 
 public class DebugConsoleTests
 {
-	static Host Start(params string[] commands)
-	{
-		var host = new Host(TestData.NewFolder());
-		host.Command("wait 3");
-		foreach (string c in commands) host.Command(c);
-		return host;
-	}
-
 	[Fact]
 	public void ConsoleOpensAndUnlocksAll()
 	{
-		var host = Start("tap Console");
+		var host = TestData.Start("tap Console");
 		Assert.Contains("[Button] SAVE", Host.Show());
 		Assert.False(MenuManager.instance.IsInputEnabled());
 		foreach (string c in new[] { "tap SAVE", "tap Unlock All", "tap Back", "tap Back", "tap Play", "wait 2" }) host.Command(c);
@@ -28,7 +20,7 @@ public class DebugConsoleTests
 	{
 		try
 		{
-			var host = Start("tap Console", "tap Display", "tap VeryHigh");
+			var host = TestData.Start("tap Console", "tap Display", "tap VeryHigh");
 			Assert.True(MenuLight.instance.particleFx[0].activeSelf);
 			host.Command("tap VeryLow");
 			Assert.Equal(0.025f, Time.fixedDeltaTime);

@@ -4,19 +4,10 @@ using Xunit;
 
 public class MenuTests
 {
-	// A new player's start: boot, the expansion file found, the menu loaded and started.
-	static Host Start(params string[] commands)
-	{
-		var host = new Host(TestData.NewFolder());
-		host.Command("wait 3");
-		foreach (string c in commands) host.Command(c);
-		return host;
-	}
-
 	[Fact]
 	public void BootReachesTheMainMenu()
 	{
-		Start();
+		TestData.Start();
 		Assert.Equal(GameSettings.menuSceneName, Application.loadedLevelName);
 		Assert.Equal(MenuType.Main, MenuManager.instance.currentMenu.menuType);
 		Assert.True(MenuManager.instance.IsInputEnabled());
@@ -25,7 +16,7 @@ public class MenuTests
 	[Fact]
 	public void WorldButtonOpensItsLevelSelector()
 	{
-		Start("tap Play", "wait 2", "tap World1", "wait 2");
+		TestData.Start("tap Play", "wait 2", "tap World1", "wait 2");
 		Assert.Equal(MenuType.SelectLevel, MenuManager.instance.currentMenu.menuType);
 		Assert.Equal(0, GameSettings.instance.selectedWorld);
 		Assert.False(GameObject.Find("Level1").GetComponent<MenuButton>().locked);
@@ -35,7 +26,7 @@ public class MenuTests
 	[Fact]
 	public void LockedWorldRefuses()
 	{
-		Start("tap Play", "wait 2", "tap Dot2", "wait 2", "tap World2", "wait 2");
+		TestData.Start("tap Play", "wait 2", "tap Dot2", "wait 2", "tap World2", "wait 2");
 		Assert.Equal(MenuType.SelectWorld, MenuManager.instance.currentMenu.menuType);
 		Assert.True(GameObject.Find("Padlock2").activeInHierarchy);
 		Assert.Contains("Required2: 40", Host.Show());

@@ -1,4 +1,5 @@
 using System.IO;
+using Player;
 
 public static class TestData
 {
@@ -8,5 +9,14 @@ public static class TestData
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
 		Directory.CreateDirectory(dir);
 		return dir;
+	}
+
+	// A new player's start: boot, the expansion file found, the menu loaded and started; then the commands.
+	public static Host Start(params string[] commands)
+	{
+		var host = new Host(NewFolder());
+		host.Command("wait 3");
+		foreach (string c in commands) host.Command(c);
+		return host;
 	}
 }
