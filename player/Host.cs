@@ -50,18 +50,30 @@ namespace Player
 		// (highest depth first) that renders its layer.
 		public static Vector2? ScreenPoint(string name)
 		{
-			GameObject target = null;
+			Vector3? at = null;
+			bool withCollider = false;
 			foreach (GameObject go in Engine.AllGameObjects)
-				if (go.name == name && go.activeInHierarchy && (target == null || (target.collider == null && go.collider != null))) target = go;
-			if (target == null) target = GameObject.Find(name);
-			if (target == null) return null;
+			{
+				if (go.name != name && go.name != name + "(Clone)" || !go.activeInHierarchy) continue;
+				Vector3? s = Seen(go);
+				// Of several (clones), the one a touch reaches first: with a collider, then the nearest.
+				if (s != null && (at == null || go.collider != null && !withCollider || (go.collider != null) == withCollider && s.Value.z < at.Value.z))
+				{
+					at = s;
+					withCollider = go.collider != null;
+				}
+			}
+			if (at == null && GameObject.Find(name) != null) at = Seen(GameObject.Find(name));
+			return at == null ? (Vector2?)null : new Vector2(at.Value.x, at.Value.y);
+		}
+
+		static Vector3? Seen(GameObject target)
+		{
 			Vector3 centre = target.collider != null ? target.collider.bounds.center : target.transform.position;
 			Camera cam = null;
 			foreach (Camera c in Camera.allCameras)
 				if ((c.cullingMask & (1 << target.layer)) != 0 && (cam == null || c.depth > cam.depth)) cam = c;
-			if (cam == null) return null;
-			Vector3 s = cam.WorldToScreenPoint(centre);
-			return new Vector2(s.x, s.y);
+			return cam == null ? (Vector3?)null : cam.WorldToScreenPoint(centre);
 		}
 
 		void Tap(string name)
