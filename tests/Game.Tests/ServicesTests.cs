@@ -1,13 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using Player;
 using UnityEngine;
 using Xunit;
 
-// Achievements, leaderboards, cloud save, share and links, driven from the menu as a player does; what play does
-// at the end of a level is done through the same calls the level makes.
+// Achievements, leaderboards and score to beat, cloud save, share, links, news and the review prompt, driven as a
+// player does: taps in the menus, throws in the levels.
 public class ServicesTests : IDisposable
 {
 	readonly List<string> log = new List<string>();
@@ -39,39 +40,37 @@ public class ServicesTests : IDisposable
 	static void Run(Host host, params string[] commands) { foreach (string c in commands) host.Command(c); }
 	int Printed(string text) { return log.FindAll(l => l.Contains(text)).Count; }
 
-	// What the success screen does when a level of world 1 ends (GuiSuccess.RecalcScore and OnFadeIn).
-	static void EndLevel(int level, int score, int stars)
-	{
-		GameSettings s = GameSettings.instance;
-		s.selectedWorld = 0;
-		s.selectedLevel = level;
-		s.SetLevelScore(score);
-		s.SetLevelStars(stars);
-		s.UnlockLevel();
-		s.Save(s.GetCurrentWorldScore());
-	}
-
 	static string Board(string rivals)
 	{
 		return "{\"rivals\":{" + rivals.Replace('\'', '"') + "}}";
+	}
+
+	// Drags the nearest ball on the table to where the target shows, as LevelTests does.
+	static void Throw(Host host, string target)
+	{
+		Vector2 from = Host.ScreenPoint("Ball").Value, to = Host.ScreenPoint(target).Value;
+		Run(host, string.Format(CultureInfo.InvariantCulture, "drag Ball {0} {1} 0.25", to.x - from.x, to.y - from.y), "wait 2");
 	}
 
 	[Fact]
 	public void AchievementsAreReportedAsPlayReachesThemAndKept()
 	{
 		string data = TestData.NewFolder();
-		var host = Start(data);
-		// Each can knocked off (GameStatusSingleplayer.UnregisterObject), then back to the menu (DelayedLoadMenu).
-		for (int i = 0; i < 100; i++) Achievements.instance.CansKnocked++;
-		Assert.Equal(1, Printed("achievement CK3_S1: 100%"));
-		Achievements.instance.Save();
-		GameCenterWrapper.instance.SaveAll();
-		Assert.Equal(1, Printed("achievement CK3_S2: 4%"));
+		var host = Start(data, "tap Play", "wait 2", "tap World1", "wait 2", "tap Level1", "wait 4");
+		Throw(host, "Can1");
+		Throw(host, "Can2");
+		Run(host, "drag Ball 0 400 0.25", "wait 8");
+		// Failed with one can left: a one-off, reported at once; the counters when the menu loads.
+		Assert.Equal(1, Printed("achievement CK3_G4: 100%"));
+		Run(host, "tap FailedQuit", "wait 6");
+		Assert.Equal(1, Printed("achievement CK3_S1: 2%"));
+		Assert.Equal(1, Printed("achievement CK3_PS4: 0.3%"));
 		host.Stop();
 
 		Start(data, "tap Achievements", "wait 1");
-		Assert.Equal(100, Achievements.instance.CansKnocked);
-		Assert.Equal(1, Printed("shows achievements: CK3_S1"));
+		Assert.Equal(2, Achievements.instance.CansKnocked);
+		Assert.Equal(1, Printed("score 2 posted to CK3_CansKnocked"));
+		Assert.Equal(1, Printed("shows achievements: CK3_G4"));
 	}
 
 	[Fact]
@@ -89,24 +88,27 @@ public class ServicesTests : IDisposable
 	}
 
 	[Fact]
-	public void ScoresArePostedReadBackAndTheNextToBeatShowsOnThePlate()
+	public void ScoresArePostedReadBackAndTheNextToBeatShows()
 	{
 		string data = TestData.NewFolder();
-		File.WriteAllText(Path.Combine(data, "playgames.json"), Board("'CK3_ScoreClassic1':{'Anna':120,'Ben':300}"));
-		Start(data, "tap Play", "wait 2");
+		File.WriteAllText(Path.Combine(data, "playgames.json"), Board("'CK3_ScoreClassic1':{'Anna':1,'Ben':300}"));
+		var host = Start(data, "tap Play", "wait 2");
 		Assert.Equal(1, Printed("score 0 posted to CK3_ScoreGlobal"));
-		Assert.Contains("ToBeatValue: 120", Host.Show());
+		Assert.Contains("ToBeatNick: ANNA", Host.Show());
 
-		// An endless round of world 1 ends with 150 (GameStatusSingleplayer.RestartLevel); the menu loads again (Loading).
+		// An endless round of world 1 (the mode its classic button sets): one can, then quit; the menu loads again.
+		Run(host, "tap World1", "wait 2");
 		GameStatusSingleplayer.gameMode = GameMode.Classic;
 		try {
-			GameSettings.instance.SetScoreClassic(150);
-			GameSettings.instance.Save(150);
+			Run(host, "tap Level1", "wait 4");
+			Assert.Contains("ScoreToBeatNick: ANNA", Host.Show());
+			Throw(host, "Can2");
+			Assert.Contains("ScoreToBeatNick: BEN", Host.Show());
+			Run(host, "tap Pause", "wait 2", "tap PauseQuit", "wait 8");
 		} finally {
 			GameStatusSingleplayer.gameMode = GameMode.Normal;
 		}
-		GameCenterWrapper.instance.RefreshScores();
-		Assert.Equal(1, Printed("score 150 posted to CK3_ScoreClassic1"));
+		Assert.Equal(1, Printed("score 1 posted to CK3_ScoreClassic1"));
 		Assert.Contains("ToBeatNick: BEN", Host.Show());
 		Assert.Contains("ToBeatValue: 300", Host.Show());
 	}
@@ -125,39 +127,81 @@ public class ServicesTests : IDisposable
 		Assert.Equal(400, toBeat(400).score);
 	}
 
+	static void ClearLevel(Host host)
+	{
+		Throw(host, "Can1");
+		Throw(host, "Can2");
+		Throw(host, "Can3");
+		Run(host, "wait 8");
+	}
+
 	[Fact]
 	public void CloudSaveMirrorsProgressAndMergesTheHigherValuesBack()
 	{
 		string a = TestData.NewFolder(), b = TestData.NewFolder();
+		string[] levels = { "tap Play", "wait 2", "tap World1", "wait 2" }, cloudOn = { "tap Options", "wait 2", "tap Cloud", "wait 1", "tap Back", "wait 2" };
 		try {
-			var host = Restart(a, "tap Options", "wait 2", "tap Cloud", "wait 1");
-			EndLevel(0, 5000, 3);
+			// The first device: the cloud switch on, level 1 cleared at once.
+			var host = Restart(a, cloudOn);
+			Run(host, levels);
+			Run(host, "tap Level1", "wait 4");
+			ClearLevel(host);
+			int fast = GameSettings.instance.GetLevelScore(0);
 			Assert.Equal(1, Printed("cloud slot 0 saved"));
 			host.Stop();
 
-			// The same player's other device: levels 1 and 2 played there without the cloud, then the switch.
+			// The same player's second device: level 1 cleared slowly and level 2, without the cloud; then the switch.
 			File.Copy(Path.Combine(a, "playgames.json"), Path.Combine(b, "playgames.json"));
-			host = Restart(b);
-			EndLevel(0, 3000, 2);
-			EndLevel(1, 4000, 1);
-			Run(host, "tap Options", "wait 2", "tap Cloud", "wait 1", "tap Back", "wait 2", "tap Play", "wait 2");
-			Assert.Contains("Score1: 9000", Host.Show());
-			Assert.Contains("Stars1: 4/60", Host.Show());
-			EndLevel(2, 100, 1);
+			host = Restart(b, levels);
+			Run(host, "tap Level1", "wait 19");
+			ClearLevel(host);
+			Assert.True(GameSettings.instance.GetLevelScore(0) < fast);
+			Run(host, "tap Next", "wait 5");
+			ClearLevel(host);
+			int second = GameSettings.instance.GetLevelScore(1);
+			Run(host, "tap SuccessQuit", "wait 6", "tap Back", "wait 2", "tap Home", "wait 2");
+			Run(host, cloudOn);
+			Run(host, "tap Play", "wait 2");
+			Assert.Equal(fast, GameSettings.instance.GetLevelScore(0));
+			Assert.Contains("Score1: " + (fast + second), Host.Show());
+			// Its next level's end mirrors its level 2 into the cloud.
+			Run(host, "tap World1", "wait 2", "tap Level3", "wait 4");
+			ClearLevel(host);
 			host.Stop();
 
-			// The first device again: the slots that changed are merged when a level starts (MenuManager.StartMenu).
+			// The first device again: the changed slots are merged when a level starts.
 			File.Copy(Path.Combine(b, "playgames.json"), Path.Combine(a, "playgames.json"), true);
-			Restart(a);
-			Assert.True(GameSettings.instance.iCloudKeysChanged);
-			GameSettings.instance.MergeICloudData();
-			Assert.Equal(5000, GameSettings.instance.GetLevelScore(0));
-			Assert.Equal(4000, GameSettings.instance.GetLevelScore(1));
-			Assert.Equal(100, GameSettings.instance.GetLevelScore(2));
+			host = Restart(a, levels);
+			Assert.Equal(0, GameSettings.instance.GetLevelScore(1));
+			Run(host, "tap Level1", "wait 4");
+			Assert.Equal(fast, GameSettings.instance.GetLevelScore(0));
+			Assert.Equal(second, GameSettings.instance.GetLevelScore(1));
 			Assert.Equal(4, GameSettings.instance.GetUnlockedLevel());
 		} finally {
 			Restart(TestData.NewFolder());
 		}
+	}
+
+	// The review prompt: when the menu loads after a level, past 300 s of play, once a run (in the full version).
+	[Fact]
+	public void ReviewPromptFollowsItsRule()
+	{
+		string[] levelAndBack = { "tap Level1", "wait 4", "tap Pause", "wait 2", "tap PauseQuit", "wait 8" };
+		Loading.askedForReview = false;
+		var host = Start(TestData.NewFolder(), "tap Play", "wait 2", "tap World1", "wait 2");
+		GoogleIAB.paid = true;
+		try {
+			MenuManager.instance.PurchaseFullVersion();
+			Run(host, levelAndBack);
+			Assert.Equal(0, Printed("review prompt"));
+			Run(host, "wait 300");
+			Run(host, levelAndBack);
+			Run(host, levelAndBack);
+		} finally {
+			GoogleIAB.paid = false;
+			GameSettings.fullVersion = false;
+		}
+		Assert.Equal(1, Printed("review prompt: Rate the game | Do you enjoy the game? Please rate it."));
 	}
 
 	[Fact]
