@@ -937,9 +937,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 	public void CreateBalls()
 	{
 		GameObject go = GetCurrentBallPrefab();
-		// The clamp allows ballUpgrades.Length itself, so GameSettings.ballsLevel is expected to
-		// stay below the array length before it is used as an index.
-		ballsLevel = Mathf.Clamp(GameSettings.instance.ballsLevel, 0, ballUpgrades.Length);
+		ballsLevel = Mathf.Clamp(GameSettings.instance.ballsLevel, 0, ballUpgrades.Length - 1);
 
 		int start_balls = startBallLocalPositions.Length;
 		if(gameMode == GameMode.Classic || gameMode == GameMode.Endless)
@@ -980,7 +978,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 	public void UpgradeBalls()
 	{
 		GameObject go = GetCurrentBallPrefab();
-		ballsLevel = Mathf.Clamp(GameSettings.instance.ballsLevel, 0, ballUpgrades.Length);
+		ballsLevel = Mathf.Clamp(GameSettings.instance.ballsLevel, 0, ballUpgrades.Length - 1);
 		for(int i = 0; i < objects.Count; i ++)
 		{
 			DynamicObject obj = objects[i];
@@ -1020,7 +1018,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 
 	public void UpgradeBall(Ball ball, int powerup_idx)
 	{
-		int upgrade = Mathf.Clamp(powerup_idx, 0, ballPowerups.Length);
+		int upgrade = Mathf.Clamp(powerup_idx, 0, ballPowerups.Length - 1);
 
 		if(ball)
 		{

@@ -1311,11 +1311,11 @@ public class MenuManager : MonoBehaviour
 			}
 		}
 		if( button.buttonType == ButtonType.Powerup ) {
-            // The clamp allows an upper bound equal to Length, so intValue must stay within
-            // 1..Length for the array index to be valid.
-            int powerup_idx = Mathf.Clamp(button.intValue - 1, 0, GameStatusSingleplayer.instance.ballPowerups.Length);
+            int powerup_idx = Mathf.Clamp(button.intValue - 1, 0, GameStatusSingleplayer.instance.ballPowerups.Length - 1);
             ShopItem powerup = GameStatusSingleplayer.instance.ballPowerups[powerup_idx];
             if (GameSettings.instance.cansTotal >= powerup.cost) {
+				// the powerup goes to the first ball still on the platform
+				GameStatusSingleplayer.instance.selectedBall = (Ball)GameStatusSingleplayer.instance.GetRegisteredObjects().Find(o => o && o.type == DynamicObjectType.Ball && !((Ball)o).IsThrown());
 				GameStatusSingleplayer.instance.UpgradeBall(GameStatusSingleplayer.instance.selectedBall, powerup_idx);
 				GameSettings.instance.cansTotal -= powerup.cost;
 			}
