@@ -106,8 +106,8 @@ public class LevelSpawner : MonoBehaviour {
         // before the level's own scripts start.
         yield return Application.LoadLevelAdditiveAsync(level_name);
         yield return 0;
-        // show tutorial in classic 
-        if (GameStatusSingleplayer.gameMode == GameMode.Classic &&
+        // show tutorial (LevelStart shows it in the levels mode only)
+        if (GameStatusSingleplayer.gameMode == GameMode.Normal &&
             GameSettings.instance.enableTutorials &&
             GameStatusSingleplayer.instance.levelConfig.showTurorial) {
             // The tutorial case blurs the camera and freezes objects before the fade-in, so
