@@ -1,5 +1,6 @@
 // The "GUI" scene, loaded additively over a world: the in-game MenuManager, its camera and menus side by
-// side (main, pause, success, failed, classic, tutorial, shop, congratulations), their buttons and texts.
+// side (main, success, failed, classic, tutorial, shop, congratulations; pause over main, as resuming leaves the
+// camera where it is), their buttons and texts.
 using UnityEngine;
 using static Player.WorldScene;
 
@@ -49,16 +50,17 @@ namespace Player
 			Kit.Add<Camera>(cam, c => { c.cullingMask = 1 << Gui | 1 << Plates | 1 << Chain; c.depth = 5; c.clearFlags = CameraClearFlags.Depth; });
 
 			MenuObject main = Menu(root, "GuiMain", MenuType.GUIMain, 0, null, null);
-			MenuObject pause = Menu(root, "PauseMenu", MenuType.GUIPause, 1, null, main);
+			MenuObject pause = Menu(root, "PauseMenu", MenuType.GUIPause, 0, null, main);
 			MenuObject success = Menu(root, "SuccessMenu", MenuType.GUISuccess, 2, "success", main);
 			MenuObject failed = Menu(root, "FailedMenu", MenuType.GUIFailed, 3, "failed", main);
 			Menu(root, "ClassicMenu", MenuType.GUISuccess, 4, "classic", main);
-			Menu(root, "TutorialMenu", MenuType.GUITutorial, 5, "tutorial", main);
+			MenuObject tutorial = Menu(root, "TutorialMenu", MenuType.GUITutorial, 5, "tutorial", main);
 			MenuObject shop = Menu(root, "ShopMenu", MenuType.GUIBalls, 6, null, main);
 			MenuObject congratulations = Menu(root, "CongratulationsMenu", MenuType.GUIUnlocked, 7, null, main);
 
 			// In play: the pause button and the score panels (classic mode shows them).
 			main.backButton = Button("Pause", main, ButtonType.Pause, -9, 5, pause);
+			Button("Shop", main, ButtonType.Pause, -6, 5, shop);
 			GameObject scorePanel = G("ScorePanel", main.gameObject, 7, 5);
 			GameObject scorePivot = G("ScorePivot", scorePanel);
 			GameObject toBeat = G("ScoreToBeat", main.gameObject, 7, 3);
@@ -103,6 +105,28 @@ namespace Player
 			Kit.Add<GuiFailed>(failed.gameObject, f => f.plate = failedPlate);
 			Button("FailedRestart", failed, ButtonType.Restart, 1.5f, -3);
 			Button("FailedQuit", failed, ButtonType.Quit, -1.5f, -3);
+
+			// The tutorial: its picture on a plate, the sliding pivot GuiTutorial shows; closing returns to play.
+			GameObject tutorialPivot = G("TutorialPivot", tutorial.gameObject), tutorialPlate = G("TutorialPlate", tutorialPivot);
+			Anim(tutorialPivot);
+			Kit.Add<GuiTogglePlate>(tutorialPivot);
+			Kit.Add<MeshRenderer>(tutorialPlate);
+			Kit.Add<GuiTutorial>(tutorial.gameObject, t => { t.plate = tutorialPlate; t.pivot = tutorialPivot; });
+			tutorial.backButton = Button("TutorialClose", tutorial, ButtonType.Back, 0, -4, main);
+
+			// The shop: GuiBalls brings its balls round when it opens, each a button (its "ball" spins) with its price.
+			string[] offers = { "UpgradeBall", "SkipLevel", "Powerup" }, prices = { "500", "50", "100" };
+			Transform[] balls = new Transform[3];
+			for (int i = 0; i < 3; i++)
+			{
+				MenuButton offer = Button(offers[i], shop, ButtonType.UpgradeBall + i, 0, 0);
+				offer.intValue = 1;
+				Kit.Add<Rigidbody>(offer.gameObject);
+				G("ball", offer.gameObject);
+				Text(offers[i] + "Price", offer.gameObject, 0, -1).GetComponent<TextMesh>().text = prices[i];
+				balls[i] = offer.transform;
+			}
+			Kit.Add<GuiBalls>(shop.gameObject, b => b.balls = balls);
 
 			GameObject touchFX = Kit.Prefab("TouchFX");
 			Kit.Add<ParticleSystem>(touchFX);

@@ -1,6 +1,7 @@
 // The level scenes "<prefix>_<nn>", loaded additively into their world: a root "Level" with its
 // LevelConfig, a narrow platform 20 units ahead of the camera and a row of cans: the three required ones
-// (Can1-Can3) in the middle, one more not required (Extra1...) every five levels.
+// (Can1-Can3) in the middle, one more not required (Extra1...) every five levels; level 6, the first with one,
+// shows its tutorial first.
 using UnityEngine;
 
 namespace Player
@@ -15,6 +16,7 @@ namespace Player
 			GameObject root = Kit.Obj("Level");
 			Kit.Add<LevelConfig>(root, c => {
 				c.timeLimit = 30; c.speedyScore = 2000;
+				if (level == 6) { c.showTurorial = true; c.tutorialTextureName = "RequiredCans"; }
 				c.starScores = new[] { score, score + 1500, score + 3000 };
 			});
 			WorldScene.Box("Platform", root, new Vector3(0, -0.2f, 0), new Vector3(n * 1.2f, 0.4f, 0.8f));

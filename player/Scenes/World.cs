@@ -64,8 +64,13 @@ namespace Player
 			GameObject area = Box("ShootArea", null, new Vector3(0, 2.5f, -17), new Vector3(20, 8, 7), IgnoreRaycast, true);
 			Kit.Add<ShootArea>(area, s => { s.leftBarrier = left; s.rightBarrier = right; s.ballSpawnPoint = spawn; });
 
-			GameObject ball = BallPrefab();
-			GameObject blank = Fx("Fx"), arrow = Fx("TutorialArrow", typeof(Animation));
+			GameObject ball = BallPrefab<Ball>("Ball");
+			GameObject blank = Fx("Fx");
+			// The first level's throw arrow: a line growing from the balls toward the cans; its clip fades it out.
+			GameObject arrow = Kit.Prefab("TutorialArrow"), head = Kit.Obj("ArrowHead", arrow, 0, 2, 4);
+			arrow.transform.position = new Vector3(0, 0.7f, -16);
+			Kit.Add<TutorialArrow>(arrow, a => { a.ArrowHead = head; a.Line = Kit.Add<LineRenderer>(arrow); });
+			Kit.Add<Animation>(arrow).clip = new AnimationClip { length = 2, events = new[] { new AnimationEvent { functionName = "KillMe", time = 2 } } };
 			GameObject hitFx = Fx("PowershotHit", typeof(AudioSource), typeof(CustomAudioSource));
 			hitFx.GetComponent<CustomAudioSource>().data = Sfx();
 			GameObject status = Kit.Obj("GameStatus");
@@ -77,6 +82,8 @@ namespace Player
 				g.ballDemo = ball;
 				g.ballUpgrades = new ShopItem[5]; // ball levels 0-4 (the shop's upgrades): the plain ball
 				for (int i = 0; i < 5; i++) g.ballUpgrades[i] = new ShopItem { prefab = ball, cost = 500 };
+				// The shop's powerup: a ball that knocks every can near the one it hits.
+				g.ballPowerups = new[] { new ShopItem { prefab = BallPrefab<BallPerfect>("PowerBall", p => { p.radius = 2.5f; p.fx = blank; p.detonationFx = blank; }), cost = 100 } };
 				g.fxPowershotStart = blank; g.fxPowershotHit = hitFx; g.fxPowershotEndlessHit = hitFx; g.fxStrike = new[] { blank };
 				g.tutorialThrowArrow = arrow;
 				g.ballHitFx = blank; g.canFloorHitFx = blank; g.toxicFailFx = blank;
@@ -88,9 +95,9 @@ namespace Player
 		}
 
 		// The player's ball: a sphere on the Balls layer with its trail, hit and flare effects as children.
-		static GameObject BallPrefab()
+		static GameObject BallPrefab<T>(string name, Action<T> inspector = null) where T : Ball
 		{
-			GameObject ball = Kit.Prefab("Ball");
+			GameObject ball = Kit.Prefab(name);
 			ball.tag = "ball";
 			ball.layer = Balls;
 			Kit.Add<MeshRenderer>(ball);
@@ -101,7 +108,7 @@ namespace Player
 			Kit.Add<ParticleSystem>(flare);
 			Kit.Add<MeshRenderer>(flare);
 			trail.SetActive(false); hit.SetActive(false); flare.SetActive(false);
-			Kit.Add<Ball>(ball, b => { b.fxTrail = trail; b.fxHit = hit; b.fxFlare = flare; });
+			Kit.Add<T>(ball, b => { b.fxTrail = trail; b.fxHit = hit; b.fxFlare = flare; inspector?.Invoke(b); });
 			return ball;
 		}
 	}
