@@ -1,0 +1,134 @@
+using System.Globalization;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// In a level, as a player: pause (resume, restart, quit), the tutorial screen and arrow, the shop.
+public class InLevelTests
+{
+	Host host;
+	GameStatusSingleplayer Game => GameStatusSingleplayer.instance;
+	string Menu => MenuManager.instance.currentMenu.name;
+	bool Blurred => CameraControl.instance.blurShow;
+
+	void Run(params string[] commands) { foreach (string c in commands) host.Command(c); }
+
+	void StartLevel(int level, int cans = 0)
+	{
+		host = TestData.Start();
+		GameSettings.instance.worldSettings[0].unlockedLevel = level;
+		GameSettings.instance.cansTotal = cans;
+		Run("tap Play", "wait 2", "tap World1", "wait 2", "tap Level" + level, "wait 4");
+	}
+
+	void Throw(string ball, string target)
+	{
+		Vector2 from = Host.ScreenPoint(ball).Value, to = Host.ScreenPoint(target).Value;
+		Run(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} 0.25", ball, to.x - from.x, to.y - from.y), "wait 2");
+	}
+
+	[Fact]
+	public void PauseFreezesAndBlursResumeGoesOnRestartReloadsQuitLeaves()
+	{
+		StartLevel(1);
+		Run("drag Ball 0 156 0.25", "tap Pause", "wait 1");
+		Transform ball = GameObject.Find("Ball(Clone)").transform;
+		Vector3 held = ball.position;
+		Run("wait 2");
+		Assert.Equal("PauseMenu", Menu);
+		Assert.True(Game.IsPaused() && Blurred && Camera.main.cullingMask == 0);
+		Assert.Equal(held, ball.position);
+
+		Run("tap Resume", "wait 1");
+		Assert.Equal("GuiMain", Menu);
+		Assert.False(Game.IsPaused() || Blurred);
+		Assert.NotEqual(0, Camera.main.cullingMask);
+		Assert.True(MenuManager.instance.IsInputEnabled());
+		Vector2 pause = Host.ScreenPoint("Pause").Value;
+		Assert.True(pause.x > 0 && pause.x < Screen.width && pause.y > 0 && pause.y < Screen.height, "the pause button is on screen");
+		Run("wait 1");
+		Assert.NotEqual(held, ball.position);
+
+		MenuManager gui = MenuManager.instance;
+		Run("tap Pause", "wait 1", "tap PauseRestart", "wait 4");
+		Assert.True(gui == null && MenuManager.instance != null);
+		Assert.Equal("GuiMain", Menu);
+		Assert.Equal(3, Game.GetBallsOnPlatform());
+		Assert.Equal(3, Game.GetBalls());
+		Assert.False(Game.IsPaused() || Blurred);
+
+		Run("tap Pause", "wait 1", "tap PauseQuit", "wait 6");
+		Assert.Equal("Menu", Application.loadedLevelName);
+		Assert.Equal(MenuType.SelectLevel, MenuManager.instance.currentMenu.menuType);
+	}
+
+	[Fact]
+	public void ALevelWithATutorialShowsItFirstAndClosingItBringsTheBalls()
+	{
+		StartLevel(6);
+		Assert.Equal("TutorialMenu", Menu);
+		Assert.True(Game.IsPaused() && Blurred);
+		Assert.Equal(0, Game.GetBallsOnPlatform());
+		Run("tap TutorialClose", "wait 2");
+		Assert.Equal("GuiMain", Menu);
+		Assert.False(Game.IsPaused() || Blurred);
+		Assert.Equal(3, Game.GetBallsOnPlatform());
+		Assert.Null(Object.FindObjectOfType(typeof(TutorialArrow)));
+	}
+
+	[Fact]
+	public void TheFirstLevelShowsTheThrowArrowUntilACanIsHit()
+	{
+		StartLevel(1);
+		Assert.Equal("GuiMain", Menu);
+		Run("wait 3");
+		Assert.NotNull(Object.FindObjectOfType(typeof(TutorialArrow)));
+		Throw("Ball", "Can2");
+		Run("wait 4");
+		Assert.Null(Object.FindObjectOfType(typeof(TutorialArrow)));
+	}
+
+	[Fact]
+	public void TheShopRefusesWhatTheCansDoNotPayFor()
+	{
+		StartLevel(1, 49);
+		Run("tap Shop", "wait 1", "tap SkipLevel", "wait 3");
+		Assert.Equal("ShopMenu", Menu);
+		Run("tap Powerup", "wait 2");
+		Assert.Null(GameObject.Find("PowerBall(Clone)"));
+		Run("tap Shop", "wait 1", "tap UpgradeBall", "wait 2");
+		Assert.Equal("GuiMain", Menu);
+		Assert.False(Game.IsPaused() || Blurred);
+		Assert.Equal(49, GameSettings.instance.cansTotal);
+		Assert.Equal(0, GameSettings.instance.ballsLevel);
+		Assert.Equal(0, GameSettings.instance.selectedLevel);
+	}
+
+	[Fact]
+	public void TheShopUpgradesTheBallsSellsAPowerupAndSkipsTheLevel()
+	{
+		StartLevel(1, 650);
+		Object[] old = Object.FindObjectsOfType(typeof(Ball));
+		Run("tap Shop", "wait 1", "tap UpgradeBall", "wait 2");
+		Assert.Equal("GuiMain", Menu);
+		Assert.Equal(150, GameSettings.instance.cansTotal);
+		Assert.Equal(1, GameSettings.instance.ballsLevel);
+		Assert.Equal(3, Game.GetBallsOnPlatform());
+		foreach (Ball b in Object.FindObjectsOfType(typeof(Ball)))
+			Assert.True(b.level == 1 && System.Array.IndexOf(old, b) < 0);
+
+		Run("tap Shop", "wait 1", "tap SkipLevel", "wait 6");
+		Assert.Equal(100, GameSettings.instance.cansTotal);
+		Assert.Equal(1, GameSettings.instance.selectedLevel);
+		Assert.Contains("scenes: W01, GUI, W01_02", Host.Show());
+		Assert.Equal(3, Game.GetBallsOnPlatform());
+
+		Run("tap Shop", "wait 1", "tap Powerup", "wait 2");
+		Assert.Equal(0, GameSettings.instance.cansTotal);
+		Assert.Equal(3, Game.GetBallsOnPlatform());
+		Throw("PowerBall", "Can2");
+		foreach (string can in new[] { "Can1", "Can2", "Can3" })
+			Assert.Null(GameObject.Find(can));
+		Assert.Equal(3, GameSettings.instance.cansTotal);
+	}
+}
