@@ -50,8 +50,9 @@ public class InLevelTests
 		Assert.NotEqual(held, ball.position);
 
 		MenuManager gui = MenuManager.instance;
+		GameObject level = GameObject.Find("Level");
 		Run("tap Pause", "wait 1", "tap PauseRestart", "wait 4");
-		Assert.True(gui == null && MenuManager.instance != null);
+		Assert.True(gui == null && MenuManager.instance != null && level == null && GameObject.Find("Level") != null);
 		Assert.Equal("GuiMain", Menu);
 		Assert.Equal(3, Game.GetBallsOnPlatform());
 		Assert.Equal(3, Game.GetBalls());
