@@ -1142,6 +1142,7 @@ public class MenuManager : MonoBehaviour
 	{
 		delayedCongratulationsFinish = callback;
 		currentMenu.gameObject.BroadcastMessage("EndSequence", SendMessageOptions.DontRequireReceiver);
+		SwitchToMenu(congratulationsMenu);
 	}
 
 	int GetWorldScore()
@@ -1361,10 +1362,6 @@ public class MenuManager : MonoBehaviour
 		if( button.buttonType == ButtonType.Twitter && GameCenterWrapper.instance.checkInternetConnection() ) { //TW link
 			EtceteraAndroid.showCustomWebView("https://microblog.example/games", true, false);
 			FlurryWrapper.logEvent("Button pressed: Twitter link (unlock)", false);
-		}
-		// GetFull is handled twice here, so the purchase runs again after the first block.
-		if( button.buttonType == ButtonType.GetFull ) {
-			PurchaseFullVersionBanner();
 		}
         if( button.buttonType == ButtonType.News ) {
             PushNotifications.singleton.Register();

@@ -293,15 +293,14 @@ public class MenuSlider : MonoBehaviour {
 			homeIcon.Show(true);
 		}
 
-		// UnlockWorld above zero plays an unlock after a delay; below zero plays the all worlds
+		// UnlockWorld above zero plays an unlock after a delay (with an endless unlock pending,
+		// MenuUnlockEndless plays it after the endless plate); below zero plays the all worlds
 		// sequence once and clears the flag.
 		int worldUnlocked = PlayerPrefs.GetInt("UnlockWorld", 0);
 		int endlessUnlocked = PlayerPrefs.GetInt("UnlockEndless", 0);
 		if (worldList.Length > 0) {
 			if (worldUnlocked > 0) {
-				if (endlessUnlocked > 0) {
-					Invoke("DelayedUnlockEndless", 3f);
-				} else {
+				if (endlessUnlocked <= 0) {
 					Invoke("DelayedUnlock", 2f);
 				}
 			} else if (worldUnlocked < 0) {
