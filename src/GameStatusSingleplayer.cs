@@ -1143,8 +1143,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 			{
 				MenuManager.instance.SkipLevel();
 			}
-
-			if(gameMode == GameMode.Classic)
+			else if(gameMode == GameMode.Classic)
 			{
 				endlessLevel ++;
 				// endlessLevel cycles through 0–19.
