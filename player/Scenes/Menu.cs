@@ -1,6 +1,7 @@
 // The menu scene (GameSettings.menuSceneName): the camera pivot the menus move, the fade, the light,
 // and the menus MenuManager switches between: main, world selector (pager, dots, world plates),
-// level selector, options (with the scrolling credits) and info. Art is blank placeholders.
+// level selector, options (with the scrolling credits) and info; the endless unlock and the broken padlock
+// of the unlock sequence. Art is blank placeholders.
 using UnityEngine;
 using static Player.Kit;
 
@@ -76,6 +77,22 @@ namespace Player
 			// World selector: one plate a world, Step apart; the dots and the home icon go with the camera.
 			var home = Icon("HomeIcon", pivot, -4.3f, 2.4f, 5);
 			worlds.backButton = Btn("Home", home.pivot, 0, 0, ButtonType.Back, main, "ID_M_BACK");
+			// The broken padlock: its clip shakes it, then its pieces (held until then) fly apart with the flash.
+			var boom = Prefab("PadlockDestroyed");
+			Add<Animation>(boom).clip = new AnimationClip { events = new[] { new AnimationEvent { functionName = "StartShake" } } };
+			Add<PadlockChainShake>(boom, c => { c.amplitude = Vector3.one * 0.1f; c.shakeModifier = AnimationCurve.Linear(0, 1, 1, 0); c.shakeTime = 0.5f; });
+			for (int k = 0; k < 2; k++)
+			{
+				var piece = Obj("PadlockPiece" + (k + 1), boom, k * 0.4f - 0.2f, 0);
+				Add<MeshRenderer>(piece);
+				Add<BoxCollider>(piece, c => { c.size = Vector3.one * 0.3f; c.enabled = false; });
+				Add<Rigidbody>(piece, r => r.isKinematic = true);
+			}
+			var padlockDest = Add<PadlockExplosion>(boom, p =>
+			{
+				p.unlockFx = p.explosionFx = Prefab("UnlockFx"); p.explosionFxPivot = boom;
+				p.explosionDelay = 0.5f; p.destroyDelay = 1; p.explosionForce = 200; p.explosionRadius = 2;
+			});
 			var dots = new GuiDot[Worlds];
 			var plates = new MenuWorld[Worlds];
 			for (int i = 0; i < Worlds; i++)
@@ -83,7 +100,7 @@ namespace Player
 				var dot = Btn("Dot" + (i + 1), pivot, (i - (Worlds - 1) / 2f) * 0.5f, -2.5f, ButtonType.Dot, null, null, i + 1, 5).gameObject;
 				dot.GetComponent<BoxCollider>().size = Vector3.one * 0.4f;
 				dots[i] = Add<GuiDot>(dot, d => { d.icon = Add<MeshRenderer>(Obj("Icon", dot)); d.highlight = Add<MeshRenderer>(Obj("Highlight", dot)); });
-				plates[i] = Plate(worlds.gameObject, i, levels);
+				plates[i] = Plate(worlds.gameObject, i, levels, padlockDest);
 			}
 			Add<BoxCollider>(worlds.gameObject, c => { c.center = new Vector3(Step * (Worlds - 1) / 2, 0, 1); c.size = new Vector3(Step * (Worlds + 1), 10, 0.1f); });
 			Add<MenuSlider>(worlds.gameObject, s =>
@@ -91,6 +108,14 @@ namespace Player
 				s.step = Step; s.range = Step * (Worlds - 1); s.guiCamera = pivot;
 				s.dots = dots; s.worldList = plates; s.homeIcon = home; s.customSlideSfx = clip;
 			});
+			// The endless unlock over the world selector: its in clip holds at its end until a tap plays the out clip.
+			var unlock = Obj("UnlockEndless", pivot, 0, 0, 4);
+			var anim = Add<Animation>(unlock);
+			foreach (string c in new[] { "UnlockEndless", "UnlockEndless_out" }) anim.AddClip(new AnimationClip { wrapMode = WrapMode.ClampForever }, c);
+			Loc("UnlockEndlessLabel", unlock, 0, 0, "ID_M_024");
+			Add<MenuUnlockEndless>(unlock);
+			unlock.SetActive(false);
+			mm.unlockEndless = unlock;
 			var unlockAll = Btn("UnlockAll", worlds.gameObject, 0, -2, ButtonType.Unlock).gameObject;
 			Add<MeshRenderer>(unlockAll);
 			mm.unlockAll = unlockAll;
@@ -186,8 +211,10 @@ namespace Player
 			return Add<GuiStar>(go, s => s.on = on.transform);
 		}
 
-		// A world plate: its button, name, stars "N/60", scores, the stars still missing and the padlock.
-		static MenuWorld Plate(GameObject parent, int i, MenuObject levels)
+		// A world plate: its button, name, stars "N/60", scores, the stars still missing and the padlock (broken by
+		// the padlock prefab when the world opens); the endless plate: the classic button and best classic score, or
+		// its padlock with the world's stars until they open it.
+		static MenuWorld Plate(GameObject parent, int i, MenuObject levels, PadlockExplosion padlockDest)
 		{
 			int n = i + 1;
 			var plate = Obj("Plate" + n, parent, i * Step, 0);
@@ -195,15 +222,25 @@ namespace Player
 			var button = Btn("World" + n, plate, 0, 0.5f, ButtonType.World, levels, null, n);
 			Loc("Name" + n, plate, 0, 1.5f, "ID_W" + n.ToString("d2"));
 			var fx = Prefab("FxUpdate");
+			var endless = Obj("PlateEndless" + n, plate, 3, 0);
+			Add<Animation>(endless).clip = new AnimationClip();
+			var classic = Btn("Classic" + n, endless, 0, 0.5f, ButtonType.Classic, null, "ID_M_024", n);
+			var padlockEndless = Obj("PadlockEndless" + n, endless);
 			return Add<MenuWorld>(plate, w =>
 			{
-				w.buttons = new[] { button };
-				w.stars = Txt("Stars" + n, plate, 0, -0.5f); w.starsEndlessUnlock = Txt("StarsEndless" + n, plate, 2, -0.5f);
-				w.score = Txt("Score" + n, plate, 0, -1); w.scoreClassic = Txt("ScoreClassic" + n, plate, 2, -1);
+				w.buttons = new[] { button, classic };
+				w.plateEndless = endless; w.padlockEndless = padlockEndless;
+				w.stars = Txt("Stars" + n, plate, 0, -0.5f); w.starsEndlessUnlock = Txt("StarsEndless" + n, padlockEndless, 0, -0.5f);
+				w.score = Txt("Score" + n, plate, 0, -1); w.scoreClassic = Txt("ScoreClassic" + n, endless, 0, -1);
 				w.starIcon = Star("StarIcon", plate, -1, -0.5f);
 				w.required = Txt("Required" + n, Obj("RequiredPlate", plate, 0, -1.5f), 0, 0);
 				w.padlock = Obj("Padlock" + n, plate, 0, 0.5f, -0.5f);
 				Add<MeshRenderer>(w.padlock);
+				// It hangs on a spring and swings as the camera slides past.
+				w.padlockBody = Add<Rigidbody>(w.padlock, r => r.isKinematic = true);
+				Add<SpringJoint>(w.padlock);
+				Add<PadlockAnimator>(w.padlock, a => a.anchor = Vector3.up * 0.3f);
+				w.padlockDestPivot = w.padlock.transform; w.padlockDestPrefab = padlockDest;
 				ToBeat(plate, out w.scoreToBeatNick, out w.scoreToBeatValue, out w.scoreToBeatAvatar);
 				w.fxUpdate = fx;
 				w.lightColor = Color.white; w.lightIntensity = 1; w.lightRange = 20;
