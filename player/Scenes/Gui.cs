@@ -34,6 +34,12 @@ namespace Player
 				m.previousMenu = previous ? previous.gameObject : null;
 			});
 		}
+		// A text whose centre the code reads (its renderer's bounds).
+		static CustomTextMesh Shown(CustomTextMesh t)
+		{
+			Kit.Add<MeshRenderer>(t.gameObject);
+			return t;
+		}
 		static Animation Anim(GameObject go, params string[] clips)
 		{
 			Animation a = Kit.Add<Animation>(go);
@@ -52,7 +58,7 @@ namespace Player
 			MenuObject pause = Menu(root, "PauseMenu", MenuType.GUIPause, 1, null, main);
 			MenuObject success = Menu(root, "SuccessMenu", MenuType.GUISuccess, 2, "success", main);
 			MenuObject failed = Menu(root, "FailedMenu", MenuType.GUIFailed, 3, "failed", main);
-			Menu(root, "ClassicMenu", MenuType.GUISuccess, 4, "classic", main);
+			MenuObject classic = Menu(root, "ClassicMenu", MenuType.GUISuccess, 4, "classic", main);
 			Menu(root, "TutorialMenu", MenuType.GUITutorial, 5, "tutorial", main);
 			MenuObject shop = Menu(root, "ShopMenu", MenuType.GUIBalls, 6, null, main);
 			MenuObject congratulations = Menu(root, "CongratulationsMenu", MenuType.GUIUnlocked, 7, null, main);
@@ -104,6 +110,41 @@ namespace Player
 			Button("FailedRestart", failed, ButtonType.Restart, 1.5f, -3);
 			Button("FailedQuit", failed, ButtonType.Quit, -1.5f, -3);
 
+			// The classic result: the run's score counted up, the best score, the rival to beat; restart or quit.
+			GameObject classicPlate = G("ClassicPlate", classic.gameObject), rival = G("ClassicToBeat", classicPlate, 0, -1.5f);
+			Kit.Add<AudioSource>(classic.gameObject, a => a.playOnAwake = false);
+			Kit.Add<GuiClassicFinished>(classic.gameObject, c => {
+				c.totalScoreText = Shown(Text("ClassicScore", classicPlate, 0, 2));
+				c.bestScoreText = Shown(Text("ClassicBest", classicPlate, 0, 0.5f));
+				c.toBeatNameText = Text("ClassicToBeatNick", rival);
+				c.toBeatScoreText = Text("ClassicToBeatValue", rival, 2, 0);
+				c.scoreToBeatAvatar = Kit.Add<MeshRenderer>(G("ClassicToBeatAvatar", rival, -2, 0));
+				c.hiscoreIcon = G("ClassicNewBest", classicPlate, 3, 0.5f);
+				c.bestScoreFx = Kit.Prefab("BestScoreFx");
+				c.slideAnimation = Anim(G("ClassicSlide", classic.gameObject), "Slide_Success_out");
+				c.slideChallengeAnimation = Anim(G("ChallengeSlide", classic.gameObject));
+				c.audioClick = Clip(); c.audioFinish = Clip(); c.audioNewHiscore = Clip();
+			});
+			Button("ClassicRestart", classic, ButtonType.Restart, 1.5f, -3.5f);
+			Button("ClassicQuit", classic, ButtonType.Quit, -1.5f, -3.5f);
+
+			// Congratulations: the world unlocked (its name), the coming-soon world or the full version offer; Back goes on.
+			GameObject pivot = G("CongratulationsPivot", congratulations.gameObject);
+			Anim(pivot);
+			GameObject unlockWorld = G("UnlockWorld", pivot), soon = G("UnlockComingSoon", pivot), buyFull = G("UnlockBuyFull", pivot);
+			soon.SetActive(false); buyFull.SetActive(false);
+			Kit.Add<GuiCongratulations>(congratulations.gameObject, c => {
+				c.pivot = pivot; c.unlockWorld = unlockWorld; c.unlockEndless = G("UnlockEndless", pivot);
+				c.unlockComingSoon = soon; c.unlockBuyFull = buyFull;
+				c.unlockWorldNameText = Kit.Add<TextMesh>(G("UnlockWorldName", unlockWorld));
+				c.worldIcon = Kit.Add<MeshRenderer>(G("WorldIcon", unlockWorld, 0, 1));
+				c.comingSoonIcon = Kit.Add<MeshRenderer>(G("ComingSoonIcon", soon));
+				c.buyFullIconL = Kit.Add<MeshRenderer>(G("BuyFullIconL", buyFull, -2, 0));
+				c.buyFullIconR = Kit.Add<MeshRenderer>(G("BuyFullIconR", buyFull, 2, 0));
+			});
+			congratulations.backButton = Button("CongratulationsBack", congratulations, ButtonType.Back, 0, -3.5f);
+			Button("GetFull", congratulations, ButtonType.GetFull, 0, -1.5f).transform.parent = buyFull.transform;
+
 			GameObject touchFX = Kit.Prefab("TouchFX");
 			Kit.Add<ParticleSystem>(touchFX);
 			Kit.Add<AudioSource>(Kit.Obj("flare", touchFX));
@@ -117,6 +158,7 @@ namespace Player
 				m.scoreToBeatPivot = toBeat;
 				m.scoreToBeatNick = Text("ScoreToBeatNick", toBeat); m.scoreToBeatValue = Text("ScoreToBeatValue", toBeat);
 				m.scoreMyBest = Text("ScoreMyBest", toBeat);
+				m.scoreMultiplierText = Kit.Add<TextMesh>(G("Multiplier", scorePanel, 0, -1));
 				m.scoreToBeatAvatar = Kit.Add<MeshRenderer>(G("ScoreToBeatAvatar", toBeat));
 				m.menuShadowProjector = shadow;
 				m.pressedSfx = Clip(); m.lockedSfx = Clip(); m.swapScreenSfx = Clip();

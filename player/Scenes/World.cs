@@ -83,6 +83,7 @@ namespace Player
 				g.floorHeight = -2;
 				g.canCollisionAudio = Sfx(); g.canHitAudio = Sfx(); g.ballHitAudio = Sfx(); g.ballThrowAudio = Sfx();
 				g.bulletTimeOnClip = Clip(); g.bulletTimeOffClip = Clip();
+				g.audienceSuccessBase = Clip(); g.audienceSuccessLastCanBase = Clip(); // a classic layout's cheer
 			});
 			Kit.Add<LevelSpawner>(Kit.Obj("LevelSpawner"));
 		}
