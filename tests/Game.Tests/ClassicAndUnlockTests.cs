@@ -1,0 +1,200 @@
+using System.Globalization;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// Classic mode and the unlocks, played as a player does; progress that would take many levels is set with
+// the game's own GameSettings calls, as the debug console does.
+public class ClassicAndUnlockTests
+{
+	readonly System.Text.StringBuilder output = new System.Text.StringBuilder();
+	readonly string data = TestData.NewFolder();
+	Host host;
+
+	public ClassicAndUnlockTests() { Engine.Output = s => output.AppendLine(s); }
+
+	void Run(params string[] commands) { foreach (string c in commands) host.Command(c); }
+
+	string Screen()
+	{
+		output.Clear();
+		host.Command("show");
+		return output.ToString();
+	}
+
+	static GameStatusSingleplayer Game => GameStatusSingleplayer.instance;
+
+	void Throw(string target)
+	{
+		Vector2 from = Host.ScreenPoint("Ball").Value, to = Host.ScreenPoint(target).Value;
+		Run(string.Format(CultureInfo.InvariantCulture, "drag Ball {0} {1} 0.25", to.x - from.x, to.y - from.y), "wait 2");
+	}
+
+	void ClearLayout()
+	{
+		foreach (string can in new[] { "Can1", "Can2", "Can3" }) Throw(can);
+		Run("wait 8");
+	}
+
+	// World 1's stars, over its levels 2 to 20 (the console's stars of a level).
+	void SetStars(int stars)
+	{
+		GameSettings gs = GameSettings.instance;
+		for (gs.selectedLevel = 1; stars > 0; gs.selectedLevel++, stars -= 3) gs.DebugSetLevelStars(Mathf.Min(3, stars));
+	}
+
+	// From the world selector, level 1 of world 1 cleared with its three throws: two stars.
+	void PlayLevel1()
+	{
+		Run("tap World1", "wait 2", "tap Level1", "wait 4");
+		ClearLayout();
+		Assert.Contains("menu: SuccessMenu", Screen());
+	}
+
+	void StartClassic()
+	{
+		host = new Host(data);
+		Run("wait 6");
+		GameSettings.instance.DebugUnlockEndless();
+		Run("tap Play", "wait 2", "tap Classic1", "wait 5");
+		Assert.Equal(GameMode.Classic, GameStatusSingleplayer.gameMode);
+		Assert.Contains("scenes: W01, GUI, W01_01", Screen());
+	}
+
+	[Fact]
+	public void AClassicRunGoesOnThroughLayoutsUntilTheBallsRunOutAndKeepsTheBest()
+	{
+		StartClassic();
+		Assert.Equal(5, Game.GetBalls());
+		Assert.Equal(3, Game.GetBallsOnPlatform());
+		ClearLayout();
+		// The next layout, with the two balls left and one more; each can counted the multiplier (1).
+		Assert.Contains("scenes: W01, GUI, W01_02", Screen());
+		Assert.Equal(3, Game.GetScore());
+		Assert.Equal(3, Game.GetBalls());
+		Assert.Equal(3, Game.GetBallsOnPlatform());
+
+		for (int i = 0; i < 3; i++) Run("drag Ball 0 300 0.25", "wait 2");
+		Run("wait 8");
+		string screen = Screen();
+		Assert.Contains("menu: ClassicMenu", screen);
+		Assert.Contains("ClassicScore: 3", screen);
+		Assert.Contains("ClassicBest: 3", screen);
+		Assert.NotNull(GameObject.Find("ClassicNewBest"));
+
+		Run("tap ClassicQuit", "wait 6");
+		screen = Screen();
+		Assert.Contains("menu: WorldSelector", screen);
+		Assert.Contains("ScoreClassic1: 3", screen);
+		host.Stop();
+		host = new Host(data);
+		Run("wait 6");
+		Assert.Equal(3, GameSettings.instance.GetWorldScoreClassic(0));
+	}
+
+	// A layout cleared with one throw is a strike: the multiplier goes up by one, and each can of the next
+	// layout adds it; a layout cleared with more throws sets it back to 1.
+	[Fact]
+	public void AStrikeRaisesTheMultiplierThatEachCanAdds()
+	{
+		StartClassic();
+		Throw("Can2");
+		// The same throw carries the other two cans off the platform.
+		foreach (string can in new[] { "Can1", "Can3" }) GameObject.Find(can).rigidbody.velocity = new Vector3(0, 2, 6);
+		Run("wait 8");
+		Assert.Contains("W01_02", Screen());
+		Assert.Equal(3, Game.GetScore());
+		Assert.Equal(2, Game.scoreMultiplier);
+		Assert.Contains("Multiplier: 2", Screen());
+		Throw("Can1");
+		Assert.Equal(5, Game.GetScore());
+		Throw("Can2");
+		Throw("Can3");
+		Run("wait 8");
+		Assert.Contains("W01_03", Screen());
+		Assert.Equal(9, Game.GetScore());
+		Assert.Equal(1, Game.scoreMultiplier);
+	}
+
+	[Fact]
+	public void EarningAWorldsStarsPlaysItsUnlockAndOpensOneFreeLevelThatOffersTheFullVersion()
+	{
+		host = new Host(data);
+		Run("wait 6");
+		SetStars(38);
+		Run("tap Play", "wait 2");
+		PlayLevel1();
+		Run("tap SuccessQuit", "wait 3");
+		string screen = Screen();
+		Assert.Contains("menu: CongratulationsMenu", screen);
+		Assert.Contains("UnlockWorldName: World 2", screen);
+
+		// Back in the menu, the way to the world selector breaks world 2's padlock and slides there.
+		Run("tap CongratulationsBack", "wait 6", "tap Back", "wait 1");
+		Assert.Null(GameObject.Find("Padlock2"));
+		Assert.NotNull(GameObject.Find("PadlockDestroyed(Clone)"));
+		Assert.False(MenuManager.instance.IsInputEnabled());
+		Run("wait 5");
+		Assert.Null(GameObject.Find("PadlockDestroyed(Clone)"));
+		Assert.True(MenuManager.instance.IsInputEnabled());
+		Assert.Equal(1, GameSettings.instance.selectedWorld);
+		Assert.Equal(0, PlayerPrefs.GetInt("UnlockWorld"));
+
+		// The free version opens its first level; another offers the full version, whose purchase fails once.
+		Run("tap World2", "wait 2");
+		screen = Screen();
+		Assert.Contains("menu: LevelSelector", screen);
+		Assert.Contains("Level1Name: 1", screen);
+		Assert.DoesNotContain("Level2Name", screen);
+		Run("tap Level2", "wait 5");
+		Assert.Contains("menu: CongratulationsMenu", Screen());
+		Assert.NotNull(GameObject.Find("UnlockBuyFull"));
+		Assert.Equal(0, Game.GetBallsOnPlatform());
+		Run("tap GetFull");
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.ToString(), @"\[billing\] purchase .*: failed"));
+		Assert.False(GameSettings.fullVersion);
+		Run("tap CongratulationsBack", "wait 6");
+		Assert.Contains("scenes: Menu", Screen());
+	}
+
+	[Fact]
+	public void OneStarShortOfAWorldUnlocksNothing()
+	{
+		host = new Host(data);
+		Run("wait 6");
+		SetStars(37);
+		Run("tap Play", "wait 2");
+		PlayLevel1();
+		Run("tap SuccessQuit", "wait 6", "tap Back", "wait 6");
+		string screen = Screen();
+		Assert.Contains("menu: WorldSelector", screen);
+		Assert.Contains("Required2: 1", screen);
+		Assert.NotNull(GameObject.Find("Padlock2"));
+	}
+
+	[Fact]
+	public void EarningAWorldsEndlessPlaysItsPlateAndOpensTheClassicButton()
+	{
+		host = new Host(data);
+		Run("wait 6");
+		GameSettings.instance.Debug60Stars(0);
+		host.Stop();
+		host = new Host(data);
+		Run("wait 6", "tap Play", "wait 2");
+		Assert.Contains("StarsEndless1: 60/60", Screen());
+		Assert.Null(GameObject.Find("Classic1"));
+		PlayLevel1();
+		Run("tap SuccessQuit", "wait 6", "tap Back", "wait 1");
+		Assert.Contains("UnlockEndlessLabel: Endless", Screen());
+		Assert.Null(GameObject.Find("PlateEndless1"));
+		Run("wait 2");
+		Assert.NotNull(GameObject.Find("Classic1"));
+		Assert.Null(GameObject.Find("PadlockEndless1"));
+		Assert.False(MenuManager.instance.IsInputEnabled());
+		Run("tap Plate1", "wait 2");
+		Assert.DoesNotContain("UnlockEndlessLabel", Screen());
+		Assert.True(MenuManager.instance.IsInputEnabled());
+		Run("tap Classic1", "wait 5");
+		Assert.Contains("scenes: W01, GUI, W01_01", Screen());
+	}
+}
