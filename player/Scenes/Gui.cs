@@ -1,5 +1,6 @@
 // The "GUI" scene, loaded additively over a world: the in-game MenuManager, its camera and menus side by
-// side (main, pause, success, failed, classic, tutorial, shop, congratulations), their buttons and texts.
+// side (main, success, failed, classic, tutorial, shop, congratulations; pause over main, as resuming leaves the
+// camera where it is), their buttons and texts.
 using UnityEngine;
 using static Player.WorldScene;
 
@@ -55,16 +56,17 @@ namespace Player
 			Kit.Add<Camera>(cam, c => { c.cullingMask = 1 << Gui | 1 << Plates | 1 << Chain; c.depth = 5; c.clearFlags = CameraClearFlags.Depth; });
 
 			MenuObject main = Menu(root, "GuiMain", MenuType.GUIMain, 0, null, null);
-			MenuObject pause = Menu(root, "PauseMenu", MenuType.GUIPause, 1, null, main);
+			MenuObject pause = Menu(root, "PauseMenu", MenuType.GUIPause, 0, null, main);
 			MenuObject success = Menu(root, "SuccessMenu", MenuType.GUISuccess, 2, "success", main);
 			MenuObject failed = Menu(root, "FailedMenu", MenuType.GUIFailed, 3, "failed", main);
 			MenuObject classic = Menu(root, "ClassicMenu", MenuType.GUISuccess, 4, "classic", main);
-			Menu(root, "TutorialMenu", MenuType.GUITutorial, 5, "tutorial", main);
+			MenuObject tutorial = Menu(root, "TutorialMenu", MenuType.GUITutorial, 5, "tutorial", main);
 			MenuObject shop = Menu(root, "ShopMenu", MenuType.GUIBalls, 6, null, main);
 			MenuObject congratulations = Menu(root, "CongratulationsMenu", MenuType.GUIUnlocked, 7, null, main);
 
 			// In play: the pause button and the score panels (classic mode shows them).
 			main.backButton = Button("Pause", main, ButtonType.Pause, -9, 5, pause);
+			Button("Shop", main, ButtonType.Pause, -6, 5, shop);
 			GameObject scorePanel = G("ScorePanel", main.gameObject, 7, 5);
 			GameObject scorePivot = G("ScorePivot", scorePanel);
 			GameObject toBeat = G("ScoreToBeat", main.gameObject, 7, 3);
@@ -128,22 +130,49 @@ namespace Player
 			Button("ClassicRestart", classic, ButtonType.Restart, 1.5f, -3.5f);
 			Button("ClassicQuit", classic, ButtonType.Quit, -1.5f, -3.5f);
 
-			// Congratulations: the world unlocked (its name), the coming-soon world or the full version offer; Back goes on.
-			GameObject pivot = G("CongratulationsPivot", congratulations.gameObject);
+			// The tutorial: its picture on a plate, the sliding pivot GuiTutorial shows; closing returns to play.
+			GameObject tutorialPivot = G("TutorialPivot", tutorial.gameObject), tutorialPlate = G("TutorialPlate", tutorialPivot);
+			Anim(tutorialPivot);
+			Kit.Add<GuiTogglePlate>(tutorialPivot);
+			Kit.Add<MeshRenderer>(tutorialPlate);
+			Kit.Add<GuiTutorial>(tutorial.gameObject, t => { t.plate = tutorialPlate; t.pivot = tutorialPivot; });
+			tutorial.backButton = Button("TutorialClose", tutorial, ButtonType.Back, 0, -4, main);
+
+			// The shop: GuiBalls brings its balls round when it opens, each a button (its "ball" spins) with its price.
+			string[] offers = { "UpgradeBall", "SkipLevel", "Powerup" }, prices = { "500", "50", "100" };
+			Transform[] balls = new Transform[3];
+			for (int i = 0; i < 3; i++)
+			{
+				MenuButton offer = Button(offers[i], shop, ButtonType.UpgradeBall + i, 0, 0);
+				offer.intValue = 1;
+				Kit.Add<Rigidbody>(offer.gameObject);
+				G("ball", offer.gameObject);
+				Text(offers[i] + "Price", offer.gameObject, 0, -1).GetComponent<TextMesh>().text = prices[i];
+				balls[i] = offer.transform;
+			}
+			Kit.Add<GuiBalls>(shop.gameObject, b => b.balls = balls);
+
+			// The unlock screen: a world or the coming-soon world unlocked or, in the free version, the full
+			// version offered (its text and buy button); back goes on.
+			GameObject pivot = G("UnlockedPivot", congratulations.gameObject), buyFull = G("UnlockedBuyFull", pivot), soon = G("UnlockedComingSoon", pivot);
 			Anim(pivot);
-			GameObject unlockWorld = G("UnlockWorld", pivot), soon = G("UnlockComingSoon", pivot), buyFull = G("UnlockBuyFull", pivot);
-			soon.SetActive(false); buyFull.SetActive(false);
+			GameObject fullText = G("BuyFullText", buyFull, 0, 2);
+			Kit.Add<MeshRenderer>(fullText);
+			Kit.Add<TextMesh>(fullText);
+			Kit.Add<LocalizationTextMesh>(fullText, l => l._TextID = "ID_M_FULLTEXT");
+			GameObject getFull = G("GetFull", buyFull, 0, -1);
+			Kit.Add<BoxCollider>(getFull, c => c.size = new Vector3(2.5f, 1.2f, 0.5f));
+			Kit.Add<MenuButton>(getFull, b => b.buttonType = ButtonType.GetFull);
+			Button("UnlockedBack", congratulations, ButtonType.Back, -3, -3);
 			Kit.Add<GuiCongratulations>(congratulations.gameObject, c => {
-				c.pivot = pivot; c.unlockWorld = unlockWorld; c.unlockEndless = G("UnlockEndless", pivot);
-				c.unlockComingSoon = soon; c.unlockBuyFull = buyFull;
-				c.unlockWorldNameText = Kit.Add<TextMesh>(G("UnlockWorldName", unlockWorld));
-				c.worldIcon = Kit.Add<MeshRenderer>(G("WorldIcon", unlockWorld, 0, 1));
-				c.comingSoonIcon = Kit.Add<MeshRenderer>(G("ComingSoonIcon", soon));
-				c.buyFullIconL = Kit.Add<MeshRenderer>(G("BuyFullIconL", buyFull, -2, 0));
-				c.buyFullIconR = Kit.Add<MeshRenderer>(G("BuyFullIconR", buyFull, 2, 0));
+				c.pivot = pivot; c.unlockBuyFull = buyFull; c.unlockComingSoon = soon;
+				c.unlockWorld = G("UnlockedWorld", pivot); c.unlockEndless = G("UnlockedEndless", pivot);
+				c.unlockWorldNameText = Kit.Add<TextMesh>(G("UnlockedWorldName", c.unlockWorld));
+				c.worldIcon = Kit.Add<MeshRenderer>(G("WorldIcon", c.unlockWorld)); c.comingSoonIcon = Kit.Add<MeshRenderer>(G("ComingSoonIcon", soon));
+				c.buyFullIconL = Kit.Add<MeshRenderer>(G("BuyFullL", buyFull)); c.buyFullIconR = Kit.Add<MeshRenderer>(G("BuyFullR", buyFull));
 			});
-			congratulations.backButton = Button("CongratulationsBack", congratulations, ButtonType.Back, 0, -3.5f);
-			Button("GetFull", congratulations, ButtonType.GetFull, 0, -1.5f).transform.parent = buyFull.transform;
+			buyFull.SetActive(false);
+			soon.SetActive(false);
 
 			GameObject touchFX = Kit.Prefab("TouchFX");
 			Kit.Add<ParticleSystem>(touchFX);

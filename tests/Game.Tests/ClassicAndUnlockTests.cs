@@ -127,10 +127,10 @@ public class ClassicAndUnlockTests
 		Run("tap SuccessQuit", "wait 3");
 		string screen = Screen();
 		Assert.Contains("menu: CongratulationsMenu", screen);
-		Assert.Contains("UnlockWorldName: World 2", screen);
+		Assert.Contains("UnlockedWorldName: World 2", screen);
 
 		// Back in the menu, the way to the world selector breaks world 2's padlock and slides there.
-		Run("tap CongratulationsBack", "wait 6", "tap Back", "wait 1");
+		Run("tap UnlockedBack", "wait 6", "tap Back", "wait 1");
 		Assert.Null(GameObject.Find("Padlock2"));
 		Assert.NotNull(GameObject.Find("PadlockDestroyed(Clone)"));
 		Assert.False(MenuManager.instance.IsInputEnabled());
@@ -148,12 +148,12 @@ public class ClassicAndUnlockTests
 		Assert.DoesNotContain("Level2Name", screen);
 		Run("tap Level2", "wait 5");
 		Assert.Contains("menu: CongratulationsMenu", Screen());
-		Assert.NotNull(GameObject.Find("UnlockBuyFull"));
+		Assert.NotNull(GameObject.Find("UnlockedBuyFull"));
 		Assert.Equal(0, Game.GetBallsOnPlatform());
 		Run("tap GetFull");
 		Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.ToString(), @"\[billing\] purchase .*: failed"));
 		Assert.False(GameSettings.fullVersion);
-		Run("tap CongratulationsBack", "wait 6");
+		Run("tap UnlockedBack", "wait 6");
 		Assert.Contains("scenes: Menu", Screen());
 	}
 
