@@ -120,6 +120,10 @@ namespace Player
 			sb.Append("objects: ").Append(string.Join(", ", roots));
 			if (MenuManager.instance != null && MenuManager.instance.currentMenu != null)
 				sb.Append("\nmenu: ").Append(MenuManager.instance.currentMenu.name);
+			var sounds = new List<string>();
+			foreach (GameObject go in Engine.AllGameObjects)
+				if (go.audio != null && go.audio.isPlaying) sounds.Add(go.name);
+			if (sounds.Count > 0) sb.Append("\nsounds: ").Append(string.Join(", ", sounds));
 			foreach (GameObject go in Engine.AllGameObjects)
 			{
 				TextMesh text = go.GetComponent<TextMesh>();

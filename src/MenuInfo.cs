@@ -30,13 +30,6 @@ public class MenuInfo : MonoBehaviour
     }
 
 
-    void Start()
-    {
-        scoreToBeatValue.text = string.Empty;
-        scoreToBeatNick.text = string.Empty;
-    }
-
-
     void OnDestroy()
     {
         GameCenterWrapper.EventUpdateScoreToBeat -= EvUpdateScoreToBeat;

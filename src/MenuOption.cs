@@ -21,14 +21,11 @@ public class MenuOption : MonoBehaviour
 
 		button = gameObject.GetComponent<MenuButton>();
 
-		// Sound never loads a stored value, so it keeps its inspector default.
-		if (type != OptionType.Sound) {
-			string prefsString = "Enable" + type.ToString();
-			if (PlayerPrefs.HasKey(prefsString)) {
-				int result = PlayerPrefs.GetInt(prefsString);
+		string prefsString = "Enable" + type.ToString();
+		if (PlayerPrefs.HasKey(prefsString)) {
+			int result = PlayerPrefs.GetInt(prefsString);
 
-				on = result > 0;
-			}
+			on = result > 0;
 		}
 		UpdateOption();
 	}
@@ -116,59 +113,55 @@ public class MenuOption : MonoBehaviour
 
 	public void ToggleOption(bool turn_on) {
 		on = turn_on;
-		// Sound returns early here, so its case in the switch is never reached and nothing is
-		// saved for it.
-		if (type != OptionType.Sound) {
-			switch(type) {
-			case OptionType.Sound:
-				GameSettings.instance.EnableSound(on);
-				break;
-			case OptionType.Music:
-				GameSettings.instance.EnableMusic(on);
-				break;
-			case OptionType.iCloud:
-				if (on) {
-					// Both checks can clear the request; when not logged in, the button is
-					// remembered so sign-in can act for it later.
-					if (Application.internetReachability == NetworkReachability.NotReachable) {
-						on = false;
-					}
-					if (!GameCenterWrapper.instance.checkGCLogged()) {
-						on = false;
-						IDPlayGameServices.singleton.requestedButton = button;
-					}
-				} else {
-					// Cloud data is flushed before switching off so the last state is kept.
-					if (iCloudPrefsWrapper.CloudEnabled) {
-						iCloudPrefsWrapper.Save();
-					}
+		switch(type) {
+		case OptionType.Sound:
+			GameSettings.instance.EnableSound(on);
+			break;
+		case OptionType.Music:
+			GameSettings.instance.EnableMusic(on);
+			break;
+		case OptionType.iCloud:
+			if (on) {
+				// Both checks can clear the request; when not logged in, the button is
+				// remembered so sign-in can act for it later.
+				if (Application.internetReachability == NetworkReachability.NotReachable) {
+					on = false;
 				}
-				GameSettings.instance.EnableICloud(on);
-				break;
-			case OptionType.GooglePlus:
-				if (on) {
-					if (Application.internetReachability == NetworkReachability.NotReachable) {
-						on = false;
-					}
-					IDPlayGameServices.singleton.Reinit();
-				} else {
-					// Signing out also turns off the linked option, which is expected to be the
-					// iCloud toggle.
-					if (connectedOption) {
-						connectedOption.ToggleOption(false);
-					}
-
-					if (iCloudPrefsWrapper.CloudEnabled) {
-						iCloudPrefsWrapper.Save();
-					}
-
-					IDPlayGameServices.singleton.signOut();
+				if (!GameCenterWrapper.instance.checkGCLogged()) {
+					on = false;
+					IDPlayGameServices.singleton.requestedButton = button;
 				}
-				break;
+			} else {
+				// Cloud data is flushed before switching off so the last state is kept.
+				if (iCloudPrefsWrapper.CloudEnabled) {
+					iCloudPrefsWrapper.Save();
+				}
 			}
-			
-			SaveOption();
+			GameSettings.instance.EnableICloud(on);
+			break;
+		case OptionType.GooglePlus:
+			if (on) {
+				if (Application.internetReachability == NetworkReachability.NotReachable) {
+					on = false;
+				}
+				IDPlayGameServices.singleton.Reinit();
+			} else {
+				// Signing out also turns off the linked option, which is expected to be the
+				// iCloud toggle.
+				if (connectedOption) {
+					connectedOption.ToggleOption(false);
+				}
+
+				if (iCloudPrefsWrapper.CloudEnabled) {
+					iCloudPrefsWrapper.Save();
+				}
+
+				IDPlayGameServices.singleton.signOut();
+			}
+			break;
 		}
+		
+		SaveOption();
 		UpdateOption();
 	}
 

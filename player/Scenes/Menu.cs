@@ -42,7 +42,8 @@ namespace Player
 			Add<MenuLight>(light, l => l.backgroundPlane = bkg.GetComponent<MeshRenderer>());
 
 			var root = Obj("Menu");
-			Add<AudioSource>(root);
+			// The menu music: MenuManager plays it when the music switch is on.
+			Add<AudioSource>(root, a => { a.clip = new AudioClip(); a.loop = true; a.playOnAwake = false; });
 			var mm = Add<MenuManager>(root, m => { m.guiCamera = pivot; m.cameraFX = cfx; m.pressedSfx = m.lockedSfx = m.swapScreenSfx = clip; });
 
 			var touch = Prefab("TouchFX");
@@ -69,6 +70,8 @@ namespace Player
 			Btn("Quit", quit.pivot, 0, 0, ButtonType.Quit, null, "ID_M_QUIT");
 			Add<BoxCollider>(main.gameObject, c => { c.center = new Vector3(0, 0, 1); c.size = new Vector3(12, 8, 0.1f); });
 			Add<MenuSlider>(main.gameObject, s => { s.homeIcon = quit; s.guiCamera = pivot; });
+			// Remove ads buys the full version; it goes once that is owned.
+			mm.removeAdsButton = Btn("RemoveAds", main.gameObject, 3, -2, ButtonType.GetFull, null, "ID_M_NOADS").gameObject;
 
 			// World selector: one plate a world, Step apart; the dots and the home icon go with the camera.
 			var home = Icon("HomeIcon", pivot, -4.3f, 2.4f, 5);
@@ -97,10 +100,13 @@ namespace Player
 			Btn("Scores", levels.gameObject, 4, 2.2f, ButtonType.Scores, null, "ID_M_SCORES");
 			for (int i = 0; i < Levels; i++) Level(levels.gameObject, i);
 
-			// Options: sound and music switches, language, reset; the credits scroll beside them.
+			// Options: sound, music, Google+ and cloud switches, language, reset, restore, buy; the credits scroll beside them.
 			options.backButton = Btn("Back", options.gameObject, -4, 2.2f, ButtonType.Back, main, "ID_M_BACK");
-			Option("Sound", options.gameObject, 1.5f, OptionType.Sound);
-			Option("Music", options.gameObject, 0.5f, OptionType.Music);
+			Option("Sound", options.gameObject, -2, 1.5f, OptionType.Sound);
+			Option("Music", options.gameObject, -2, 0.5f, OptionType.Music);
+			Option("Google", options.gameObject, 0.5f, 1.5f, OptionType.GooglePlus).connectedOption = Option("Cloud", options.gameObject, 0.5f, 0.5f, OptionType.iCloud);
+			Btn("Restore", options.gameObject, 0.5f, -0.5f, ButtonType.RestoreIAP, null, "ID_M_RESTORE");
+			Btn("BuyFull", options.gameObject, 0.5f, -1.5f, ButtonType.Unlock, null, "ID_M_FULL");
 			Btn("Language", options.gameObject, -2, -0.5f, ButtonType.SwitchLanguage, null, "ID_M_LANGUAGE");
 			Btn("Reset", options.gameObject, -2, -1.5f, ButtonType.Restart, null, "ID_M_RESET");
 			var credits = Obj("Credits", options.gameObject, 2.5f, -2, 0.5f);
@@ -230,16 +236,17 @@ namespace Player
 			});
 		}
 
-		static void Option(string name, GameObject parent, float y, OptionType type)
+		// A switch: its name and an "On" or "Off" icon beside it.
+		static MenuOption Option(string name, GameObject parent, float x, float y, OptionType type)
 		{
-			var button = Btn(name, parent, -2, y, ButtonType.Option, null, "ID_M_" + name.ToUpper());
+			var button = Btn(name, parent, x, y, ButtonType.Option, null, "ID_M_" + name.ToUpper());
 			var go = button.gameObject;
 			Add<Animation>(go);
-			Add<MenuOption>(go, o =>
+			return Add<MenuOption>(go, o =>
 			{
 				o.type = type; o.on = true;
-				o.iconOn = Obj("On", go, 1.2f, 0); Add<MeshRenderer>(o.iconOn);
-				o.iconOff = Obj("Off", go, 1.2f, 0); Add<MeshRenderer>(o.iconOff);
+				o.iconOn = Loc(name + "On", go, 1.2f, 0, "ID_M_ON").gameObject;
+				o.iconOff = Loc(name + "Off", go, 1.2f, 0, "ID_M_OFF").gameObject;
 			});
 		}
 	}
