@@ -52,11 +52,24 @@ public static class PlayGameServices
 	public static bool isSignedIn() { return signedIn; }
 	public static GPGPlayerInfo getLocalPlayerInfo() { return signedIn ? player : null; }
 
+	// As the service's own sign-in screen does, the answer comes on a later frame.
 	public static void authenticate()
 	{
-		signedIn = true;
-		Print("signed in: " + player.name + " (" + player.playerId + ")");
-		GPGManager.authenticationSucceededEvent?.Invoke(player.playerId);
+		if (!signingIn) UnityEngine.Object.DontDestroyOnLoad(new GameObject("PlayGamesSignIn").AddComponent<SignIn>());
+		signingIn = true;
+	}
+	static bool signingIn;
+	static PlayGameServices() { Engine.ResetHooks += () => signedIn = signingIn = false; }
+	class SignIn : MonoBehaviour
+	{
+		void Update()
+		{
+			Destroy(gameObject);
+			signingIn = false;
+			signedIn = true;
+			Print("signed in: " + player.name + " (" + player.playerId + ")");
+			GPGManager.authenticationSucceededEvent?.Invoke(player.playerId);
+		}
 	}
 
 	public static void signOut()
