@@ -1357,7 +1357,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 				}
 				newRecordDisplayed = false;
 
-				Destroy(MenuManager.instance.gameObject);
+				DestroyImmediate(MenuManager.instance.gameObject);
 				scoreMultiplier = newScoreMultiplier = 1;
 				endlessLoop = 0;
 				endlessLoopTimer = GameSettings.instance.GetWorldEndlessTimeLimit();
@@ -1387,7 +1387,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 		}
 		else
 		{
-			Destroy(MenuManager.instance.gameObject);
+			DestroyImmediate(MenuManager.instance.gameObject);
 		}
 
 		isLoading = true;
