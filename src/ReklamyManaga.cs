@@ -59,9 +59,12 @@ public class ReklamyManaga : MonoBehaviour
 		adsReceived++;
 	}
 
+	// Once one closes, the next is asked for, so the next place has one to show.
 	void EvInterstitialVisible(bool visible)
 	{
 		isInterstitialVisible = visible;
+		if (!visible)
+			InitializeAds();
 	}
 
 	void ShowInterstitial(string place)

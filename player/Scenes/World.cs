@@ -83,6 +83,8 @@ namespace Player
 				g.floorHeight = -2;
 				g.canCollisionAudio = Sfx(); g.canHitAudio = Sfx(); g.ballHitAudio = Sfx(); g.ballThrowAudio = Sfx();
 				g.bulletTimeOnClip = Clip(); g.bulletTimeOffClip = Clip();
+				// The crowd: it cheers and groans only with the sound switch on.
+				g.audienceSuccessBase = g.audienceSuccessLastCanBase = g.audienceFailedBase = g.audienceFailedMissedBase = g.audienceThrowFailedBase = Clip();
 			});
 			Kit.Add<LevelSpawner>(Kit.Obj("LevelSpawner"));
 		}

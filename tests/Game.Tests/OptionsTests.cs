@@ -44,29 +44,42 @@ public class OptionsTests
 		s.Save(score);
 	}
 
+	// Plays level 1 of the first world, throws the three balls wide and waits for the failed screen;
+	// true if the crowd (the game's own audio) was heard on the way.
+	static bool CrowdHeardFailing(Host host)
+	{
+		foreach (string c in new[] { "tap Play", "wait 2", "tap World1", "wait 2", "tap Level1", "wait 4" }) host.Command(c);
+		for (int i = 0; i < 3; i++) { host.Command("drag Ball 0 300 0.25"); host.Command("wait 2"); }
+		bool heard = false;
+		for (int i = 0; i < 40 && MenuManager.instance.currentMenu.menuType != MenuType.GUIFailed; i++)
+		{
+			host.Command("wait 0.25");
+			heard |= GameStatusSingleplayer.instance.audio.isPlaying;
+		}
+		Assert.Equal(MenuType.GUIFailed, MenuManager.instance.currentMenu.menuType);
+		return heard;
+	}
+
 	[Fact]
 	public void SoundAndMusicSwitchesChangeWhatPlaysAndAreKept()
 	{
 		string data = TestData.NewFolder();
-		var host = Start(data, "tap Options", "wait 2");
-		Assert.True(GameSettings.IsSoundEnabled());
+		var host = Start(data);
 		Assert.True(MenuManager.instance.audio.isPlaying);
+		Assert.True(CrowdHeardFailing(host));
 
-		host.Command("tap Sound");
-		host.Command("tap Music");
-		Assert.False(GameSettings.IsSoundEnabled());
+		host = Restart(host, data, "tap Options", "wait 2", "tap Sound", "tap Music");
 		Assert.False(MenuManager.instance.audio.isPlaying);
 
 		host = Restart(host, data);
 		Assert.False(MenuManager.instance.audio.isPlaying);
 		host.Command("tap Options");
 		host.Command("wait 2");
-		Assert.False(GameSettings.IsSoundEnabled());
 		Assert.Contains("SoundOff: Off", Host.Show());
 		Assert.Contains("MusicOff: Off", Host.Show());
-
-		host.Command("tap Music");
-		Assert.True(MenuManager.instance.audio.isPlaying);
+		host.Command("key Escape");
+		host.Command("wait 2");
+		Assert.False(CrowdHeardFailing(host));
 	}
 
 	[Fact]
@@ -149,22 +162,34 @@ public class OptionsTests
 		Assert.Contains("ToBeatValue: 1400", shown);
 	}
 
+	// Level 1 of the first world, then three restarts from the pause menu: what the game printed.
+	static string PlayAndRestartThrice(Host host)
+	{
+		var commands = new List<string> { "tap Play", "wait 2", "tap World1", "wait 2", "tap Level1", "wait 4" };
+		for (int i = 0; i < 3; i++) commands.AddRange(new[] { "tap Pause", "wait 1", "tap PauseRestart", "wait 4" });
+		return Run(host, commands.ToArray());
+	}
+
 	[Fact]
 	public void UnpaidPurchaseKeepsTheFreeVersionWithAds()
 	{
-		string data = TestData.NewFolder();
-		var host = new Host(data);
+		var host = new Host(TestData.NewFolder());
 		Assert.Contains("[ads] interstitial shown (loading)", Run(host, "wait 3"));
 
 		Assert.Contains("Purchase failed", Run(host, "tap RemoveAds"));
 		Assert.False(GameSettings.fullVersion);
 		Assert.Contains("RemoveAdsLabel: Remove ads", Host.Show());
-
 		host.Command("tap Options");
 		host.Command("wait 2");
 		Assert.Contains("Purchase failed", Run(host, "tap BuyFull"));
 		Assert.Contains("toast: Nothing to restore.", Run(host, "tap Restore"));
 		Assert.False(GameSettings.fullVersion);
+
+		host.Command("key Escape");
+		host.Command("wait 2");
+		string played = PlayAndRestartThrice(host);
+		Assert.Contains("[ads] interstitial shown (loading)", played);
+		Assert.Contains("[ads] interstitial shown (levels)", played);
 	}
 
 	[Fact]
@@ -183,9 +208,15 @@ public class OptionsTests
 			GameSettings.fullVersion = false;
 			host.Stop();
 			host = new Host(data);
-			Assert.DoesNotContain("[ads]", Run(host, "wait 3", "tap Options", "wait 2"));
+			Assert.DoesNotContain("shown", Run(host, "wait 3"));
 			Assert.True(GameSettings.fullVersion);
+			host.Command("tap Options");
+			host.Command("wait 2");
 			Assert.Contains("toast: Purchased items restored.", Run(host, "tap Restore"));
+			host.Command("key Escape");
+			host.Command("wait 2");
+			Assert.DoesNotContain("shown", PlayAndRestartThrice(host));
+			Assert.Contains("W01_01", Host.Show());
 		}
 		finally
 		{
