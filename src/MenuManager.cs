@@ -1362,10 +1362,6 @@ public class MenuManager : MonoBehaviour
 			EtceteraAndroid.showCustomWebView("https://microblog.example/games", true, false);
 			FlurryWrapper.logEvent("Button pressed: Twitter link (unlock)", false);
 		}
-		// GetFull is handled twice here, so the purchase runs again after the first block.
-		if( button.buttonType == ButtonType.GetFull ) {
-			PurchaseFullVersionBanner();
-		}
         if( button.buttonType == ButtonType.News ) {
             PushNotifications.singleton.Register();
 			FlurryWrapper.logEvent("Button pressed: Notify (unlock)", false);

@@ -104,6 +104,28 @@ namespace Player
 			Button("FailedRestart", failed, ButtonType.Restart, 1.5f, -3);
 			Button("FailedQuit", failed, ButtonType.Quit, -1.5f, -3);
 
+			// The unlock screen: a world or the coming-soon world unlocked or, in the free version, the full
+			// version offered (its text and buy button); back goes on.
+			GameObject pivot = G("UnlockedPivot", congratulations.gameObject), buyFull = G("UnlockedBuyFull", pivot), soon = G("UnlockedComingSoon", pivot);
+			Anim(pivot);
+			GameObject fullText = G("BuyFullText", buyFull, 0, 2);
+			Kit.Add<MeshRenderer>(fullText);
+			Kit.Add<TextMesh>(fullText);
+			Kit.Add<LocalizationTextMesh>(fullText, l => l._TextID = "ID_M_FULLTEXT");
+			GameObject getFull = G("GetFull", buyFull, 0, -1);
+			Kit.Add<BoxCollider>(getFull, c => c.size = new Vector3(2.5f, 1.2f, 0.5f));
+			Kit.Add<MenuButton>(getFull, b => b.buttonType = ButtonType.GetFull);
+			Button("UnlockedBack", congratulations, ButtonType.Back, -3, -3);
+			Kit.Add<GuiCongratulations>(congratulations.gameObject, c => {
+				c.pivot = pivot; c.unlockBuyFull = buyFull; c.unlockComingSoon = soon;
+				c.unlockWorld = G("UnlockedWorld", pivot); c.unlockEndless = G("UnlockedEndless", pivot);
+				c.unlockWorldNameText = Kit.Add<TextMesh>(G("UnlockedWorldName", c.unlockWorld));
+				c.worldIcon = Kit.Add<MeshRenderer>(G("WorldIcon", c.unlockWorld)); c.comingSoonIcon = Kit.Add<MeshRenderer>(G("ComingSoonIcon", soon));
+				c.buyFullIconL = Kit.Add<MeshRenderer>(G("BuyFullL", buyFull)); c.buyFullIconR = Kit.Add<MeshRenderer>(G("BuyFullR", buyFull));
+			});
+			buyFull.SetActive(false);
+			soon.SetActive(false);
+
 			GameObject touchFX = Kit.Prefab("TouchFX");
 			Kit.Add<ParticleSystem>(touchFX);
 			Kit.Add<AudioSource>(Kit.Obj("flare", touchFX));

@@ -192,6 +192,27 @@ public class OptionsTests
 		Assert.Contains("[ads] interstitial shown (levels)", played);
 	}
 
+	// With the second world opened (40 stars), the free version lets only its first level be played: the
+	// others offer the full version; one tap on buy is one purchase, which billing refuses.
+	[Fact]
+	public void FreeVersionOffersTheFullVersionOnTheLockedLevels()
+	{
+		string data = TestData.NewFolder();
+		var host = Start(data);
+		for (int level = 0; level < 14; level++) Won(level, 1000, 3, false);
+		host = Restart(host, data, "wait 3", "tap Play", "wait 2", "tap Dot2", "wait 2", "tap World2", "wait 2", "tap Level2", "wait 5");
+		Assert.Contains("menu: CongratulationsMenu", Host.Show());
+		Assert.Contains("BuyFullText: The full version: every world and level, no ads", Host.Show());
+
+		string bought = Run(host, "tap GetFull", "wait 1");
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(bought, "\\[billing\\] purchase"));
+		Assert.False(GameSettings.fullVersion);
+
+		host.Command("tap UnlockedBack");
+		host.Command("wait 6");
+		Assert.Equal(GameSettings.menuSceneName, Application.loadedLevelName);
+	}
+
 	[Fact]
 	public void PaidPurchaseIsTheFullVersionWithoutAds()
 	{
