@@ -90,7 +90,8 @@ namespace Player
 				g.floorHeight = -2;
 				g.canCollisionAudio = Sfx(); g.canHitAudio = Sfx(); g.ballHitAudio = Sfx(); g.ballThrowAudio = Sfx();
 				g.bulletTimeOnClip = Clip(); g.bulletTimeOffClip = Clip();
-				g.audienceSuccessBase = Clip(); g.audienceSuccessLastCanBase = Clip(); // a classic layout's cheer
+				// The crowd: it cheers and groans only with the sound switch on.
+				g.audienceSuccessBase = g.audienceSuccessLastCanBase = g.audienceFailedBase = g.audienceFailedMissedBase = g.audienceThrowFailedBase = Clip();
 			});
 			Kit.Add<LevelSpawner>(Kit.Obj("LevelSpawner"));
 		}
