@@ -45,7 +45,9 @@ namespace UnityEngine
 		// A fresh world: no objects, time at zero, prefs read from the data folder.
 		public static void Reset(string dataFolder)
 		{
-			foreach (GameObject go in objects.ToArray()) if (!go.destroyed) DestroyNow(go);
+			GameObject[] old = objects.ToArray();
+			Array.Reverse(old);   // the last made go first, so the managers they use are still there
+			foreach (GameObject go in old) if (!go.destroyed) DestroyNow(go);
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
 			scenes.Clear(); loads.Clear(); built.Clear(); buildDepth = 0;
 			loadedLevelName = ""; loadedLevel = -1; loadedScenes.Clear(); quitRequested = false;
