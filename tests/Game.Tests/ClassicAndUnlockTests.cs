@@ -5,13 +5,15 @@ using Xunit;
 
 // Classic mode and the unlocks, played as a player does; progress that would take many levels is set with
 // the game's own GameSettings calls, as the debug console does.
-public class ClassicAndUnlockTests
+public class ClassicAndUnlockTests : System.IDisposable
 {
 	readonly System.Text.StringBuilder output = new System.Text.StringBuilder();
 	readonly string data = TestData.NewFolder();
 	Host host;
 
 	public ClassicAndUnlockTests() { Engine.Output = s => output.AppendLine(s); }
+	// A new start of the game begins in the levels mode (the mode is a static of the process).
+	public void Dispose() { GameStatusSingleplayer.gameMode = GameMode.Normal; }
 
 	void Run(params string[] commands) { foreach (string c in commands) host.Command(c); }
 
