@@ -57,7 +57,6 @@ public class GuiTogglePlate : MonoBehaviour
 
     private void Back()
     {
-        GameStatusSingleplayer.instance.Pause(false);
         MenuManager.instance.DelayedBack();
         gameObject.SetActiveRecursively(false);
     }

@@ -66,7 +66,7 @@ namespace Player
 
 			// In play: the pause button and the score panels (classic mode shows them).
 			main.backButton = Button("Pause", main, ButtonType.Pause, -9, 5, pause);
-			Button("Shop", main, ButtonType.Pause, -6, 5, shop);
+			MenuButton shopButton = Button("Shop", main, ButtonType.Pause, -6, 5, shop);
 			GameObject scorePanel = G("ScorePanel", main.gameObject, 7, 5);
 			GameObject scorePivot = G("ScorePivot", scorePanel);
 			GameObject toBeat = G("ScoreToBeat", main.gameObject, 7, 3);
@@ -151,6 +151,16 @@ namespace Player
 				balls[i] = offer.transform;
 			}
 			Kit.Add<GuiBalls>(shop.gameObject, b => b.balls = balls);
+			// The shop button shows its sliding plate; the close button hides it, and the slide-out ends in
+			// GuiTogglePlate.Back: back to play.
+			GameObject shopPlate = G("ShopPlate", shop.gameObject);
+			var slideOut = new AnimationClip { name = "slideOut" };
+			slideOut.events = new[] { new AnimationEvent { functionName = "Back", time = slideOut.length } };
+			Anim(shopPlate);
+			Kit.Add<GuiTogglePlate>(shopPlate, t => { t.slideIn = new AnimationClip { name = "slideIn" }; t.slideOut = slideOut; });
+			shop.pivots = new[] { shopPlate };
+			shop.backButton = Button("ShopClose", shop, ButtonType.Hide, 0, -4);
+			shop.backButton.pivot = shopButton.pivot = shopPlate;
 
 			// The unlock screen: a world or the coming-soon world unlocked or, in the free version, the full
 			// version offered (its text and buy button); back goes on.

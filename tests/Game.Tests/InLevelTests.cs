@@ -95,7 +95,10 @@ public class InLevelTests
 		StartLevel(1, 49);
 		Run("tap Shop", "wait 1", "tap SkipLevel", "wait 3");
 		Assert.Equal("ShopMenu", Menu);
-		Run("tap Powerup", "wait 2");
+		Run("tap ShopClose", "wait 2");
+		Assert.Equal("GuiMain", Menu);
+		Assert.False(Game.IsPaused() || Blurred);
+		Run("tap Shop", "wait 1", "tap Powerup", "wait 2");
 		Assert.Null(GameObject.Find("PowerBall(Clone)"));
 		Run("tap Shop", "wait 1", "tap UpgradeBall", "wait 2");
 		Assert.Equal("GuiMain", Menu);
