@@ -35,6 +35,12 @@ namespace Player
 				m.previousMenu = previous ? previous.gameObject : null;
 			});
 		}
+		// A text whose centre the code reads (its renderer's bounds).
+		static CustomTextMesh Shown(CustomTextMesh t)
+		{
+			Kit.Add<MeshRenderer>(t.gameObject);
+			return t;
+		}
 		static Animation Anim(GameObject go, params string[] clips)
 		{
 			Animation a = Kit.Add<Animation>(go);
@@ -53,14 +59,14 @@ namespace Player
 			MenuObject pause = Menu(root, "PauseMenu", MenuType.GUIPause, 0, null, main);
 			MenuObject success = Menu(root, "SuccessMenu", MenuType.GUISuccess, 2, "success", main);
 			MenuObject failed = Menu(root, "FailedMenu", MenuType.GUIFailed, 3, "failed", main);
-			Menu(root, "ClassicMenu", MenuType.GUISuccess, 4, "classic", main);
+			MenuObject classic = Menu(root, "ClassicMenu", MenuType.GUISuccess, 4, "classic", main);
 			MenuObject tutorial = Menu(root, "TutorialMenu", MenuType.GUITutorial, 5, "tutorial", main);
 			MenuObject shop = Menu(root, "ShopMenu", MenuType.GUIBalls, 6, null, main);
 			MenuObject congratulations = Menu(root, "CongratulationsMenu", MenuType.GUIUnlocked, 7, null, main);
 
 			// In play: the pause button and the score panels (classic mode shows them).
 			main.backButton = Button("Pause", main, ButtonType.Pause, -9, 5, pause);
-			Button("Shop", main, ButtonType.Pause, -6, 5, shop);
+			MenuButton shopButton = Button("Shop", main, ButtonType.Pause, -6, 5, shop);
 			GameObject scorePanel = G("ScorePanel", main.gameObject, 7, 5);
 			GameObject scorePivot = G("ScorePivot", scorePanel);
 			GameObject toBeat = G("ScoreToBeat", main.gameObject, 7, 3);
@@ -106,6 +112,24 @@ namespace Player
 			Button("FailedRestart", failed, ButtonType.Restart, 1.5f, -3);
 			Button("FailedQuit", failed, ButtonType.Quit, -1.5f, -3);
 
+			// The classic result: the run's score counted up, the best score, the rival to beat; restart or quit.
+			GameObject classicPlate = G("ClassicPlate", classic.gameObject), rival = G("ClassicToBeat", classicPlate, 0, -1.5f);
+			Kit.Add<AudioSource>(classic.gameObject, a => a.playOnAwake = false);
+			Kit.Add<GuiClassicFinished>(classic.gameObject, c => {
+				c.totalScoreText = Shown(Text("ClassicScore", classicPlate, 0, 2));
+				c.bestScoreText = Shown(Text("ClassicBest", classicPlate, 0, 0.5f));
+				c.toBeatNameText = Text("ClassicToBeatNick", rival);
+				c.toBeatScoreText = Text("ClassicToBeatValue", rival, 2, 0);
+				c.scoreToBeatAvatar = Kit.Add<MeshRenderer>(G("ClassicToBeatAvatar", rival, -2, 0));
+				c.hiscoreIcon = G("ClassicNewBest", classicPlate, 3, 0.5f);
+				c.bestScoreFx = Kit.Prefab("BestScoreFx");
+				c.slideAnimation = Anim(G("ClassicSlide", classic.gameObject), "Slide_Success_out");
+				c.slideChallengeAnimation = Anim(G("ChallengeSlide", classic.gameObject));
+				c.audioClick = Clip(); c.audioFinish = Clip(); c.audioNewHiscore = Clip();
+			});
+			Button("ClassicRestart", classic, ButtonType.Restart, 1.5f, -3.5f);
+			Button("ClassicQuit", classic, ButtonType.Quit, -1.5f, -3.5f);
+
 			// The tutorial: its picture on a plate, the sliding pivot GuiTutorial shows; closing returns to play.
 			GameObject tutorialPivot = G("TutorialPivot", tutorial.gameObject), tutorialPlate = G("TutorialPlate", tutorialPivot);
 			Anim(tutorialPivot);
@@ -127,6 +151,38 @@ namespace Player
 				balls[i] = offer.transform;
 			}
 			Kit.Add<GuiBalls>(shop.gameObject, b => b.balls = balls);
+			// The shop button shows its sliding plate; the close button hides it, and the slide-out ends in
+			// GuiTogglePlate.Back: back to play.
+			GameObject shopPlate = G("ShopPlate", shop.gameObject);
+			var slideOut = new AnimationClip { name = "slideOut" };
+			slideOut.events = new[] { new AnimationEvent { functionName = "Back", time = slideOut.length } };
+			Anim(shopPlate);
+			Kit.Add<GuiTogglePlate>(shopPlate, t => { t.slideIn = new AnimationClip { name = "slideIn" }; t.slideOut = slideOut; });
+			shop.pivots = new[] { shopPlate };
+			shop.backButton = Button("ShopClose", shop, ButtonType.Hide, 0, -4);
+			shop.backButton.pivot = shopButton.pivot = shopPlate;
+
+			// The unlock screen: a world or the coming-soon world unlocked or, in the free version, the full
+			// version offered (its text and buy button); back goes on.
+			GameObject pivot = G("UnlockedPivot", congratulations.gameObject), buyFull = G("UnlockedBuyFull", pivot), soon = G("UnlockedComingSoon", pivot);
+			Anim(pivot);
+			GameObject fullText = G("BuyFullText", buyFull, 0, 2);
+			Kit.Add<MeshRenderer>(fullText);
+			Kit.Add<TextMesh>(fullText);
+			Kit.Add<LocalizationTextMesh>(fullText, l => l._TextID = "ID_M_FULLTEXT");
+			GameObject getFull = G("GetFull", buyFull, 0, -1);
+			Kit.Add<BoxCollider>(getFull, c => c.size = new Vector3(2.5f, 1.2f, 0.5f));
+			Kit.Add<MenuButton>(getFull, b => b.buttonType = ButtonType.GetFull);
+			Button("UnlockedBack", congratulations, ButtonType.Back, -3, -3);
+			Kit.Add<GuiCongratulations>(congratulations.gameObject, c => {
+				c.pivot = pivot; c.unlockBuyFull = buyFull; c.unlockComingSoon = soon;
+				c.unlockWorld = G("UnlockedWorld", pivot); c.unlockEndless = G("UnlockedEndless", pivot);
+				c.unlockWorldNameText = Kit.Add<TextMesh>(G("UnlockedWorldName", c.unlockWorld));
+				c.worldIcon = Kit.Add<MeshRenderer>(G("WorldIcon", c.unlockWorld)); c.comingSoonIcon = Kit.Add<MeshRenderer>(G("ComingSoonIcon", soon));
+				c.buyFullIconL = Kit.Add<MeshRenderer>(G("BuyFullL", buyFull)); c.buyFullIconR = Kit.Add<MeshRenderer>(G("BuyFullR", buyFull));
+			});
+			buyFull.SetActive(false);
+			soon.SetActive(false);
 
 			GameObject touchFX = Kit.Prefab("TouchFX");
 			Kit.Add<ParticleSystem>(touchFX);
@@ -141,6 +197,7 @@ namespace Player
 				m.scoreToBeatPivot = toBeat;
 				m.scoreToBeatNick = Text("ScoreToBeatNick", toBeat); m.scoreToBeatValue = Text("ScoreToBeatValue", toBeat);
 				m.scoreMyBest = Text("ScoreMyBest", toBeat);
+				m.scoreMultiplierText = Kit.Add<TextMesh>(G("Multiplier", scorePanel, 0, -1));
 				m.scoreToBeatAvatar = Kit.Add<MeshRenderer>(G("ScoreToBeatAvatar", toBeat));
 				m.menuShadowProjector = shadow;
 				m.pressedSfx = Clip(); m.lockedSfx = Clip(); m.swapScreenSfx = Clip();

@@ -1,6 +1,7 @@
 // The menu scene (GameSettings.menuSceneName): the camera pivot the menus move, the fade, the light,
 // and the menus MenuManager switches between: main, world selector (pager, dots, world plates),
-// level selector, options (with the scrolling credits) and info. Art is blank placeholders.
+// level selector, options (with the scrolling credits) and info; the endless unlock and the broken padlock
+// of the unlock sequence. Art is blank placeholders.
 using UnityEngine;
 using static Player.Kit;
 
@@ -45,7 +46,8 @@ namespace Player
 			Add<MenuLight>(light, l => { l.backgroundPlane = bkg.GetComponent<MeshRenderer>(); l.halo = halo; l.particleFx = new[] { sparks }; });
 
 			var root = Obj("Menu");
-			Add<AudioSource>(root);
+			// The menu music: MenuManager plays it when the music switch is on.
+			Add<AudioSource>(root, a => { a.clip = new AudioClip(); a.loop = true; a.playOnAwake = false; });
 			var mm = Add<MenuManager>(root, m => { m.guiCamera = pivot; m.cameraFX = cfx; m.pressedSfx = m.lockedSfx = m.swapScreenSfx = clip; });
 
 			var touch = Prefab("TouchFX");
@@ -75,6 +77,8 @@ namespace Player
 			Btn("Quit", quit.pivot, 0, 0, ButtonType.Quit, null, "ID_M_QUIT");
 			Add<BoxCollider>(main.gameObject, c => { c.center = new Vector3(0, 0, 1); c.size = new Vector3(12, 8, 0.1f); });
 			Add<MenuSlider>(main.gameObject, s => { s.homeIcon = quit; s.guiCamera = pivot; });
+			// Remove ads buys the full version; it goes once that is owned.
+			mm.removeAdsButton = Btn("RemoveAds", main.gameObject, 3, -2, ButtonType.GetFull, null, "ID_M_NOADS").gameObject;
 
 			// World selector: one plate a world, Step apart; the dots and the home icon go with the camera.
 			var home = Icon("HomeIcon", pivot, -4.3f, 2.4f, 5);
@@ -84,6 +88,22 @@ namespace Player
 			Btn("Trailer", worlds.gameObject, -4, -1, ButtonType.Trailer, null, "ID_M_TRAILER");
 			Btn("News", worlds.gameObject, 4, -1, ButtonType.News, null, "ID_M_NEWS");
 			worlds.backButton = Btn("Home", home.pivot, 0, 0, ButtonType.Back, main, "ID_M_BACK");
+			// The broken padlock: its clip shakes it, then its pieces (held until then) fly apart with the flash.
+			var boom = Prefab("PadlockDestroyed");
+			Add<Animation>(boom).clip = new AnimationClip { events = new[] { new AnimationEvent { functionName = "StartShake" } } };
+			Add<PadlockChainShake>(boom, c => { c.amplitude = Vector3.one * 0.1f; c.shakeModifier = AnimationCurve.Linear(0, 1, 1, 0); c.shakeTime = 0.5f; });
+			for (int k = 0; k < 2; k++)
+			{
+				var piece = Obj("PadlockPiece" + (k + 1), boom, k * 0.4f - 0.2f, 0);
+				Add<MeshRenderer>(piece);
+				Add<BoxCollider>(piece, c => { c.size = Vector3.one * 0.3f; c.enabled = false; });
+				Add<Rigidbody>(piece, r => r.isKinematic = true);
+			}
+			var padlockDest = Add<PadlockExplosion>(boom, p =>
+			{
+				p.unlockFx = p.explosionFx = Prefab("UnlockFx"); p.explosionFxPivot = boom;
+				p.explosionDelay = 0.5f; p.destroyDelay = 1; p.explosionForce = 200; p.explosionRadius = 2;
+			});
 			var dots = new GuiDot[Worlds];
 			var plates = new MenuWorld[Worlds];
 			for (int i = 0; i < Worlds; i++)
@@ -91,7 +111,7 @@ namespace Player
 				var dot = Btn("Dot" + (i + 1), pivot, (i - (Worlds - 1) / 2f) * 0.5f, -2.5f, ButtonType.Dot, null, null, i + 1, 5).gameObject;
 				dot.GetComponent<BoxCollider>().size = Vector3.one * 0.4f;
 				dots[i] = Add<GuiDot>(dot, d => { d.icon = Add<MeshRenderer>(Obj("Icon", dot)); d.highlight = Add<MeshRenderer>(Obj("Highlight", dot)); });
-				plates[i] = Plate(worlds.gameObject, i, levels);
+				plates[i] = Plate(worlds.gameObject, i, levels, padlockDest);
 			}
 			Add<BoxCollider>(worlds.gameObject, c => { c.center = new Vector3(Step * (Worlds - 1) / 2, 0, 1); c.size = new Vector3(Step * (Worlds + 1), 10, 0.1f); });
 			Add<MenuSlider>(worlds.gameObject, s =>
@@ -99,6 +119,14 @@ namespace Player
 				s.step = Step; s.range = Step * (Worlds - 1); s.guiCamera = pivot;
 				s.dots = dots; s.worldList = plates; s.homeIcon = home; s.customSlideSfx = clip;
 			});
+			// The endless unlock over the world selector: its in clip holds at its end until a tap plays the out clip.
+			var unlock = Obj("UnlockEndless", pivot, 0, 0, 4);
+			var anim = Add<Animation>(unlock);
+			foreach (string c in new[] { "UnlockEndless", "UnlockEndless_out" }) anim.AddClip(new AnimationClip { wrapMode = WrapMode.ClampForever }, c);
+			Loc("UnlockEndlessLabel", unlock, 0, 0, "ID_M_024");
+			Add<MenuUnlockEndless>(unlock);
+			unlock.SetActive(false);
+			mm.unlockEndless = unlock;
 			var unlockAll = Btn("UnlockAll", worlds.gameObject, 0, -2, ButtonType.Unlock).gameObject;
 			Add<MeshRenderer>(unlockAll);
 			mm.unlockAll = unlockAll;
@@ -109,11 +137,13 @@ namespace Player
 			Btn("ShareWorld", levels.gameObject, 2, 2.2f, ButtonType.Share, null, "ID_M_SHARE");
 			for (int i = 0; i < Levels; i++) Level(levels.gameObject, i);
 
-			// Options: sound and music switches, language, reset; the credits scroll beside them.
+			// Options: sound, music, Google+ and cloud switches, language, reset, restore, buy; the credits scroll beside them.
 			options.backButton = Btn("Back", options.gameObject, -4, 2.2f, ButtonType.Back, main, "ID_M_BACK");
-			Option("Sound", options.gameObject, 1.5f, OptionType.Sound);
-			Option("Music", options.gameObject, 0.5f, OptionType.Music);
-			Option("Cloud", options.gameObject, -2.5f, OptionType.iCloud);
+			Option("Sound", options.gameObject, -2, 1.5f, OptionType.Sound);
+			Option("Music", options.gameObject, -2, 0.5f, OptionType.Music);
+			Option("Google", options.gameObject, 0.5f, 1.5f, OptionType.GooglePlus).connectedOption = Option("Cloud", options.gameObject, 0.5f, 0.5f, OptionType.iCloud);
+			Btn("Restore", options.gameObject, 0.5f, -0.5f, ButtonType.RestoreIAP, null, "ID_M_RESTORE");
+			Btn("BuyFull", options.gameObject, 0.5f, -1.5f, ButtonType.Unlock, null, "ID_M_FULL");
 			Btn("Language", options.gameObject, -2, -0.5f, ButtonType.SwitchLanguage, null, "ID_M_LANGUAGE");
 			Btn("Reset", options.gameObject, -2, -1.5f, ButtonType.Restart, null, "ID_M_RESET");
 			var credits = Obj("Credits", options.gameObject, 2.5f, -2, 0.5f);
@@ -198,8 +228,10 @@ namespace Player
 			return Add<GuiStar>(go, s => s.on = on.transform);
 		}
 
-		// A world plate: its button, name, stars "N/60", scores, the stars still missing and the padlock.
-		static MenuWorld Plate(GameObject parent, int i, MenuObject levels)
+		// A world plate: its button, name, stars "N/60", scores, the stars still missing and the padlock (broken by
+		// the padlock prefab when the world opens); the endless plate: the classic button and best classic score, or
+		// its padlock with the world's stars until they open it.
+		static MenuWorld Plate(GameObject parent, int i, MenuObject levels, PadlockExplosion padlockDest)
 		{
 			int n = i + 1;
 			var plate = Obj("Plate" + n, parent, i * Step, 0);
@@ -207,16 +239,26 @@ namespace Player
 			var button = Btn("World" + n, plate, 0, 0.5f, ButtonType.World, levels, null, n);
 			Loc("Name" + n, plate, 0, 1.5f, "ID_W" + n.ToString("d2"));
 			var fx = Prefab("FxUpdate");
+			var endless = Obj("PlateEndless" + n, plate, 3, 0);
+			Add<Animation>(endless).clip = new AnimationClip();
+			var classic = Btn("Classic" + n, endless, 0, 0.5f, ButtonType.Classic, null, "ID_M_024", n);
+			var padlockEndless = Obj("PadlockEndless" + n, endless);
 			return Add<MenuWorld>(plate, w =>
 			{
 				// The world's leaderboard button sits under its world button, whose number it takes.
-				w.buttons = new[] { button, Btn("Leaderboard" + n, button.gameObject, 1.5f, 0, ButtonType.Leaderboards) };
-				w.stars = Txt("Stars" + n, plate, 0, -0.5f); w.starsEndlessUnlock = Txt("StarsEndless" + n, plate, 2, -0.5f);
-				w.score = Txt("Score" + n, plate, 0, -1); w.scoreClassic = Txt("ScoreClassic" + n, plate, 2, -1);
+				w.buttons = new[] { button, classic, Btn("Leaderboard" + n, button.gameObject, 1.5f, 0, ButtonType.Leaderboards) };
+				w.plateEndless = endless; w.padlockEndless = padlockEndless;
+				w.stars = Txt("Stars" + n, plate, 0, -0.5f); w.starsEndlessUnlock = Txt("StarsEndless" + n, padlockEndless, 0, -0.5f);
+				w.score = Txt("Score" + n, plate, 0, -1); w.scoreClassic = Txt("ScoreClassic" + n, endless, 0, -1);
 				w.starIcon = Star("StarIcon", plate, -1, -0.5f);
 				w.required = Txt("Required" + n, Obj("RequiredPlate", plate, 0, -1.5f), 0, 0);
 				w.padlock = Obj("Padlock" + n, plate, 0, 0.5f, -0.5f);
 				Add<MeshRenderer>(w.padlock);
+				// It hangs on a spring and swings as the camera slides past.
+				w.padlockBody = Add<Rigidbody>(w.padlock, r => r.isKinematic = true);
+				Add<SpringJoint>(w.padlock);
+				Add<PadlockAnimator>(w.padlock, a => a.anchor = Vector3.up * 0.3f);
+				w.padlockDestPivot = w.padlock.transform; w.padlockDestPrefab = padlockDest;
 				ToBeat(plate, out w.scoreToBeatNick, out w.scoreToBeatValue, out w.scoreToBeatAvatar);
 				w.fxUpdate = fx;
 				w.lightColor = Color.white; w.lightIntensity = 1; w.lightRange = 20;
@@ -246,16 +288,17 @@ namespace Player
 			});
 		}
 
-		static void Option(string name, GameObject parent, float y, OptionType type)
+		// A switch: its name and an "On" or "Off" icon beside it.
+		static MenuOption Option(string name, GameObject parent, float x, float y, OptionType type)
 		{
-			var button = Btn(name, parent, -2, y, ButtonType.Option, null, "ID_M_" + name.ToUpper());
+			var button = Btn(name, parent, x, y, ButtonType.Option, null, "ID_M_" + name.ToUpper());
 			var go = button.gameObject;
 			Add<Animation>(go);
-			Add<MenuOption>(go, o =>
+			return Add<MenuOption>(go, o =>
 			{
 				o.type = type; o.on = true;
-				o.iconOn = Obj("On", go, 1.2f, 0); Add<MeshRenderer>(o.iconOn);
-				o.iconOff = Obj("Off", go, 1.2f, 0); Add<MeshRenderer>(o.iconOff);
+				o.iconOn = Loc(name + "On", go, 1.2f, 0, "ID_M_ON").gameObject;
+				o.iconOff = Loc(name + "Off", go, 1.2f, 0, "ID_M_OFF").gameObject;
 			});
 		}
 	}
