@@ -13,7 +13,11 @@ public class ServicesTests : IDisposable
 {
 	readonly List<string> log = new List<string>();
 
-	public void Dispose() { Engine.Output = Console.WriteLine; }
+	public void Dispose()
+	{
+		Engine.Output = Console.WriteLine;
+		GameStatusSingleplayer.gameMode = GameMode.Normal;
+	}
 
 	Host Start(string data, params string[] commands)
 	{
@@ -96,18 +100,13 @@ public class ServicesTests : IDisposable
 		Assert.Equal(1, Printed("score 0 posted to CK3_ScoreGlobal"));
 		Assert.Contains("ToBeatNick: ANNA", Host.Show());
 
-		// An endless round of world 1 (the mode its classic button sets): one can, then quit; the menu loads again.
-		Run(host, "tap World1", "wait 2");
-		GameStatusSingleplayer.gameMode = GameMode.Classic;
-		try {
-			Run(host, "tap Level1", "wait 4");
-			Assert.Contains("ScoreToBeatNick: ANNA", Host.Show());
-			Throw(host, "Can2");
-			Assert.Contains("ScoreToBeatNick: BEN", Host.Show());
-			Run(host, "tap Pause", "wait 2", "tap PauseQuit", "wait 8");
-		} finally {
-			GameStatusSingleplayer.gameMode = GameMode.Normal;
-		}
+		// An endless round of world 1 (its endless opened as the debug console does): one can, then quit.
+		GameSettings.instance.DebugUnlockEndless();
+		Run(host, "tap Home", "wait 2", "tap Play", "wait 2", "tap Classic1", "wait 5");
+		Assert.Contains("ScoreToBeatNick: ANNA", Host.Show());
+		Throw(host, "Can2");
+		Assert.Contains("ScoreToBeatNick: BEN", Host.Show());
+		Run(host, "tap Pause", "wait 2", "tap PauseQuit", "wait 8");
 		Assert.Equal(1, Printed("score 1 posted to CK3_ScoreClassic1"));
 		Assert.Contains("ToBeatNick: BEN", Host.Show());
 		Assert.Contains("ToBeatValue: 300", Host.Show());
