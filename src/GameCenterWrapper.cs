@@ -166,9 +166,6 @@ public class GameCenterWrapper : MonoBehaviour
     public bool checkGCLogged()
     {
         bool result = false;
-        // The result is always true; when the player is not authenticated, sign-in is only
-        // restarted.
-        result = true;
 		
         if (IDPlayGameServices.isAuthenticated)
 			result = true;
