@@ -71,9 +71,10 @@ public class ServicesTests : IDisposable
 		Assert.Equal(1, Printed("achievement CK3_PS4: 0.3%"));
 		host.Stop();
 
-		Start(data, "tap Achievements", "wait 1");
+		// After a restart; the button pressed signed out (the Google+ switch off) shows them once signed in.
+		Start(data, "tap Options", "wait 2", "tap Google", "wait 1", "tap Back", "wait 2", "tap Achievements", "wait 2");
 		Assert.Equal(2, Achievements.instance.CansKnocked);
-		Assert.Equal(1, Printed("score 2 posted to CK3_CansKnocked"));
+		Assert.Equal(2, Printed("score 2 posted to CK3_CansKnocked"));
 		Assert.Equal(1, Printed("shows achievements: CK3_G4"));
 	}
 
