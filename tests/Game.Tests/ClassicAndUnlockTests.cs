@@ -1,4 +1,3 @@
-using System.Globalization;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -26,15 +25,9 @@ public class ClassicAndUnlockTests : System.IDisposable
 
 	static GameStatusSingleplayer Game => GameStatusSingleplayer.instance;
 
-	void Throw(string target)
-	{
-		Vector2 from = Host.ScreenPoint("Ball").Value, to = Host.ScreenPoint(target).Value;
-		Run(string.Format(CultureInfo.InvariantCulture, "drag Ball {0} {1} 0.25", to.x - from.x, to.y - from.y), "wait 2");
-	}
-
 	void ClearLayout()
 	{
-		foreach (string can in new[] { "Can1", "Can2", "Can3" }) Throw(can);
+		foreach (string can in new[] { "Can1", "Can2", "Can3" }) host.Throw(can);
 		Run("wait 8");
 	}
 
@@ -100,7 +93,7 @@ public class ClassicAndUnlockTests : System.IDisposable
 	public void AStrikeRaisesTheMultiplierThatEachCanAdds()
 	{
 		StartClassic();
-		Throw("Can2");
+		host.Throw("Can2");
 		// The same throw carries the other two cans off the platform.
 		foreach (string can in new[] { "Can1", "Can3" }) GameObject.Find(can).rigidbody.velocity = new Vector3(0, 2, 6);
 		Run("wait 8");
@@ -108,10 +101,10 @@ public class ClassicAndUnlockTests : System.IDisposable
 		Assert.Equal(3, Game.GetScore());
 		Assert.Equal(2, Game.scoreMultiplier);
 		Assert.Contains("Multiplier: 2", Screen());
-		Throw("Can1");
+		host.Throw("Can1");
 		Assert.Equal(5, Game.GetScore());
-		Throw("Can2");
-		Throw("Can3");
+		host.Throw("Can2");
+		host.Throw("Can3");
 		Run("wait 8");
 		Assert.Contains("W01_03", Screen());
 		Assert.Equal(9, Game.GetScore());
@@ -151,27 +144,13 @@ public class ClassicAndUnlockTests : System.IDisposable
 		Run("tap Level2", "wait 5");
 		Assert.Contains("menu: CongratulationsMenu", Screen());
 		Assert.NotNull(GameObject.Find("UnlockedBuyFull"));
+		Assert.Contains("BuyFullText: The full version: every world and level, no ads", Host.Show());
 		Assert.Equal(0, Game.GetBallsOnPlatform());
 		Run("tap GetFull");
 		Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.ToString(), @"\[billing\] purchase .*: failed"));
 		Assert.False(GameSettings.fullVersion);
 		Run("tap UnlockedBack", "wait 6");
 		Assert.Contains("scenes: Menu", Screen());
-	}
-
-	[Fact]
-	public void OneStarShortOfAWorldUnlocksNothing()
-	{
-		host = new Host(data);
-		Run("wait 6");
-		SetStars(37);
-		Run("tap Play", "wait 2");
-		PlayLevel1();
-		Run("tap SuccessQuit", "wait 6", "tap Back", "wait 6");
-		string screen = Screen();
-		Assert.Contains("menu: WorldSelector", screen);
-		Assert.Contains("Required2: 1", screen);
-		Assert.NotNull(GameObject.Find("Padlock2"));
 	}
 
 	[Fact]

@@ -1,4 +1,3 @@
-using System.Globalization;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -18,13 +17,7 @@ public class InLevelTests
 		host = TestData.Start();
 		GameSettings.instance.worldSettings[0].unlockedLevel = level;
 		GameSettings.instance.cansTotal = cans;
-		Run("tap Play", "wait 2", "tap World1", "wait 2", "tap Level" + level, "wait 4");
-	}
-
-	void Throw(string ball, string target)
-	{
-		Vector2 from = Host.ScreenPoint(ball).Value, to = Host.ScreenPoint(target).Value;
-		Run(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} 0.25", ball, to.x - from.x, to.y - from.y), "wait 2");
+		Run(TestData.ToLevel(level));
 	}
 
 	[Fact]
@@ -84,7 +77,7 @@ public class InLevelTests
 		Assert.Equal("GuiMain", Menu);
 		Run("wait 3");
 		Assert.NotNull(Object.FindObjectOfType(typeof(TutorialArrow)));
-		Throw("Ball", "Can2");
+		host.Throw("Can2");
 		Run("wait 4");
 		Assert.Null(Object.FindObjectOfType(typeof(TutorialArrow)));
 	}
@@ -130,7 +123,7 @@ public class InLevelTests
 		Run("tap Shop", "wait 1", "tap Powerup", "wait 2");
 		Assert.Equal(0, GameSettings.instance.cansTotal);
 		Assert.Equal(3, Game.GetBallsOnPlatform());
-		Throw("PowerBall", "Can2");
+		host.Throw("Can2", "PowerBall");
 		foreach (string can in new[] { "Can1", "Can2", "Can3" })
 			Assert.Null(GameObject.Find(can));
 		Assert.Equal(3, GameSettings.instance.cansTotal);

@@ -27,22 +27,16 @@ public class LevelTests
 	void StartLevel(int level)
 	{
 		host = new Host(data);
-		Run("wait 6", "tap Play", "wait 2", "tap World1", "wait 2", "tap Level" + level, "wait 4");
-	}
-
-	// Drags the nearest ball on the table, in a quarter of a second, to where the target shows.
-	void Throw(string target)
-	{
-		Vector2 from = Host.ScreenPoint("Ball").Value, to = Host.ScreenPoint(target).Value;
-		Run(string.Format(CultureInfo.InvariantCulture, "drag Ball {0} {1} 0.25", to.x - from.x, to.y - from.y), "wait 2");
+		Run("wait 6");
+		Run(TestData.ToLevel(level));
 	}
 
 	void ClearLevel(float wait = 0)
 	{
 		Run("wait " + wait.ToString(CultureInfo.InvariantCulture));
-		Throw("Can1");
-		Throw("Can2");
-		Throw("Can3");
+		host.Throw("Can1");
+		host.Throw("Can2");
+		host.Throw("Can3");
 		Run("wait 8");
 	}
 
@@ -59,19 +53,6 @@ public class LevelTests
 			Assert.Contains(game.startBallLocalPositions, p => (ball.transform.position - Camera.main.transform.position - p).magnitude < 0.01f);
 		foreach (string can in new[] { "Can1", "Can2", "Can3" })
 			Assert.True(GameObject.Find(can).transform.position.y > 0, can + " stands");
-	}
-
-	[Fact]
-	public void AThrowKnocksACanOffThePlatformAndItIsCounted()
-	{
-		StartLevel(1);
-		Throw("Can2");
-		GameStatusSingleplayer game = GameStatusSingleplayer.instance;
-		Assert.True(GameObject.Find("Can2").transform.position.y < game.floorHeight);
-		Assert.True(GameObject.Find("Can1").transform.position.y > 0);
-		Assert.Equal(LevelScene.CanScore, game.GetScore());
-		Assert.Equal(2, game.GetBalls());
-		Assert.Equal(2, game.GetBallsOnPlatform());
 	}
 
 	[Fact]

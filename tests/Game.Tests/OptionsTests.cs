@@ -48,7 +48,7 @@ public class OptionsTests
 	// true if the crowd (the game's own audio) was heard on the way.
 	static bool CrowdHeardFailing(Host host)
 	{
-		foreach (string c in new[] { "tap Play", "wait 2", "tap World1", "wait 2", "tap Level1", "wait 4" }) host.Command(c);
+		host.Run(TestData.ToLevel(1));
 		for (int i = 0; i < 3; i++) { host.Command("drag Ball 0 300 0.25"); host.Command("wait 2"); }
 		bool heard = false;
 		for (int i = 0; i < 40 && MenuManager.instance.currentMenu.menuType != MenuType.GUIFailed; i++)
@@ -165,7 +165,7 @@ public class OptionsTests
 	// Level 1 of the first world, then three restarts from the pause menu: what the game printed.
 	static string PlayAndRestartThrice(Host host)
 	{
-		var commands = new List<string> { "tap Play", "wait 2", "tap World1", "wait 2", "tap Level1", "wait 4" };
+		var commands = new List<string>(TestData.ToLevel(1));
 		for (int i = 0; i < 3; i++) commands.AddRange(new[] { "tap Pause", "wait 1", "tap PauseRestart", "wait 4" });
 		return Run(host, commands.ToArray());
 	}
@@ -190,27 +190,6 @@ public class OptionsTests
 		string played = PlayAndRestartThrice(host);
 		Assert.Contains("[ads] interstitial shown (loading)", played);
 		Assert.Contains("[ads] interstitial shown (levels)", played);
-	}
-
-	// With the second world opened (40 stars), the free version lets only its first level be played: the
-	// others offer the full version; one tap on buy is one purchase, which billing refuses.
-	[Fact]
-	public void FreeVersionOffersTheFullVersionOnTheLockedLevels()
-	{
-		string data = TestData.NewFolder();
-		var host = Start(data);
-		for (int level = 0; level < 14; level++) Won(level, 1000, 3, false);
-		host = Restart(host, data, "wait 3", "tap Play", "wait 2", "tap Dot2", "wait 2", "tap World2", "wait 2", "tap Level2", "wait 5");
-		Assert.Contains("menu: CongratulationsMenu", Host.Show());
-		Assert.Contains("BuyFullText: The full version: every world and level, no ads", Host.Show());
-
-		string bought = Run(host, "tap GetFull", "wait 1");
-		Assert.Single(System.Text.RegularExpressions.Regex.Matches(bought, "\\[billing\\] purchase"));
-		Assert.False(GameSettings.fullVersion);
-
-		host.Command("tap UnlockedBack");
-		host.Command("wait 6");
-		Assert.Equal(GameSettings.menuSceneName, Application.loadedLevelName);
 	}
 
 	[Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Reflection;
 using Player;
@@ -49,20 +48,13 @@ public class ServicesTests : IDisposable
 		return "{\"rivals\":{" + rivals.Replace('\'', '"') + "}}";
 	}
 
-	// Drags the nearest ball on the table to where the target shows, as LevelTests does.
-	static void Throw(Host host, string target)
-	{
-		Vector2 from = Host.ScreenPoint("Ball").Value, to = Host.ScreenPoint(target).Value;
-		Run(host, string.Format(CultureInfo.InvariantCulture, "drag Ball {0} {1} 0.25", to.x - from.x, to.y - from.y), "wait 2");
-	}
-
 	[Fact]
 	public void AchievementsAreReportedAsPlayReachesThemAndKept()
 	{
 		string data = TestData.NewFolder();
-		var host = Start(data, "tap Play", "wait 2", "tap World1", "wait 2", "tap Level1", "wait 4");
-		Throw(host, "Can1");
-		Throw(host, "Can2");
+		var host = Start(data, TestData.ToLevel(1));
+		host.Throw("Can1");
+		host.Throw("Can2");
 		Run(host, "drag Ball 0 400 0.25", "wait 8");
 		// Failed with one can left: a one-off, reported at once; the counters when the menu loads.
 		Assert.Equal(1, Printed("achievement CK3_G4: 100%"));
@@ -105,7 +97,7 @@ public class ServicesTests : IDisposable
 		GameSettings.instance.DebugUnlockEndless();
 		Run(host, "tap Home", "wait 2", "tap Play", "wait 2", "tap Classic1", "wait 5");
 		Assert.Contains("ScoreToBeatNick: ANNA", Host.Show());
-		Throw(host, "Can2");
+		host.Throw("Can2");
 		Assert.Contains("ScoreToBeatNick: BEN", Host.Show());
 		Run(host, "tap Pause", "wait 2", "tap PauseQuit", "wait 8");
 		Assert.Equal(1, Printed("score 1 posted to CK3_ScoreClassic1"));
@@ -129,9 +121,9 @@ public class ServicesTests : IDisposable
 
 	static void ClearLevel(Host host)
 	{
-		Throw(host, "Can1");
-		Throw(host, "Can2");
-		Throw(host, "Can3");
+		host.Throw("Can1");
+		host.Throw("Can2");
+		host.Throw("Can3");
 		Run(host, "wait 8");
 	}
 

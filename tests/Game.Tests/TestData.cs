@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.IO;
 using Player;
+using UnityEngine;
 
 public static class TestData
 {
@@ -16,7 +18,20 @@ public static class TestData
 	{
 		var host = new Host(NewFolder());
 		host.Command("wait 3");
-		foreach (string c in commands) host.Command(c);
+		host.Run(commands);
 		return host;
+	}
+
+	public static void Run(this Host host, params string[] commands) { foreach (string c in commands) host.Command(c); }
+
+	// From the main menu into level n of the first world.
+	public static string[] ToLevel(int n) => new[] { "tap Play", "wait 2", "tap World1", "wait 2", "tap Level" + n, "wait 4" };
+
+	// Drags the ball (the nearest one on the table), in a quarter of a second, to where the target shows; then waits.
+	public static void Throw(this Host host, string target, string ball = "Ball", float wait = 2)
+	{
+		Vector2 from = Host.ScreenPoint(ball).Value, to = Host.ScreenPoint(target).Value;
+		host.Run(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} 0.25", ball, to.x - from.x, to.y - from.y),
+			"wait " + wait.ToString(CultureInfo.InvariantCulture));
 	}
 }
