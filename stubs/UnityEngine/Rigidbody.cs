@@ -6,7 +6,10 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public float mass = 1, drag, angularDrag = 0.05f, maxAngularVelocity = 7, sleepVelocity = 0.14f, sleepAngularVelocity = 0.14f;
-		public bool useGravity = true, isKinematic, detectCollisions = true;
+		public bool useGravity = true, detectCollisions = true;
+		bool kinematic;
+		// A kinematic body has no velocity of its own: making it kinematic stops it.
+		public bool isKinematic { get => kinematic; set { kinematic = value; if (value) velocity = angularVelocity = Vector3.zero; } }
 		public RigidbodyInterpolation interpolation;
 		public CollisionDetectionMode collisionDetectionMode;
 		[NonSerialized] public Vector3 velocity, angularVelocity;
