@@ -14,7 +14,6 @@ namespace UnityEngine
 		public CollisionDetectionMode collisionDetectionMode;
 		[NonSerialized] public Vector3 velocity, angularVelocity;
 		[NonSerialized] internal Vector3 accel, angAccel;
-		[NonSerialized] internal bool registered;
 
 		public Vector3 position { get => transform.position; set => transform.position = value; }
 		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
