@@ -15,11 +15,11 @@ namespace Player
 			// a world opens at 40 stars a world before it, its endless mode at all 60 of its own.
 			Kit.Add<GameSettings>(Kit.Obj("GameSettings"), s =>
 			{
-				s.worlds = new WorldName[9];
-				s.levelsNum = new int[9];
-				for (int i = 0; i < 9; i++)
+				s.worlds = new WorldName[WorldScene.Worlds];
+				s.levelsNum = new int[WorldScene.Worlds];
+				for (int i = 0; i < WorldScene.Worlds; i++)
 				{
-					string n = "W" + (i + 1).ToString("d2");
+					string n = WorldScene.SceneName(i);
 					s.worlds[i] = new WorldName { sceneName = n, levelName = n, fullNameID = "ID_" + n, levelNum = (i + 1).ToString(),
 						unlockWorld = 40 * i, unlockPlate = 60, enabled = i < 8 };
 					s.levelsNum[i] = i < 8 ? 20 : 2;

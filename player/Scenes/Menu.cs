@@ -9,7 +9,7 @@ namespace Player
 {
 	public static class Menu
 	{
-		public const int Worlds = 9, Levels = 20;
+		const int Worlds = WorldScene.Worlds;
 		const float Step = 10f;
 		static int gui;
 		static AudioClip clip;
@@ -135,7 +135,7 @@ namespace Player
 			levels.backButton = Btn("Back", levels.gameObject, -4, 2.2f, ButtonType.Back, worlds, "ID_M_BACK");
 			Btn("Scores", levels.gameObject, 4, 2.2f, ButtonType.Scores, null, "ID_M_SCORES");
 			Btn("ShareWorld", levels.gameObject, 2, 2.2f, ButtonType.Share, null, "ID_M_SHARE");
-			for (int i = 0; i < Levels; i++) Level(levels.gameObject, i);
+			for (int i = 0; i < WorldScene.Levels; i++) Level(levels.gameObject, i);
 
 			// Options: sound, music, Google+ and cloud switches, language, reset, restore, buy; the credits scroll beside them.
 			options.backButton = Btn("Back", options.gameObject, -4, 2.2f, ButtonType.Back, main, "ID_M_BACK");

@@ -18,7 +18,7 @@ namespace Player
 				for (int l = 1; l <= WorldScene.Levels; l++)
 				{
 					int level = l;
-					Engine.RegisterScene(WorldScene.LevelPrefix(w) + "_" + l.ToString("d2"), () => LevelScene.Build(level));
+					Engine.RegisterScene(WorldScene.SceneName(w) + "_" + l.ToString("d2"), () => LevelScene.Build(level));
 				}
 			}
 		}

@@ -9,7 +9,6 @@ namespace Player
 	{
 		public const int Worlds = 9, Levels = 20;
 		public static string SceneName(int world) { return "W" + (world + 1).ToString("d2"); }
-		public static string LevelPrefix(int world) { return SceneName(world); }
 
 		// Layers of the project (LayerMask.NameToLayer).
 		internal const int FX = 1, IgnoreRaycast = 2, Dynamic = 9, StaticFull = 11, Gui = 12, Plates = 13, Chain = 14, Balls = 15, Barrier = 16;
