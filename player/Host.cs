@@ -63,7 +63,8 @@ namespace Player
 					withCollider = go.collider != null;
 				}
 			}
-			if (at == null && GameObject.Find(name) != null) at = Seen(GameObject.Find(name));
+			GameObject path = at == null ? GameObject.Find(name) : null;
+			if (path != null) at = Seen(path);
 			return at == null ? (Vector2?)null : new Vector2(at.Value.x, at.Value.y);
 		}
 
