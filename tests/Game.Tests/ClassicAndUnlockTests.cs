@@ -14,8 +14,6 @@ public class ClassicAndUnlockTests : System.IDisposable
 	// A new start of the game begins in the levels mode (the mode is a static of the process).
 	public void Dispose() { GameStatusSingleplayer.gameMode = GameMode.Normal; }
 
-	void Run(params string[] commands) { foreach (string c in commands) host.Command(c); }
-
 	string Screen()
 	{
 		output.Clear();
@@ -28,7 +26,7 @@ public class ClassicAndUnlockTests : System.IDisposable
 	void ClearLayout()
 	{
 		foreach (string can in new[] { "Can1", "Can2", "Can3" }) host.Throw(can);
-		Run("wait 8");
+		host.Run("wait 8");
 	}
 
 	// World 1's stars, over its levels 2 to 20 (the console's stars of a level).
@@ -41,7 +39,7 @@ public class ClassicAndUnlockTests : System.IDisposable
 	// From the world selector, level 1 of world 1 cleared with its three throws: two stars.
 	void PlayLevel1()
 	{
-		Run("tap World1", "wait 2", "tap Level1", "wait 4");
+		host.Run("tap World1", "wait 2", "tap Level1", "wait 4");
 		ClearLayout();
 		Assert.Contains("menu: SuccessMenu", Screen());
 	}
@@ -49,9 +47,9 @@ public class ClassicAndUnlockTests : System.IDisposable
 	void StartClassic()
 	{
 		host = new Host(data);
-		Run("wait 6");
+		host.Run("wait 6");
 		GameSettings.instance.DebugUnlockEndless();
-		Run("tap Play", "wait 2", "tap Classic1", "wait 5");
+		host.Run("tap Play", "wait 2", "tap Classic1", "wait 5");
 		Assert.Equal(GameMode.Classic, GameStatusSingleplayer.gameMode);
 		Assert.Contains("scenes: W01, GUI, W01_01", Screen());
 	}
@@ -69,21 +67,21 @@ public class ClassicAndUnlockTests : System.IDisposable
 		Assert.Equal(3, Game.GetBalls());
 		Assert.Equal(3, Game.GetBallsOnPlatform());
 
-		for (int i = 0; i < 3; i++) Run("drag Ball 0 300 0.25", "wait 2");
-		Run("wait 8");
+		for (int i = 0; i < 3; i++) host.Run("drag Ball 0 300 0.25", "wait 2");
+		host.Run("wait 8");
 		string screen = Screen();
 		Assert.Contains("menu: ClassicMenu", screen);
 		Assert.Contains("ClassicScore: 3", screen);
 		Assert.Contains("ClassicBest: 3", screen);
 		Assert.NotNull(GameObject.Find("ClassicNewBest"));
 
-		Run("tap ClassicQuit", "wait 6");
+		host.Run("tap ClassicQuit", "wait 6");
 		screen = Screen();
 		Assert.Contains("menu: WorldSelector", screen);
 		Assert.Contains("ScoreClassic1: 3", screen);
 		host.Stop();
 		host = new Host(data);
-		Run("wait 6");
+		host.Run("wait 6");
 		Assert.Equal(3, GameSettings.instance.GetWorldScoreClassic(0));
 	}
 
@@ -96,7 +94,7 @@ public class ClassicAndUnlockTests : System.IDisposable
 		host.Throw("Can2");
 		// The same throw carries the other two cans off the platform.
 		foreach (string can in new[] { "Can1", "Can3" }) GameObject.Find(can).rigidbody.velocity = new Vector3(0, 2, 6);
-		Run("wait 8");
+		host.Run("wait 8");
 		Assert.Contains("W01_02", Screen());
 		Assert.Equal(3, Game.GetScore());
 		Assert.Equal(2, Game.scoreMultiplier);
@@ -105,7 +103,7 @@ public class ClassicAndUnlockTests : System.IDisposable
 		Assert.Equal(5, Game.GetScore());
 		host.Throw("Can2");
 		host.Throw("Can3");
-		Run("wait 8");
+		host.Run("wait 8");
 		Assert.Contains("W01_03", Screen());
 		Assert.Equal(9, Game.GetScore());
 		Assert.Equal(1, Game.scoreMultiplier);
@@ -115,41 +113,41 @@ public class ClassicAndUnlockTests : System.IDisposable
 	public void EarningAWorldsStarsPlaysItsUnlockAndOpensOneFreeLevelThatOffersTheFullVersion()
 	{
 		host = new Host(data);
-		Run("wait 6");
+		host.Run("wait 6");
 		SetStars(38);
-		Run("tap Play", "wait 2");
+		host.Run("tap Play", "wait 2");
 		PlayLevel1();
-		Run("tap SuccessQuit", "wait 3");
+		host.Run("tap SuccessQuit", "wait 3");
 		string screen = Screen();
 		Assert.Contains("menu: CongratulationsMenu", screen);
 		Assert.Contains("UnlockedWorldName: World 2", screen);
 
 		// Back in the menu, the way to the world selector breaks world 2's padlock and slides there.
-		Run("tap UnlockedBack", "wait 6", "tap Back", "wait 1");
+		host.Run("tap UnlockedBack", "wait 6", "tap Back", "wait 1");
 		Assert.Null(GameObject.Find("Padlock2"));
 		Assert.NotNull(GameObject.Find("PadlockDestroyed(Clone)"));
 		Assert.False(MenuManager.instance.IsInputEnabled());
-		Run("wait 5");
+		host.Run("wait 5");
 		Assert.Null(GameObject.Find("PadlockDestroyed(Clone)"));
 		Assert.True(MenuManager.instance.IsInputEnabled());
 		Assert.Equal(1, GameSettings.instance.selectedWorld);
 		Assert.Equal(0, PlayerPrefs.GetInt("UnlockWorld"));
 
 		// The free version opens its first level; another offers the full version, whose purchase fails once.
-		Run("tap World2", "wait 2");
+		host.Run("tap World2", "wait 2");
 		screen = Screen();
 		Assert.Contains("menu: LevelSelector", screen);
 		Assert.Contains("Level1Name: 1", screen);
 		Assert.DoesNotContain("Level2Name", screen);
-		Run("tap Level2", "wait 5");
+		host.Run("tap Level2", "wait 5");
 		Assert.Contains("menu: CongratulationsMenu", Screen());
 		Assert.NotNull(GameObject.Find("UnlockedBuyFull"));
 		Assert.Contains("BuyFullText: The full version: every world and level, no ads", Host.Show());
 		Assert.Equal(0, Game.GetBallsOnPlatform());
-		Run("tap GetFull");
+		host.Run("tap GetFull");
 		Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.ToString(), @"\[billing\] purchase .*: failed"));
 		Assert.False(GameSettings.fullVersion);
-		Run("tap UnlockedBack", "wait 6");
+		host.Run("tap UnlockedBack", "wait 6");
 		Assert.Contains("scenes: Menu", Screen());
 	}
 
@@ -157,25 +155,25 @@ public class ClassicAndUnlockTests : System.IDisposable
 	public void EarningAWorldsEndlessPlaysItsPlateAndOpensTheClassicButton()
 	{
 		host = new Host(data);
-		Run("wait 6");
+		host.Run("wait 6");
 		GameSettings.instance.Debug60Stars(0);
 		host.Stop();
 		host = new Host(data);
-		Run("wait 6", "tap Play", "wait 2");
+		host.Run("wait 6", "tap Play", "wait 2");
 		Assert.Contains("StarsEndless1: 60/60", Screen());
 		Assert.Null(GameObject.Find("Classic1"));
 		PlayLevel1();
-		Run("tap SuccessQuit", "wait 6", "tap Back", "wait 1");
+		host.Run("tap SuccessQuit", "wait 6", "tap Back", "wait 1");
 		Assert.Contains("UnlockEndlessLabel: Endless", Screen());
 		Assert.Null(GameObject.Find("PlateEndless1"));
-		Run("wait 2");
+		host.Run("wait 2");
 		Assert.NotNull(GameObject.Find("Classic1"));
 		Assert.Null(GameObject.Find("PadlockEndless1"));
 		Assert.False(MenuManager.instance.IsInputEnabled());
-		Run("tap Plate1", "wait 2");
+		host.Run("tap Plate1", "wait 2");
 		Assert.DoesNotContain("UnlockEndlessLabel", Screen());
 		Assert.True(MenuManager.instance.IsInputEnabled());
-		Run("tap Classic1", "wait 5");
+		host.Run("tap Classic1", "wait 5");
 		Assert.Contains("scenes: W01, GUI, W01_01", Screen());
 	}
 }

@@ -10,48 +10,46 @@ public class InLevelTests
 	string Menu => MenuManager.instance.currentMenu.name;
 	bool Blurred => CameraControl.instance.blurShow;
 
-	void Run(params string[] commands) { foreach (string c in commands) host.Command(c); }
-
 	void StartLevel(int level, int cans = 0)
 	{
 		host = TestData.Start();
 		GameSettings.instance.worldSettings[0].unlockedLevel = level;
 		GameSettings.instance.cansTotal = cans;
-		Run(TestData.ToLevel(level));
+		host.Run(TestData.ToLevel(level));
 	}
 
 	[Fact]
 	public void PauseFreezesAndBlursResumeGoesOnRestartReloadsQuitLeaves()
 	{
 		StartLevel(1);
-		Run("drag Ball 0 156 0.25", "tap Pause", "wait 1");
+		host.Run("drag Ball 0 156 0.25", "tap Pause", "wait 1");
 		Transform ball = GameObject.Find("Ball(Clone)").transform;
 		Vector3 held = ball.position;
-		Run("wait 2");
+		host.Run("wait 2");
 		Assert.Equal("PauseMenu", Menu);
 		Assert.True(Game.IsPaused() && Blurred && Camera.main.cullingMask == 0);
 		Assert.Equal(held, ball.position);
 
-		Run("tap Resume", "wait 1");
+		host.Run("tap Resume", "wait 1");
 		Assert.Equal("GuiMain", Menu);
 		Assert.False(Game.IsPaused() || Blurred);
 		Assert.NotEqual(0, Camera.main.cullingMask);
 		Assert.True(MenuManager.instance.IsInputEnabled());
 		Vector2 pause = Host.ScreenPoint("Pause").Value;
 		Assert.True(pause.x > 0 && pause.x < Screen.width && pause.y > 0 && pause.y < Screen.height, "the pause button is on screen");
-		Run("wait 1");
+		host.Run("wait 1");
 		Assert.NotEqual(held, ball.position);
 
 		MenuManager gui = MenuManager.instance;
 		GameObject level = GameObject.Find("Level");
-		Run("tap Pause", "wait 1", "tap PauseRestart", "wait 4");
+		host.Run("tap Pause", "wait 1", "tap PauseRestart", "wait 4");
 		Assert.True(gui == null && MenuManager.instance != null && level == null && GameObject.Find("Level") != null);
 		Assert.Equal("GuiMain", Menu);
 		Assert.Equal(3, Game.GetBallsOnPlatform());
 		Assert.Equal(3, Game.GetBalls());
 		Assert.False(Game.IsPaused() || Blurred);
 
-		Run("tap Pause", "wait 1", "tap PauseQuit", "wait 6");
+		host.Run("tap Pause", "wait 1", "tap PauseQuit", "wait 6");
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.Equal(MenuType.SelectLevel, MenuManager.instance.currentMenu.menuType);
 	}
@@ -63,7 +61,7 @@ public class InLevelTests
 		Assert.Equal("TutorialMenu", Menu);
 		Assert.True(Game.IsPaused() && Blurred);
 		Assert.Equal(0, Game.GetBallsOnPlatform());
-		Run("tap TutorialClose", "wait 2");
+		host.Run("tap TutorialClose", "wait 2");
 		Assert.Equal("GuiMain", Menu);
 		Assert.False(Game.IsPaused() || Blurred);
 		Assert.Equal(3, Game.GetBallsOnPlatform());
@@ -75,10 +73,10 @@ public class InLevelTests
 	{
 		StartLevel(1);
 		Assert.Equal("GuiMain", Menu);
-		Run("wait 3");
+		host.Run("wait 3");
 		Assert.NotNull(Object.FindObjectOfType(typeof(TutorialArrow)));
 		host.Throw("Can2");
-		Run("wait 4");
+		host.Run("wait 4");
 		Assert.Null(Object.FindObjectOfType(typeof(TutorialArrow)));
 	}
 
@@ -86,14 +84,14 @@ public class InLevelTests
 	public void TheShopRefusesWhatTheCansDoNotPayFor()
 	{
 		StartLevel(1, 49);
-		Run("tap Shop", "wait 1", "tap SkipLevel", "wait 3");
+		host.Run("tap Shop", "wait 1", "tap SkipLevel", "wait 3");
 		Assert.Equal("ShopMenu", Menu);
-		Run("tap ShopClose", "wait 2");
+		host.Run("tap ShopClose", "wait 2");
 		Assert.Equal("GuiMain", Menu);
 		Assert.False(Game.IsPaused() || Blurred);
-		Run("tap Shop", "wait 1", "tap Powerup", "wait 2");
+		host.Run("tap Shop", "wait 1", "tap Powerup", "wait 2");
 		Assert.Null(GameObject.Find("PowerBall(Clone)"));
-		Run("tap Shop", "wait 1", "tap UpgradeBall", "wait 2");
+		host.Run("tap Shop", "wait 1", "tap UpgradeBall", "wait 2");
 		Assert.Equal("GuiMain", Menu);
 		Assert.False(Game.IsPaused() || Blurred);
 		Assert.Equal(49, GameSettings.instance.cansTotal);
@@ -106,7 +104,7 @@ public class InLevelTests
 	{
 		StartLevel(1, 650);
 		Object[] old = Object.FindObjectsOfType(typeof(Ball));
-		Run("tap Shop", "wait 1", "tap UpgradeBall", "wait 2");
+		host.Run("tap Shop", "wait 1", "tap UpgradeBall", "wait 2");
 		Assert.Equal("GuiMain", Menu);
 		Assert.Equal(150, GameSettings.instance.cansTotal);
 		Assert.Equal(1, GameSettings.instance.ballsLevel);
@@ -114,13 +112,13 @@ public class InLevelTests
 		foreach (Ball b in Object.FindObjectsOfType(typeof(Ball)))
 			Assert.True(b.level == 1 && System.Array.IndexOf(old, b) < 0);
 
-		Run("tap Shop", "wait 1", "tap SkipLevel", "wait 6");
+		host.Run("tap Shop", "wait 1", "tap SkipLevel", "wait 6");
 		Assert.Equal(100, GameSettings.instance.cansTotal);
 		Assert.Equal(1, GameSettings.instance.selectedLevel);
 		Assert.Contains("scenes: W01, GUI, W01_02", Host.Show());
 		Assert.Equal(3, Game.GetBallsOnPlatform());
 
-		Run("tap Shop", "wait 1", "tap Powerup", "wait 2");
+		host.Run("tap Shop", "wait 1", "tap Powerup", "wait 2");
 		Assert.Equal(0, GameSettings.instance.cansTotal);
 		Assert.Equal(3, Game.GetBallsOnPlatform());
 		host.Throw("Can2", "PowerBall");

@@ -13,8 +13,6 @@ public class LevelTests
 
 	public LevelTests() { Engine.Output = s => output.AppendLine(s); }
 
-	void Run(params string[] commands) { foreach (string c in commands) host.Command(c); }
-
 	string Screen()
 	{
 		output.Clear();
@@ -27,17 +25,17 @@ public class LevelTests
 	void StartLevel(int level)
 	{
 		host = new Host(data);
-		Run("wait 6");
-		Run(TestData.ToLevel(level));
+		host.Run("wait 6");
+		host.Run(TestData.ToLevel(level));
 	}
 
 	void ClearLevel(float wait = 0)
 	{
-		Run("wait " + wait.ToString(CultureInfo.InvariantCulture));
+		host.Run("wait " + wait.ToString(CultureInfo.InvariantCulture));
 		host.Throw("Can1");
 		host.Throw("Can2");
 		host.Throw("Can3");
-		Run("wait 8");
+		host.Run("wait 8");
 	}
 
 	[Fact]
@@ -72,14 +70,14 @@ public class LevelTests
 		Assert.Equal(2, GameSettings.instance.GetUnlockedLevel());
 
 		// Quit: the level selector shows the level's two stars; the next start still has score and stars.
-		Run("tap SuccessQuit", "wait 6");
+		host.Run("tap SuccessQuit", "wait 6");
 		string menu = Screen();
 		Assert.Contains("menu: LevelSelector", menu);
 		Assert.Contains("Level1Star2Lit", menu);
 		Assert.DoesNotContain("Level1Star3Lit", menu);
 		host.Stop();
 		host = new Host(data);
-		Run("wait 6");
+		host.Run("wait 6");
 		Assert.Equal(total, GameSettings.instance.GetLevelScore(0));
 		Assert.Equal(2, GameSettings.instance.GetLevelStars(0));
 	}
@@ -88,11 +86,11 @@ public class LevelTests
 	public void RunningOutOfBallsWithCansLeftShowsFailure()
 	{
 		StartLevel(1);
-		for (int i = 0; i < 3; i++) Run("drag Ball 0 300 0.25", "wait 2");
-		Run("wait 8");
+		for (int i = 0; i < 3; i++) host.Run("drag Ball 0 300 0.25", "wait 2");
+		host.Run("wait 8");
 		Assert.Contains("menu: FailedMenu", Screen());
 		Assert.Equal(0, GameSettings.instance.GetLevelScore(0));
-		Run("tap FailedQuit", "wait 6");
+		host.Run("tap FailedQuit", "wait 6");
 		Assert.Contains("menu: LevelSelector", Screen());
 	}
 
@@ -101,7 +99,7 @@ public class LevelTests
 	{
 		StartLevel(1);
 		ClearLevel();
-		Run("tap Next", "wait 5");
+		host.Run("tap Next", "wait 5");
 		string screen = Screen();
 		Assert.Contains("W01_02", screen);
 		Assert.Contains("menu: GuiMain", screen);
@@ -112,7 +110,7 @@ public class LevelTests
 		host.Stop();
 		StartLevel(20);
 		ClearLevel();
-		Run("tap Next", "wait 6");
+		host.Run("tap Next", "wait 6");
 		screen = Screen();
 		Assert.Contains("scenes: Menu", screen);
 		Assert.Contains("menu: WorldSelector", screen);
@@ -137,7 +135,7 @@ public class LevelTests
 		Assert.Equal(2, GameSettings.instance.GetLevelStars(0));
 
 		// Slower: less time bonus, one star; the saved score and stars stay the best.
-		Run("tap SuccessRestart", "wait 5");
+		host.Run("tap SuccessRestart", "wait 5");
 		ClearLevel(15);
 		int slower = Shown("TotalScore");
 		Assert.True(slower < 2250 && slower >= 750, "one star: " + slower);

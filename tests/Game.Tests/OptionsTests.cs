@@ -11,7 +11,7 @@ public class OptionsTests
 	{
 		var host = new Host(data);
 		host.Command("wait 3");
-		foreach (string c in commands) host.Command(c);
+		host.Run(commands);
 		return host;
 	}
 

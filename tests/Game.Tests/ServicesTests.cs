@@ -22,8 +22,8 @@ public class ServicesTests : IDisposable
 	{
 		Engine.Output = log.Add;
 		var host = new Host(data);
-		Run(host, "wait 3");
-		Run(host, commands);
+		host.Run("wait 3");
+		host.Run(commands);
 		return host;
 	}
 
@@ -40,7 +40,6 @@ public class ServicesTests : IDisposable
 		return Start(data, commands);
 	}
 
-	static void Run(Host host, params string[] commands) { foreach (string c in commands) host.Command(c); }
 	int Printed(string text) { return log.FindAll(l => l.Contains(text)).Count; }
 
 	static string Board(string rivals)
@@ -55,10 +54,10 @@ public class ServicesTests : IDisposable
 		var host = Start(data, TestData.ToLevel(1));
 		host.Throw("Can1");
 		host.Throw("Can2");
-		Run(host, "drag Ball 0 400 0.25", "wait 8");
+		host.Run("drag Ball 0 400 0.25", "wait 8");
 		// Failed with one can left: a one-off, reported at once; the counters when the menu loads.
 		Assert.Equal(1, Printed("achievement CK3_G4: 100%"));
-		Run(host, "tap FailedQuit", "wait 6");
+		host.Run("tap FailedQuit", "wait 6");
 		Assert.Equal(1, Printed("achievement CK3_S1: 2%"));
 		Assert.Equal(1, Printed("achievement CK3_PS4: 0.3%"));
 		host.Stop();
@@ -95,11 +94,11 @@ public class ServicesTests : IDisposable
 
 		// An endless round of world 1 (its endless opened as the debug console does): one can, then quit.
 		GameSettings.instance.DebugUnlockEndless();
-		Run(host, "tap Home", "wait 2", "tap Play", "wait 2", "tap Classic1", "wait 5");
+		host.Run("tap Home", "wait 2", "tap Play", "wait 2", "tap Classic1", "wait 5");
 		Assert.Contains("ScoreToBeatNick: ANNA", Host.Show());
 		host.Throw("Can2");
 		Assert.Contains("ScoreToBeatNick: BEN", Host.Show());
-		Run(host, "tap Pause", "wait 2", "tap PauseQuit", "wait 8");
+		host.Run("tap Pause", "wait 2", "tap PauseQuit", "wait 8");
 		Assert.Equal(1, Printed("score 1 posted to CK3_ScoreClassic1"));
 		Assert.Contains("ToBeatNick: BEN", Host.Show());
 		Assert.Contains("ToBeatValue: 300", Host.Show());
@@ -124,7 +123,7 @@ public class ServicesTests : IDisposable
 		host.Throw("Can1");
 		host.Throw("Can2");
 		host.Throw("Can3");
-		Run(host, "wait 8");
+		host.Run("wait 8");
 	}
 
 	[Fact]
@@ -135,8 +134,8 @@ public class ServicesTests : IDisposable
 		try {
 			// The first device: the cloud switch on, level 1 cleared at once.
 			var host = Restart(a, cloudOn);
-			Run(host, levels);
-			Run(host, "tap Level1", "wait 4");
+			host.Run(levels);
+			host.Run("tap Level1", "wait 4");
 			ClearLevel(host);
 			int fast = GameSettings.instance.GetLevelScore(0);
 			Assert.Equal(1, Printed("cloud slot 0 saved"));
@@ -145,19 +144,19 @@ public class ServicesTests : IDisposable
 			// The same player's second device: level 1 cleared slowly and level 2, without the cloud; then the switch.
 			File.Copy(Path.Combine(a, "playgames.json"), Path.Combine(b, "playgames.json"));
 			host = Restart(b, levels);
-			Run(host, "tap Level1", "wait 19");
+			host.Run("tap Level1", "wait 19");
 			ClearLevel(host);
 			Assert.True(GameSettings.instance.GetLevelScore(0) < fast);
-			Run(host, "tap Next", "wait 5");
+			host.Run("tap Next", "wait 5");
 			ClearLevel(host);
 			int second = GameSettings.instance.GetLevelScore(1);
-			Run(host, "tap SuccessQuit", "wait 6", "tap Back", "wait 2", "tap Home", "wait 2");
-			Run(host, cloudOn);
-			Run(host, "tap Play", "wait 2");
+			host.Run("tap SuccessQuit", "wait 6", "tap Back", "wait 2", "tap Home", "wait 2");
+			host.Run(cloudOn);
+			host.Run("tap Play", "wait 2");
 			Assert.Equal(fast, GameSettings.instance.GetLevelScore(0));
 			Assert.Contains("Score1: " + (fast + second), Host.Show());
 			// Its next level's end mirrors its level 2 into the cloud.
-			Run(host, "tap World1", "wait 2", "tap Level3", "wait 4");
+			host.Run("tap World1", "wait 2", "tap Level3", "wait 4");
 			ClearLevel(host);
 			host.Stop();
 
@@ -165,7 +164,7 @@ public class ServicesTests : IDisposable
 			File.Copy(Path.Combine(b, "playgames.json"), Path.Combine(a, "playgames.json"), true);
 			host = Restart(a, levels);
 			Assert.Equal(0, GameSettings.instance.GetLevelScore(1));
-			Run(host, "tap Level1", "wait 4");
+			host.Run("tap Level1", "wait 4");
 			Assert.Equal(fast, GameSettings.instance.GetLevelScore(0));
 			Assert.Equal(second, GameSettings.instance.GetLevelScore(1));
 			Assert.Equal(4, GameSettings.instance.GetUnlockedLevel());
@@ -184,11 +183,11 @@ public class ServicesTests : IDisposable
 		GoogleIAB.paid = true;
 		try {
 			MenuManager.instance.PurchaseFullVersion();
-			Run(host, levelAndBack);
+			host.Run(levelAndBack);
 			Assert.Equal(0, Printed("review prompt"));
-			Run(host, "wait 300");
-			Run(host, levelAndBack);
-			Run(host, levelAndBack);
+			host.Run("wait 300");
+			host.Run(levelAndBack);
+			host.Run(levelAndBack);
 		} finally {
 			GoogleIAB.paid = false;
 			GameSettings.fullVersion = false;
