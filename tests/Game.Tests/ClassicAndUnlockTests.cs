@@ -23,12 +23,6 @@ public class ClassicAndUnlockTests : System.IDisposable
 
 	static GameStatusSingleplayer Game => GameStatusSingleplayer.instance;
 
-	void ClearLayout()
-	{
-		foreach (string can in new[] { "Can1", "Can2", "Can3" }) host.Throw(can);
-		host.Run("wait 8");
-	}
-
 	// World 1's stars, over its levels 2 to 20 (the console's stars of a level).
 	void SetStars(int stars)
 	{
@@ -40,7 +34,7 @@ public class ClassicAndUnlockTests : System.IDisposable
 	void PlayLevel1()
 	{
 		host.Run("tap World1", "wait 2", "tap Level1", "wait 4");
-		ClearLayout();
+		host.ClearLevel();
 		Assert.Contains("menu: SuccessMenu", Screen());
 	}
 
@@ -60,7 +54,7 @@ public class ClassicAndUnlockTests : System.IDisposable
 		StartClassic();
 		Assert.Equal(5, Game.GetBalls());
 		Assert.Equal(3, Game.GetBallsOnPlatform());
-		ClearLayout();
+		host.ClearLevel();
 		// The next layout, with the two balls left and one more; each can counted the multiplier (1).
 		Assert.Contains("scenes: W01, GUI, W01_02", Screen());
 		Assert.Equal(3, Game.GetScore());

@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Text.RegularExpressions;
 using Player;
 using UnityEngine;
@@ -29,15 +28,6 @@ public class LevelTests
 		host.Run(TestData.ToLevel(level));
 	}
 
-	void ClearLevel(float wait = 0)
-	{
-		host.Run("wait " + wait.ToString(CultureInfo.InvariantCulture));
-		host.Throw("Can1");
-		host.Throw("Can2");
-		host.Throw("Can3");
-		host.Run("wait 8");
-	}
-
 	[Fact]
 	public void ALevelLoadsWithItsBallsOnTheirStartPositions()
 	{
@@ -57,7 +47,7 @@ public class LevelTests
 	public void ClearingTheLevelShowsSuccessAndSavesItsScoreAndStars()
 	{
 		StartLevel(1);
-		ClearLevel();
+		host.ClearLevel();
 		string screen = Screen();
 		Assert.Contains("menu: SuccessMenu", screen);
 		Assert.Contains("Star2Lit", screen);
@@ -98,7 +88,7 @@ public class LevelTests
 	public void NextLoadsTheNextLevelAndTheLastLevelReturnsToTheWorldSelector()
 	{
 		StartLevel(1);
-		ClearLevel();
+		host.ClearLevel();
 		host.Run("tap Next", "wait 5");
 		string screen = Screen();
 		Assert.Contains("W01_02", screen);
@@ -109,7 +99,7 @@ public class LevelTests
 		GameSettings.instance.worldSettings[0].unlockedLevel = 20;
 		host.Stop();
 		StartLevel(20);
-		ClearLevel();
+		host.ClearLevel();
 		host.Run("tap Next", "wait 6");
 		screen = Screen();
 		Assert.Contains("scenes: Menu", screen);
@@ -123,7 +113,7 @@ public class LevelTests
 	public void TheSuccessScreenAddsTheBonusesAwardsStarsAndKeepsTheBest()
 	{
 		StartLevel(1);
-		ClearLevel();
+		host.ClearLevel();
 		GameStatusSingleplayer game = GameStatusSingleplayer.instance;
 		LevelConfig config = game.levelConfig;
 		int timeBonus = (int)(Mathf.Clamp(config.timeLimit - game.GameEndTime(), 0, config.timeLimit) * GameSettings.instance.timeBonus / config.timeLimit);
@@ -136,7 +126,8 @@ public class LevelTests
 
 		// Slower: less time bonus, one star; the saved score and stars stay the best.
 		host.Run("tap SuccessRestart", "wait 5");
-		ClearLevel(15);
+		host.Run("wait 15");
+		host.ClearLevel();
 		int slower = Shown("TotalScore");
 		Assert.True(slower < 2250 && slower >= 750, "one star: " + slower);
 		Assert.Equal(best, Shown("Hiscore"));

@@ -118,14 +118,6 @@ public class ServicesTests : IDisposable
 		Assert.Equal(400, toBeat(400).score);
 	}
 
-	static void ClearLevel(Host host)
-	{
-		host.Throw("Can1");
-		host.Throw("Can2");
-		host.Throw("Can3");
-		host.Run("wait 8");
-	}
-
 	[Fact]
 	public void CloudSaveMirrorsProgressAndMergesTheHigherValuesBack()
 	{
@@ -136,7 +128,7 @@ public class ServicesTests : IDisposable
 			var host = Restart(a, cloudOn);
 			host.Run(levels);
 			host.Run("tap Level1", "wait 4");
-			ClearLevel(host);
+			host.ClearLevel();
 			int fast = GameSettings.instance.GetLevelScore(0);
 			Assert.Equal(1, Printed("cloud slot 0 saved"));
 			host.Stop();
@@ -145,10 +137,10 @@ public class ServicesTests : IDisposable
 			File.Copy(Path.Combine(a, "playgames.json"), Path.Combine(b, "playgames.json"));
 			host = Restart(b, levels);
 			host.Run("tap Level1", "wait 19");
-			ClearLevel(host);
+			host.ClearLevel();
 			Assert.True(GameSettings.instance.GetLevelScore(0) < fast);
 			host.Run("tap Next", "wait 5");
-			ClearLevel(host);
+			host.ClearLevel();
 			int second = GameSettings.instance.GetLevelScore(1);
 			host.Run("tap SuccessQuit", "wait 6", "tap Back", "wait 2", "tap Home", "wait 2");
 			host.Run(cloudOn);
@@ -157,7 +149,7 @@ public class ServicesTests : IDisposable
 			Assert.Contains("Score1: " + (fast + second), Host.Show());
 			// Its next level's end mirrors its level 2 into the cloud.
 			host.Run("tap World1", "wait 2", "tap Level3", "wait 4");
-			ClearLevel(host);
+			host.ClearLevel();
 			host.Stop();
 
 			// The first device again: the changed slots are merged when a level starts.

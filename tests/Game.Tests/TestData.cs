@@ -34,4 +34,11 @@ public static class TestData
 		host.Run(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} 0.25", ball, to.x - from.x, to.y - from.y),
 			"wait " + wait.ToString(CultureInfo.InvariantCulture));
 	}
+
+	// A layout's three cans (Can1-3) cleared, a ball at each; then the wait for the level's end.
+	public static void ClearLevel(this Host host)
+	{
+		foreach (string can in new[] { "Can1", "Can2", "Can3" }) host.Throw(can);
+		host.Run("wait 8");
+	}
 }
