@@ -109,12 +109,11 @@ public class GameSettings : MonoBehaviour {
 		return PlayerPrefs.GetInt("EnableSound", 1) == 1;
 	}
 
+	// MenuOption saves both switches ("Enable" + its type); IsSoundEnabled reads that.
 	public void EnableSound(bool on) {
-		PlayerPrefs.SetInt("EnableSound", on ? 1 : 0);
 	}
 
 	public void EnableMusic(bool on) {
-		PlayerPrefs.SetInt("EnableMusic", on ? 1 : 0);
 		Component music = MenuManager.isGame ? (Component)GameStatusSingleplayer.instance : MenuManager.instance;
 		if(music && music.audio) {
 			if(on) {
