@@ -21,12 +21,12 @@ public class MenuOption : MonoBehaviour
 
 		button = gameObject.GetComponent<MenuButton>();
 
-		string prefsString = "Enable" + type.ToString();
-		if (PlayerPrefs.HasKey(prefsString)) {
-			int result = PlayerPrefs.GetInt(prefsString);
+			string prefsString = "Enable" + type.ToString();
+			if (PlayerPrefs.HasKey(prefsString)) {
+				int result = PlayerPrefs.GetInt(prefsString);
 
-			on = result > 0;
-		}
+				on = result > 0;
+			}
 		UpdateOption();
 	}
 
@@ -113,55 +113,55 @@ public class MenuOption : MonoBehaviour
 
 	public void ToggleOption(bool turn_on) {
 		on = turn_on;
-		switch(type) {
-		case OptionType.Sound:
-			GameSettings.instance.EnableSound(on);
-			break;
-		case OptionType.Music:
-			GameSettings.instance.EnableMusic(on);
-			break;
-		case OptionType.iCloud:
-			if (on) {
-				// Both checks can clear the request; when not logged in, the button is
-				// remembered so sign-in can act for it later.
-				if (Application.internetReachability == NetworkReachability.NotReachable) {
-					on = false;
+			switch(type) {
+			case OptionType.Sound:
+				GameSettings.instance.EnableSound(on);
+				break;
+			case OptionType.Music:
+				GameSettings.instance.EnableMusic(on);
+				break;
+			case OptionType.iCloud:
+				if (on) {
+					// Both checks can clear the request; when not logged in, the button is
+					// remembered so sign-in can act for it later.
+					if (Application.internetReachability == NetworkReachability.NotReachable) {
+						on = false;
+					}
+					if (!GameCenterWrapper.instance.checkGCLogged()) {
+						on = false;
+						IDPlayGameServices.singleton.requestedButton = button;
+					}
+				} else {
+					// Cloud data is flushed before switching off so the last state is kept.
+					if (iCloudPrefsWrapper.CloudEnabled) {
+						iCloudPrefsWrapper.Save();
+					}
 				}
-				if (!GameCenterWrapper.instance.checkGCLogged()) {
-					on = false;
-					IDPlayGameServices.singleton.requestedButton = button;
-				}
-			} else {
-				// Cloud data is flushed before switching off so the last state is kept.
-				if (iCloudPrefsWrapper.CloudEnabled) {
-					iCloudPrefsWrapper.Save();
-				}
-			}
-			GameSettings.instance.EnableICloud(on);
-			break;
-		case OptionType.GooglePlus:
-			if (on) {
-				if (Application.internetReachability == NetworkReachability.NotReachable) {
-					on = false;
-				}
-				IDPlayGameServices.singleton.Reinit();
-			} else {
-				// Signing out also turns off the linked option, which is expected to be the
-				// iCloud toggle.
-				if (connectedOption) {
-					connectedOption.ToggleOption(false);
-				}
+				GameSettings.instance.EnableICloud(on);
+				break;
+			case OptionType.GooglePlus:
+				if (on) {
+					if (Application.internetReachability == NetworkReachability.NotReachable) {
+						on = false;
+					}
+					IDPlayGameServices.singleton.Reinit();
+				} else {
+					// Signing out also turns off the linked option, which is expected to be the
+					// iCloud toggle.
+					if (connectedOption) {
+						connectedOption.ToggleOption(false);
+					}
 
-				if (iCloudPrefsWrapper.CloudEnabled) {
-					iCloudPrefsWrapper.Save();
-				}
+					if (iCloudPrefsWrapper.CloudEnabled) {
+						iCloudPrefsWrapper.Save();
+					}
 
-				IDPlayGameServices.singleton.signOut();
+					IDPlayGameServices.singleton.signOut();
+				}
+				break;
 			}
-			break;
-		}
-		
-		SaveOption();
+			
+			SaveOption();
 		UpdateOption();
 	}
 
