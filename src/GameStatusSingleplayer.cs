@@ -790,17 +790,17 @@ public class GameStatusSingleplayer : MonoBehaviour
 		}
 
 
-		// The time scale is forced back to 1 every frame unless an interstitial is visible.
+		// The time scale follows the slowest active bullet time (1 without one) unless an interstitial is visible.
 		if(ReklamyManaga.instance)
 		{
 			if(!ReklamyManaga.instance.isInterstitialVisible)
 			{
-				Time.timeScale = 1.0f;
+				Time.timeScale = minBulletTimeScale;
 			}
 		}
 		else
 		{
-			Time.timeScale = 1.0f;
+			Time.timeScale = minBulletTimeScale;
 		}
 	}
 

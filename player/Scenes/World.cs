@@ -56,7 +56,7 @@ namespace Player
 			GameObject up = Box("UpBarrier", null, new Vector3(0, 4, -16), new Vector3(12, 0.2f, 6), Barrier);
 			GameObject left = Box("LeftBarrier", null, new Vector3(-6, 1, -16), new Vector3(0.2f, 3, 6), Barrier);
 			GameObject right = Box("RightBarrier", null, new Vector3(6, 1, -16), new Vector3(0.2f, 3, 6), Barrier);
-			Box("Ground", null, new Vector3(0, -3.5f, 0), new Vector3(400, 1, 400), StaticFull);
+			Box("Ground", null, new Vector3(0, -3.5f, 0), new Vector3(400, 1, 400), StaticFull).tag = "floor";
 			GameObject plane = Box("ShootPlane", null, new Vector3(0, 5, 0), new Vector3(80, 40, 0.1f), IgnoreRaycast, true);
 			GameObject spawn = Kit.Obj("BallSpawnPoint", null, 3, 1, -16);
 			SpawnPoint spawnPoint = Kit.Add<SpawnPoint>(spawn, s => s.spawnPlayerBall = true);
