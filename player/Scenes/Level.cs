@@ -97,7 +97,8 @@ namespace Player
 				GameObject from = Kit.Obj("LiftFrom", root, x, -0.2f, 0), to = Kit.Obj("LiftTo", root, x + 3, -0.2f, 0);
 				GameObject lift = WorldScene.Box("Lift", root, from.transform.position, new Vector3(1.2f, 0.4f, 0.8f));
 				Can("Rider", lift, new Vector3(0, 0.7f, 0));
-				Kit.Add<Platforma>(lift, p => { p.platformType = PlatformType.Lines; p.platformAnimType = PlatformAnimType.PingPong; p.linePoints = new[] { from, to }; p.Predkosc = 1; p.playOnAwake = false; });
+				Kit.Add<AudioSource>(lift, a => { a.playOnAwake = false; a.loop = true; });
+				Kit.Add<Platforma>(lift, p => { p.audioLoop = WorldScene.Clip(); p.platformType = PlatformType.Lines; p.platformAnimType = PlatformAnimType.PingPong; p.linePoints = new[] { from, to }; p.Predkosc = 1; p.playOnAwake = false; });
 				Switch(root, -x, lift);
 			},
 			// 14: a switch (left) that works a launcher (a can popped onto the stand right), and on the shelf
@@ -132,7 +133,7 @@ namespace Player
 			(root, x) =>
 			{
 				GameObject belt = WorldScene.Box("Belt", root, new Vector3(x + 1, -0.2f, 0), new Vector3(4, 0.4f, 0.8f));
-				Kit.Add<AudioSource>(belt, a => a.playOnAwake = false);
+				Kit.Add<AudioSource>(belt, a => { a.playOnAwake = false; a.loop = true; a.clip = WorldScene.Clip(); });
 				GameObject top = Kit.Obj("BeltTop", belt, 0, 0.2f, 0);
 				Kit.Add<MeshFilter>(top);
 				Kit.Add<MeshRenderer>(top);
