@@ -26,29 +26,28 @@ namespace Player
 			{
 				bool required = i >= first && i < first + 3;
 				string name = required ? "Can" + (i - first + 1) : "Extra" + (i < first ? i + 1 : i - 2);
-				Can(name, root, new Vector3((i - (n - 1) * 0.5f) * 1.2f, 0.5f, 0), required);
+				Can(Kit.Obj(name, root, (i - (n - 1) * 0.5f) * 1.2f, 0.5f, 0), required);
 			}
 			if (GameSettings.instance.selectedWorld == 0 && level >= 7 && level < 7 + Parts.Length) Parts[level - 7](root, n * 0.6f + 1.5f);
 		}
 
-		// A can (tag "can") standing with its base at y - 0.5.
-		static Puszka Can(string name, GameObject parent, Vector3 pos, bool required = false)
+		// A can (tag "can"), 1 high: at y 0.5 it stands on a platform or stand.
+		static Puszka Can(GameObject go, bool required = false)
 		{
-			GameObject can = WorldScene.Box(name, parent, pos, new Vector3(0.7f, 1, 0.7f), WorldScene.Dynamic);
-			can.tag = "can";
-			Kit.Add<MeshRenderer>(can);
-			Kit.Add<Rigidbody>(can);
-			return Kit.Add<Puszka>(can, p => { p.isRequired = required; p.fixRotation = false; p.score = CanScore; });
+			Body(go, new Vector3(0.7f, 1, 0.7f)).tag = "can";
+			return Kit.Add<Puszka>(go, p => { p.isRequired = required; p.fixRotation = false; p.score = CanScore; });
 		}
-		static GameObject Stand(GameObject root, float x, float z = 0) { return WorldScene.Box("Stand", root, new Vector3(x, -0.2f, z), new Vector3(1.2f, 0.4f, 0.8f)); }
-		static GameObject Body(string name, GameObject parent, Vector3 pos, Vector3 size, bool asset = false)
+		static Puszka Can(string name, GameObject parent, float x, float y = 0.5f, float z = 0) { return Can(Kit.Obj(name, parent, x, y, z)); }
+		// A box with its rigidbody on the Dynamic layer.
+		static GameObject Body(GameObject go, Vector3 size)
 		{
-			GameObject go = asset ? Kit.Prefab(name) : WorldScene.Box(name, parent, pos, size, WorldScene.Dynamic);
-			if (asset) { go.layer = WorldScene.Dynamic; Kit.Add<BoxCollider>(go, c => c.size = size); }
+			go.layer = WorldScene.Dynamic;
+			Kit.Add<BoxCollider>(go, c => c.size = size);
 			Kit.Add<MeshRenderer>(go);
 			Kit.Add<Rigidbody>(go);
 			return go;
 		}
+		static GameObject Stand(GameObject root, float x, float z = 0) { return WorldScene.Box("Stand", root, new Vector3(x, -0.2f, z), new Vector3(1.2f, 0.4f, 0.8f)); }
 		static GameObject Switch(GameObject root, float x, params GameObject[] targets)
 		{
 			GameObject sw = WorldScene.Box("Switch", root, new Vector3(x, 0.6f, 0), new Vector3(0.8f, 0.8f, 0.3f));
@@ -60,17 +59,17 @@ namespace Player
 		static readonly Action<GameObject, float>[] Parts =
 		{
 			// 7: a toxic can, not required; knocking it costs its (negative) score.
-			(root, x) => { Stand(root, x); Puszka p = Can("Toxic", root, new Vector3(x, 0.5f, 0)); p.isToxic = true; p.score = -CanScore; },
+			(root, x) => { Stand(root, x); Puszka p = Can("Toxic", root, x); p.isToxic = true; p.score = -CanScore; },
 			// 8: a bonus can that gives an extra ball.
-			(root, x) => { Stand(root, x); Kit.Add<Bonus>(Can("Bonus", root, new Vector3(x, 0.5f, 0)).gameObject, b => b.ExtraBall = true); },
+			(root, x) => { Stand(root, x); Kit.Add<Bonus>(Can("Bonus", root, x).gameObject, b => b.ExtraBall = true); },
 			// 9: a bomb can in front of the row: a ball sets it off and the blast knocks the cans.
-			(root, x) => { Stand(root, 0, -1.2f); Kit.Add<Explode>(Can("Bomb", root, new Vector3(0, 0.5f, -1.2f)).gameObject); },
+			(root, x) => { Stand(root, 0, -1.2f); Kit.Add<Explode>(Can("Bomb", root, 0, 0.5f, -1.2f).gameObject); },
 			// 10: an obstacle before a can.
-			(root, x) => { Stand(root, x); Can("Hidden", root, new Vector3(x, 0.5f, 0)); WorldScene.Box("Obstacle", root, new Vector3(x, 0.6f, -2), new Vector3(1.2f, 1.2f, 0.3f)).tag = "obstacle"; },
+			(root, x) => { Stand(root, x); Can("Hidden", root, x); WorldScene.Box("Obstacle", root, new Vector3(x, 0.6f, -2), new Vector3(1.2f, 1.2f, 0.3f)).tag = "obstacle"; },
 			// 11: a hanging plate target with its shadow: any hit drops it.
 			(root, x) =>
 			{
-				GameObject plate = Body("Plate", root, new Vector3(x, 1.5f, 0), new Vector3(1.2f, 1.2f, 0.1f));
+				GameObject plate = Body(Kit.Obj("Plate", root, x, 1.5f, 0), new Vector3(1.2f, 1.2f, 0.1f));
 				plate.tag = "plate";
 				plate.rigidbody.isKinematic = true;
 				GameObject shadow = Kit.Prefab("PlateShadow");
@@ -82,21 +81,19 @@ namespace Player
 			(root, x) =>
 			{
 				Stand(root, x);
-				Kit.Add<PropSolid>(Body("Prop", root, new Vector3(x, 0.4f, 0), new Vector3(0.8f, 0.8f, 0.8f)), p => p.score = CanScore).tag = "propSolid";
+				Kit.Add<PropSolid>(Body(Kit.Obj("Prop", root, x, 0.4f, 0), Vector3.one * 0.8f), p => p.score = CanScore).tag = "propSolid";
 				Stand(root, -x);
 				GameObject broken = Kit.Prefab("CrateBroken");
-				Body("Piece1", null, Vector3.zero, new Vector3(0.8f, 0.4f, 0.8f), true).transform.parent = broken.transform;
-				Body("Piece2", null, Vector3.zero, new Vector3(0.8f, 0.4f, 0.8f), true).transform.parent = broken.transform;
-				broken.transform.GetChild(0).localPosition = new Vector3(0, -0.2f, 0);
-				broken.transform.GetChild(1).localPosition = new Vector3(0, 0.2f, 0);
-				Kit.Add<Destructible>(Body("Crate", root, new Vector3(-x, 0.4f, 0), new Vector3(0.8f, 0.8f, 0.8f)), d => d.brokenPrefab = broken);
+				Body(Kit.Obj("Piece1", broken, 0, -0.2f, 0), new Vector3(0.8f, 0.4f, 0.8f));
+				Body(Kit.Obj("Piece2", broken, 0, 0.2f, 0), new Vector3(0.8f, 0.4f, 0.8f));
+				Kit.Add<Destructible>(Body(Kit.Obj("Crate", root, -x, 0.4f, 0), Vector3.one * 0.8f), d => d.brokenPrefab = broken);
 			},
 			// 13: a switch (left) that starts a platform (right) carrying a can to and fro.
 			(root, x) =>
 			{
 				GameObject from = Kit.Obj("LiftFrom", root, x, -0.2f, 0), to = Kit.Obj("LiftTo", root, x + 3, -0.2f, 0);
 				GameObject lift = WorldScene.Box("Lift", root, from.transform.position, new Vector3(1.2f, 0.4f, 0.8f));
-				Can("Rider", lift, new Vector3(0, 0.7f, 0));
+				Can("Rider", lift, 0, 0.7f);
 				Kit.Add<AudioSource>(lift, a => { a.playOnAwake = false; a.loop = true; });
 				Kit.Add<Platforma>(lift, p => { p.audioLoop = WorldScene.Clip(); p.platformType = PlatformType.Lines; p.platformAnimType = PlatformAnimType.PingPong; p.linePoints = new[] { from, to }; p.Predkosc = 1; p.playOnAwake = false; });
 				Switch(root, -x, lift);
@@ -106,19 +103,14 @@ namespace Player
 			(root, x) =>
 			{
 				Stand(root, x);
-				GameObject launched = Kit.Prefab("LaunchedCan");
-				launched.tag = "can";
-				launched.layer = WorldScene.Dynamic;
-				Kit.Add<BoxCollider>(launched, c => c.size = new Vector3(0.7f, 1, 0.7f));
-				Kit.Add<MeshRenderer>(launched);
-				Kit.Add<Rigidbody>(launched);
-				Kit.Add<Puszka>(launched, p => { p.isRequired = false; p.fixRotation = false; p.score = CanScore; });
+				GameObject launched = Can(Kit.Prefab("LaunchedCan")).gameObject;
 				GameObject launcher = Kit.Obj("Launcher", root, x, 1, 0);
 				Kit.Add<Launcher>(launcher, l => { l.prefabs = new[] { launched }; l.launchVelocity = new Vector3(0, 2, 0); });
 				WorldScene.Box("Shelf", root, new Vector3(0, 1.9f, 2.5f), new Vector3(8, 0.2f, 1));
 				GameObject swap = Kit.Obj("Swap", root, -2, 2.4f, 2.5f);
-				Body("SwapStart", swap, Vector3.zero, new Vector3(0.8f, 0.8f, 0.8f));
-				Kit.Add<PrefabSwap>(swap, s => s.prefabQueue = new[] { new Prefab { prefab = Body("SwapA", null, Vector3.zero, new Vector3(0.8f, 0.8f, 0.8f), true) }, new Prefab { prefab = Body("SwapB", null, Vector3.zero, new Vector3(0.6f, 0.8f, 0.6f), true) } });
+				Body(Kit.Obj("SwapStart", swap), Vector3.one * 0.8f);
+				GameObject a = Body(Kit.Prefab("SwapA"), Vector3.one * 0.8f), b = Body(Kit.Prefab("SwapB"), new Vector3(0.6f, 0.8f, 0.6f));
+				Kit.Add<PrefabSwap>(swap, s => s.prefabQueue = new[] { new Prefab { prefab = a }, new Prefab { prefab = b } });
 				GameObject lamp = WorldScene.Box("Lamp", root, new Vector3(0, 2.4f, 2.5f), new Vector3(0.8f, 0.8f, 0.8f));
 				Kit.Add<MeshRenderer>(lamp);
 				Kit.Add<SwitchMaterial>(lamp, m => { m.materialOn = new Material(Shader.Find("Diffuse")); m.materialOff = new Material(Shader.Find("Diffuse")); });
@@ -140,8 +132,8 @@ namespace Player
 				Kit.Add<CustomPlane>(top, p => { p.columns = p.rows = 1; p.length = 4; p.scale = new Vector2(1, 0.2f); });
 				GameObject area = WorldScene.Box("BeltArea", belt, new Vector3(0, 0.5f, 0), new Vector3(4, 0.6f, 0.8f), 0, true);
 				Kit.Add<Tasma2>(area, t => { t.Predkosc = 0.5f; t.tasmaTop = top; });
-				Can("Parcel1", root, new Vector3(x - 0.5f, 0.5f, 0));
-				Can("Parcel2", root, new Vector3(x + 0.7f, 0.5f, 0));
+				Can("Parcel1", root, x - 0.5f);
+				Can("Parcel2", root, x + 0.7f);
 			},
 			// 16: a wind area across the balls' path, blowing to the right.
 			(root, x) => { Kit.Add<WindArea>(WorldScene.Box("Wind", root, new Vector3(0, 2, -7), new Vector3(20, 8, 8), WorldScene.IgnoreRaycast, true), w => w.forceMin = w.forceMax = new Vector3(1500, 0, 0)); },
