@@ -931,7 +931,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 
 	public GameObject GetCurrentBallPrefab()
 	{
-		return ballDemo;
+		return ballUpgrades[Mathf.Clamp(GameSettings.instance.ballsLevel, 0, ballUpgrades.Length - 1)].prefab;
 	}
 
 	public void CreateBalls()

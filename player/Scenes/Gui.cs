@@ -139,12 +139,13 @@ namespace Player
 			tutorial.backButton = Button("TutorialClose", tutorial, ButtonType.Back, 0, -4, main);
 
 			// The shop: GuiBalls brings its balls round when it opens, each a button (its "ball" spins) with its price.
-			string[] offers = { "UpgradeBall", "SkipLevel", "Powerup" }, prices = { "500", "50", "100" };
-			Transform[] balls = new Transform[3];
-			for (int i = 0; i < 3; i++)
+			// The powerups (the perfect, bomb and magnet balls) are intValue 1-3.
+			string[] offers = { "UpgradeBall", "SkipLevel", "Powerup", "PowerupBomb", "PowerupMagnet" }, prices = { "500", "50", "100", "100", "100" };
+			Transform[] balls = new Transform[5];
+			for (int i = 0; i < 5; i++)
 			{
-				MenuButton offer = Button(offers[i], shop, ButtonType.UpgradeBall + i, 0, 0);
-				offer.intValue = 1;
+				MenuButton offer = Button(offers[i], shop, ButtonType.UpgradeBall + Mathf.Min(i, 2), 0, 0);
+				offer.intValue = Mathf.Max(i - 1, 1);
 				Kit.Add<Rigidbody>(offer.gameObject);
 				G("ball", offer.gameObject);
 				Text(offers[i] + "Price", offer.gameObject, 0, -1).GetComponent<TextMesh>().text = prices[i];

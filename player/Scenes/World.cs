@@ -79,10 +79,14 @@ namespace Player
 				g.debugHitPoint = Kit.Obj("DebugHitPoint"); g.ballSpawnPoint = spawnPoint;
 				g.startBallLocalPositions = new[] { new Vector3(-1.5f, -1.3f, 4), new Vector3(0, -1.3f, 4), new Vector3(1.5f, -1.3f, 4) };
 				g.ballDemo = ball;
-				g.ballUpgrades = new ShopItem[5]; // ball levels 0-4 (the shop's upgrades): the plain ball
-				for (int i = 0; i < 5; i++) g.ballUpgrades[i] = new ShopItem { prefab = ball, cost = 500 };
-				// The shop's powerup: a ball that knocks every can near the one it hits.
-				g.ballPowerups = new[] { new ShopItem { prefab = BallPrefab<BallPerfect>("PowerBall", p => { p.radius = 2.5f; p.fx = blank; p.detonationFx = blank; }), cost = 100 } };
+				g.ballUpgrades = new ShopItem[5]; // ball levels 0-4 (the shop's upgrades): the plain ball, then heavier ones that knock harder
+				for (int i = 0; i < 5; i++) g.ballUpgrades[i] = new ShopItem { prefab = i == 0 ? ball : BallPrefab<Ball>("Ball", b => b.rigidbody.mass = 1 + i), cost = 500 };
+				// The shop's powerups (MenuManager's intValue 1-3): a ball that knocks every can near the one it hits,
+				// a bomb ball that blows the cans away, a magnet ball that pulls cans to it.
+				g.ballPowerups = new[] {
+					new ShopItem { prefab = BallPrefab<BallPerfect>("PowerBall", p => { p.radius = 2.5f; p.fx = blank; p.detonationFx = blank; }), cost = 100 },
+					new ShopItem { prefab = BallPrefab<BallExplode>("BombBall", p => p.fx = blank), cost = 100 },
+					new ShopItem { prefab = BallPrefab<BallMagnetic>("MagnetBall", p => { p.magnetRange = 3; p.magnetForce = 300; }), cost = 100 } };
 				g.fxPowershotStart = blank; g.fxPowershotHit = hitFx; g.fxPowershotEndlessHit = hitFx; g.fxStrike = new[] { blank };
 				g.tutorialThrowArrow = arrow;
 				g.ballHitFx = blank; g.canFloorHitFx = blank; g.toxicFailFx = blank;
