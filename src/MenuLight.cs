@@ -34,6 +34,7 @@ public class MenuLight : MonoBehaviour
         instance = this;
         SetupLight(light.color, startIntensity = light.intensity, light.range);
         QualityManager.EventQualityChanged += EvQualityChanged;
+        EvQualityChanged();
     }
 
 

@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The shadow camera: it renders the shadow casters into a texture, softens it by method, and the
 /// receivers (CustomProjectorReceiver) project GetShadowTexture() through this object's
-/// CustomProjector. It also has MergeLightmap blend the level's two lightmaps each frame.
+/// CustomProjector. It also has MergeLightmap blend the level's two lightmaps each frame. A quality
+/// change starts it over as a new light setup does.
 /// </summary>
 [RequireComponent(typeof(Camera))]
 public class ShadowProjector : MonoBehaviour
@@ -25,6 +26,7 @@ public class ShadowProjector : MonoBehaviour
 	void Awake()
 	{
 		main = this;
+		QualityManager.EventQualityChanged += Reset;
 	}
 
 	void Start()
@@ -47,7 +49,8 @@ public class ShadowProjector : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts over for a new light setup: shadows render only when the quality level has them.
+	/// Starts over for a new light setup or quality level: shadows render only when the quality
+	/// level has them.
 	/// </summary>
 	public void Reset()
 	{
@@ -99,6 +102,7 @@ public class ShadowProjector : MonoBehaviour
 		{
 			main = null;
 		}
+		QualityManager.EventQualityChanged -= Reset;
 		Destroy(shadowTexture);
 		Destroy(tempTexture);
 		Destroy(blurTexture);

@@ -78,11 +78,13 @@ namespace Player
 			GameObject plate = G("SuccessPlate", success.gameObject);
 			Kit.Add<Rigidbody>(plate, r => r.isKinematic = true);
 			GuiStar[] stars = new GuiStar[3];
+			// The particles a lit star pops (the quality's summary particles).
+			GameObject starFx = Fx("StarFx", typeof(ParticleSystem));
 			for (int i = 0; i < 3; i++)
 			{
 				GameObject star = G("Star" + (i + 1), plate, i * 2 - 2, 3), lit = G(star.name + "Lit", star);
 				Kit.Add<TextMesh>(lit).text = "*";
-				stars[i] = Kit.Add<GuiStar>(star, g => { g.on = lit.transform; g.off = G(star.name + "Unlit", star).transform; });
+				stars[i] = Kit.Add<GuiStar>(star, g => { g.fx = starFx; g.on = lit.transform; g.off = G(star.name + "Unlit", star).transform; });
 			}
 			GameObject community = G("Community", success.gameObject, 6, 0);
 			Kit.Add<AudioSource>(success.gameObject, a => a.playOnAwake = false);

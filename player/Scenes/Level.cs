@@ -19,7 +19,9 @@ namespace Player
 				if (level == 6) { c.showTurorial = true; c.tutorialTextureName = "RequiredCans"; }
 				c.starScores = new[] { score, score + 1500, score + 3000 };
 			});
-			WorldScene.Box("Platform", root, new Vector3(0, -0.2f, 0), new Vector3(n * 1.2f, 0.4f, 0.8f));
+			GameObject platform = WorldScene.Box("Platform", root, new Vector3(0, -0.2f, 0), new Vector3(n * 1.2f, 0.4f, 0.8f));
+			Kit.Add<MeshRenderer>(platform);
+			Kit.Add<CustomProjectorReceiver>(platform); // the cans' shadows fall on it
 			for (int i = 0; i < n; i++)
 			{
 				bool required = i >= first && i < first + 3;

@@ -1,5 +1,6 @@
 // The world scenes (one builder for all; GameSettings.worlds names them "W01", "W02"..., their levels
-// "W01_01"...): the game status, the spawner, the cameras and the shoot area where the balls wait.
+// "W01_01"...): the game status, the spawner, the cameras and the shoot area where the balls wait; the
+// parts the quality set reaches (lights, shadows, background).
 using System;
 using UnityEngine;
 
@@ -11,7 +12,7 @@ namespace Player
 		public static string SceneName(int world) { return "W" + (world + 1).ToString("d2"); }
 
 		// Layers of the project (LayerMask.NameToLayer).
-		internal const int FX = 1, IgnoreRaycast = 2, Dynamic = 9, StaticFull = 11, Gui = 12, Plates = 13, Chain = 14, Balls = 15, Barrier = 16;
+		internal const int FX = 1, IgnoreRaycast = 2, Background = 8, Dynamic = 9, StaticFull = 11, Gui = 12, Plates = 13, Chain = 14, Balls = 15, Barrier = 16;
 
 		internal static GameObject Box(string name, GameObject parent, Vector3 pos, Vector3 size, int layer = 0, bool trigger = false)
 		{
@@ -39,7 +40,7 @@ namespace Player
 			// The camera that draws CameraControl's blend of the sharp and blurred frame over the scene.
 			GameObject layers = Kit.Obj("RenderLayers", cam);
 			Kit.Add<Camera>(layers, c => { c.cullingMask = 0; c.depth = 1; c.clearFlags = CameraClearFlags.Depth; });
-			Kit.Add<RenderLayers>(layers);
+			RenderLayers renderLayers = Kit.Add<RenderLayers>(layers);
 
 			GameObject fade = Kit.Obj("CameraFX", null, 0, 2, -20);
 			fade.tag = "cameraFX";
@@ -72,6 +73,7 @@ namespace Player
 			Kit.Add<Animation>(arrow).clip = new AnimationClip { length = 2, events = new[] { new AnimationEvent { functionName = "KillMe", time = 2 } } };
 			GameObject hitFx = Fx("PowershotHit", typeof(AudioSource), typeof(CustomAudioSource));
 			hitFx.GetComponent<CustomAudioSource>().data = Sfx();
+			GameObject bkgPlate = Lighting(cam, renderLayers);
 			GameObject status = Kit.Obj("GameStatus");
 			Kit.Add<AudioSource>(status, a => a.playOnAwake = false);
 			Kit.Add<GameStatusSingleplayer>(status, g => {
@@ -85,6 +87,7 @@ namespace Player
 				g.ballPowerups = new[] { new ShopItem { prefab = BallPrefab<BallPerfect>("PowerBall", p => { p.radius = 2.5f; p.fx = blank; p.detonationFx = blank; }), cost = 100 } };
 				g.fxPowershotStart = blank; g.fxPowershotHit = hitFx; g.fxPowershotEndlessHit = hitFx; g.fxStrike = new[] { blank };
 				g.tutorialThrowArrow = arrow;
+				g.plates = new[] { bkgPlate };
 				g.ballHitFx = blank; g.canFloorHitFx = blank; g.toxicFailFx = blank;
 				g.floorHeight = -2;
 				g.canCollisionAudio = Sfx(); g.canHitAudio = Sfx(); g.ballHitAudio = Sfx(); g.ballThrowAudio = Sfx();
@@ -93,6 +96,49 @@ namespace Player
 				g.audienceSuccessBase = g.audienceSuccessLastCanBase = g.audienceFailedBase = g.audienceFailedMissedBase = g.audienceThrowFailedBase = Clip();
 			});
 			Kit.Add<LevelSpawner>(Kit.Obj("LevelSpawner"));
+		}
+
+		// What the quality set reaches: CameraLOD on the main camera; the background (a plate the lights colour,
+		// its particles, its camera) and a plate GameStatusSingleplayer shows; the shadow camera with its
+		// projector (the lightmap projector too) and the lightmap merge camera; the LightManager with one light
+		// set and setup and the light animation of every level (Resources/LightAnimations). Returns the plate.
+		static GameObject Lighting(GameObject cam, RenderLayers renderLayers)
+		{
+			Kit.Add<CameraLOD>(cam);
+			GameObject bkg = Kit.Obj("BKG", null, 0, 5, 60), plate = Kit.Obj("BkgPlate", bkg, 0, 0, -10);
+			bkg.tag = "background";
+			bkg.layer = plate.layer = Background;
+			Kit.Add<MeshRenderer>(bkg);
+			Kit.Add<MeshRenderer>(plate);
+			Kit.Add<ParticleSystem>(Kit.Obj("BkgParticles", bkg));
+			renderLayers.backgroundCamera = Kit.Add<Camera>(Kit.Obj("BkgCamera", null, 0, 2, -20), c => { c.cullingMask = 1 << Background; c.depth = -1; });
+			// LightManager sets the bloom colours; the bloom removes itself at its start.
+			GameObject bloom = Kit.Obj("Bloom", cam);
+			Kit.Add<Camera>(bloom);
+			Kit.Add<BloomRenderer>(bloom, b => b.blurMaterial = new Material(Shader.Find("Bloom")));
+
+			// The shadow camera above the cans, below the main camera's depth (it draws into its texture).
+			GameObject shadow = Kit.Obj("ShadowProjector", null, 0, 15, 0), merge = Kit.Obj("MergeLightmap");
+			shadow.transform.rotation = Quaternion.Euler(90, 0, 0);
+			Kit.Add<Camera>(shadow, c => { c.cullingMask = 1 << Dynamic; c.depth = -10; });
+			CustomProjector projector = Kit.Add<CustomProjector>(shadow, p => { p.fieldOfView = 60; p.aspectRatio = 1; p.nearClipPlane = 1; p.farClipPlane = 30; });
+			Kit.Add<Camera>(merge, c => { c.cullingMask = 0; c.depth = -10; });
+			MergeLightmap mergeLightmap = Kit.Add<MergeLightmap>(merge, m => m.combineShader = Shader.Find("CombineLightmaps"));
+			ShadowProjector shadowProjector = Kit.Add<ShadowProjector>(shadow, s => s.mergeLightmap = mergeLightmap);
+
+			GameObject lights = Kit.Obj("LightManager"), specular = Kit.Obj("BallsSpecular", lights);
+			LightSetup day = Kit.Add<LightSetup>(Kit.Obj("Day", Kit.Obj("LightSetups", lights)), s => { s.bkgDiffuse = Color.white; s.ambientColor = Color.gray; });
+			LightSet set = Kit.Add<LightSet>(Kit.Obj("LightSet", lights), s => { s.lerpAnim = Line(1, 0.5f); s.animTime = 10; });
+			var saves = new LightAnimSave[20];
+			for (int i = 0; i < saves.Length; i++)
+				saves[i] = new LightAnimSave { primaryLightSetupID = "Day", secondaryLightSetupID = "Day", animPath = "Day", animTime = 10, wrapMode = WrapMode.PingPong };
+			Kit.Add<LightManager>(lights, m => {
+				m.lightSetups = null; // Unity's serializer leaves a Dictionary unset: Awake fills it
+				m.lightSets = new[] { set }; m.defaultSetup = day; m.lightAnimSave = saves;
+				m.ballsSpecularLight = Kit.Add<Light>(specular);
+				m.shadowProjector = shadowProjector; m.lightmapProjector = projector;
+			});
+			return plate;
 		}
 
 		// The player's ball: a sphere on the Balls layer with its trail, hit and flare effects as children.

@@ -64,8 +64,10 @@ namespace UnityEngine
 		{
 			int rows = (texts.Length + xCount - 1) / xCount;
 			float w = position.width / xCount, h = position.height / rows;
+			int shown = selected;
+			// The selected cell is drawn pressed: recorded as "Grid*".
 			for (int i = 0; i < texts.Length; i++)
-				if (Clicked("Grid", new Rect(position.x + i % xCount * w, position.y + i / xCount * h, w, h), texts[i])) selected = i;
+				if (Clicked(i == shown ? "Grid*" : "Grid", new Rect(position.x + i % xCount * w, position.y + i / xCount * h, w, h), texts[i])) selected = i;
 			return selected;
 		}
 	}
