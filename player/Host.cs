@@ -37,6 +37,9 @@ namespace Player
 				case "drag": Drag(string.Join(" ", p, 1, p.Length - 4), Num(p, p.Length - 3, 0f), Num(p, p.Length - 2, 0f), Num(p, p.Length - 1, 0.2f)); break;
 				case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), p[1])); break;
 				case "answer": if (!EtceteraAndroid.Answer(Arg(p))) Engine.Print("no alert with the button " + Arg(p)); break;
+				case "tilt": Input.SetAcceleration(new Vector3(Num(p, 1, 0f), Num(p, 2, 0f), Num(p, 3, -1f))); Engine.Frame(); break;
+				case "pinch": Pinch(Num(p, 1, 0f), Num(p, 2, 0.5f)); break;
+				case "look": Engine.Print(Look(Arg(p))); break;
 				case "quit": quit = true; break;
 				default: Engine.Print("unknown command: " + p[0]); break;
 			}
@@ -141,6 +144,43 @@ namespace Player
 				sb.Append("\n  ").Append(go.name).Append(": ").Append(text.text.Replace("\n", " / "));
 			}
 			foreach (var d in GUI.Drawn) sb.Append("\n  [").Append(d.kind).Append("] ").Append(d.text);
+			return sb.ToString();
+		}
+
+		// Two fingers about the screen's centre, side by side 400 pixels apart, move apart by D pixels
+		// (together where D is negative) over S seconds, then lift.
+		void Pinch(float d, float seconds)
+		{
+			Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+			int steps = Math.Max(1, (int)Math.Round(seconds / Engine.frameDeltaTime));
+			for (int i = 0; i <= steps + 1; i++)
+			{
+				Vector2 half = new Vector2((400 + d * Math.Min(i, steps) / steps) / 2, 0);
+				TouchPhase phase = i == 0 ? TouchPhase.Began : i > steps ? TouchPhase.Ended : TouchPhase.Moved;
+				Input.FeedTouch(0, centre - half, phase);
+				Input.FeedTouch(1, centre + half, phase);
+				Engine.Frame();
+			}
+		}
+
+		// An object's place and what it shows: its world position and rotation, whether it is active, its
+		// renderer and texture, its collider.
+		public static string Look(string name)
+		{
+			GameObject go = null;
+			foreach (GameObject g in Engine.AllGameObjects)
+				if (g.name == name && (go == null || g.activeInHierarchy && !go.activeInHierarchy)) go = g;
+			if (go == null) return "no object " + name;
+			Func<Vector3, string> v = a => string.Format(CultureInfo.InvariantCulture, "({0:0.###}, {1:0.###}, {2:0.###})", a.x, a.y, a.z);
+			var sb = new StringBuilder(name).Append(go.activeInHierarchy ? ": active" : ": inactive");
+			sb.Append(", position ").Append(v(go.transform.position)).Append(", rotation ").Append(v(go.transform.rotation.eulerAngles));
+			if (go.renderer != null)
+			{
+				Texture t = go.renderer.sharedMaterial.mainTexture;
+				sb.Append(go.renderer.enabled ? ", renderer on" : ", renderer off");
+				if (t != null) sb.Append(", texture ").Append(t.name).Append(' ').Append(t.width).Append('x').Append(t.height);
+			}
+			if (go.collider != null) sb.Append(go.collider.enabled ? ", collider on" : ", collider off");
 			return sb.ToString();
 		}
 	}

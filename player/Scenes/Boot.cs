@@ -58,6 +58,8 @@ namespace Player
 			foreach (string line in ((TextAsset)Resources.Load("Localization", typeof(TextAsset))).text.Split('\n'))
 				if (line.Trim().Length > 0) rows.Add(new LocalizationManager.Row { _Columns = line.TrimEnd('\r').Split('\t') });
 			l._Text = rows.ToArray();
+			// The localized pictures: a texture a language, by the language's number (none for NOTES).
+			l._TextureText = new[] { new LocalizationManager.TextureRow { _TextID = "ID_T_LOGO", _Columns = new Texture[] { null, new Texture2D(1, 1) { name = "Logo_EN" }, new Texture2D(1, 1) { name = "Logo_PL" } } } };
 		}
 	}
 }

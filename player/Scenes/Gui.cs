@@ -71,8 +71,13 @@ namespace Player
 			GameObject scorePivot = G("ScorePivot", scorePanel);
 			GameObject toBeat = G("ScoreToBeat", main.gameObject, 7, 3);
 			pause.backButton = Button("Resume", pause, ButtonType.Back, 0, 2);
-			Button("PauseRestart", pause, ButtonType.Restart, 0, 0);
-			Button("PauseQuit", pause, ButtonType.Quit, 0, -2);
+			// The pause plate pops up with Pause (MenuButton.Show) and goes with the pause menu's buttons (Hide).
+			GameObject pausePop = G("PausePop", pause.gameObject);
+			Kit.Add<MeshRenderer>(pausePop);
+			Kit.Add<ButtonPop>(pausePop);
+			main.backButton.pivot = pause.backButton.pivot = pausePop;
+			Button("PauseRestart", pause, ButtonType.Restart, 0, 0).pivot = pausePop;
+			Button("PauseQuit", pause, ButtonType.Quit, 0, -2).pivot = pausePop;
 
 			// The success screen: the counted score, bonuses, stars and hiscore on a plate; next, restart, quit.
 			GameObject plate = G("SuccessPlate", success.gameObject);

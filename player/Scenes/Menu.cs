@@ -1,7 +1,10 @@
 // The menu scene (GameSettings.menuSceneName): the camera pivot the menus move, the fade, the light,
 // and the menus MenuManager switches between: main, world selector (pager, dots, world plates),
 // level selector, options (with the scrolling credits) and info; the endless unlock and the broken padlock
-// of the unlock sequence. Art is blank placeholders.
+// of the unlock sequence; the news board, the coming-soon plate, the toy cans, swipes, the camera's tilt, zoom
+// and shake, the background camera. Art is blank placeholders.
+using System;
+using System.IO;
 using UnityEngine;
 using static Player.Kit;
 
@@ -19,9 +22,18 @@ namespace Player
 			gui = LayerMask.NameToLayer("GUI");
 			clip = new AudioClip();
 			var pivot = Obj("GuiCamera", null, 0, -30, -5);
-			var cam = Obj("Main Camera", pivot);
+			// The camera sits back from its pivot: the pinch zoom divides that distance.
+			var cam = Obj("Main Camera", pivot, 0, 0, -1);
 			cam.tag = "MainCamera";
-			Add<Camera>(cam);
+			var camera = Add<Camera>(cam);
+			Add<CameraPivotMove>(cam, p => p.shakeModifier = AnimationCurve.Linear(0, 0.2f, 1, 0));
+			var layers = Obj("RenderLayers", cam);
+			Add<Camera>(layers, c => { c.cullingMask = 0; c.depth = 1; c.clearFlags = CameraClearFlags.Depth; });
+			Add<RenderLayers>(layers);
+			// The background camera follows the main one with parallax.
+			var bkgCam = Obj("BackgroundCamera", null, 0, 0, -10);
+			Add<Camera>(bkgCam, c => { c.cullingMask = 0; c.depth = -1; });
+			Add<MenuBkgCameraAnim>(bkgCam);
 			Add<CameraAnimator>(pivot, a => a.anim = AnimationCurve.EaseInOut(0, 0, 1, 1));
 			var bkg = Obj("Background", pivot, 0, 0, 20);
 			Add<MeshRenderer>(bkg);
@@ -68,12 +80,18 @@ namespace Player
 			// Main menu: Back (the device key) shows the quit icon, Quit then ends the game.
 			Btn("Play", main.gameObject, 0, 1, ButtonType.Play, worlds, "ID_M_PLAY");
 			Btn("Options", main.gameObject, 0, 0, ButtonType.Options, options, "ID_M_OPTIONS");
-			Btn("Info", main.gameObject, 0, -1, ButtonType.Scores, info, "ID_M_INFO");
-			// Play Games: the achievements and the leaderboards it shows.
-			Btn("Achievements", main.gameObject, 3, 0.5f, ButtonType.Achievements, null, "ID_M_ACHIEVEMENTS");
-			Btn("Leaderboards", main.gameObject, 3, -0.5f, ButtonType.Leaderboards, null, "ID_M_LEADERBOARDS");
+			var stats = Btn("Info", main.gameObject, 0, -1, ButtonType.Scores, info, "ID_M_INFO");
+			// Play Games: the achievements and the leaderboards it shows; the iOS build's Game Center button in their place.
+			var android = Obj("Android", main.gameObject);
+			Btn("Achievements", android, 3, 0.5f, ButtonType.Achievements, null, "ID_M_ACHIEVEMENTS");
+			Btn("Leaderboards", android, 3, -0.5f, ButtonType.Leaderboards, null, "ID_M_LEADERBOARDS");
+			var ios = Obj("iOS", main.gameObject);
+			Btn("GameCenter", ios, 3, 0, ButtonType.Achievements, null, "ID_M_ACHIEVEMENTS");
+			Add<MenuPlatformSwitch>(main.gameObject, m => { m.android = android; m.ios = ios; });
+			// The logo, its picture in the language chosen.
+			Add<LocalizationTexture>(Obj("Logo", main.gameObject, 0, 2.2f), l => { Add<MeshRenderer>(l.gameObject); l._TextID = "ID_T_LOGO"; });
 			main.backButton = Btn("Back", main.gameObject, -4, 2.2f, ButtonType.Back);
-			var quit = Icon("QuitIcon", main.gameObject, 3.5f, 2.2f);
+			var quit = Icon("QuitIcon", main.gameObject, 3.5f, 2.2f, 0, camera, eLepyHorizontal.Prawo);
 			Btn("Quit", quit.pivot, 0, 0, ButtonType.Quit, null, "ID_M_QUIT");
 			Add<BoxCollider>(main.gameObject, c => { c.center = new Vector3(0, 0, 1); c.size = new Vector3(12, 8, 0.1f); });
 			Add<MenuSlider>(main.gameObject, s => { s.homeIcon = quit; s.guiCamera = pivot; });
@@ -81,7 +99,7 @@ namespace Player
 			mm.removeAdsButton = Btn("RemoveAds", main.gameObject, 3, -2, ButtonType.GetFull, null, "ID_M_NOADS").gameObject;
 
 			// World selector: one plate a world, Step apart; the dots and the home icon go with the camera.
-			var home = Icon("HomeIcon", pivot, -4.3f, 2.4f, 5);
+			var home = Icon("HomeIcon", pivot, -4.3f, 2.4f, 5, camera, eLepyHorizontal.Lewo);
 			// Beside the first plate: the social links, the trailer and the news (push notifications).
 			Btn("Fanpage", worlds.gameObject, -4, 1, ButtonType.Facebook, null, "ID_M_FANPAGE");
 			Btn("Microblog", worlds.gameObject, -4, 0, ButtonType.Twitter, null, "ID_M_MICROBLOG");
@@ -112,6 +130,13 @@ namespace Player
 				dot.GetComponent<BoxCollider>().size = Vector3.one * 0.4f;
 				dots[i] = Add<GuiDot>(dot, d => { d.icon = Add<MeshRenderer>(Obj("Icon", dot)); d.highlight = Add<MeshRenderer>(Obj("Highlight", dot)); });
 				plates[i] = Plate(worlds.gameObject, i, levels, padlockDest);
+				// The coming-soon world's plate shows its coming-soon view in place of its world button.
+				if (i == GameSettings.instance.commingSoonWorld)
+				{
+					var soon = Loc("ComingSoon" + (i + 1), plates[i].gameObject, 0, 0.5f, "ID_M_SOON").gameObject;
+					soon.SetActive(false);
+					Add<MenuComingSoon>(plates[i].gameObject, c => { c.normalWorld = plates[i].buttons[0].gameObject; c.comingSoonWorld = soon; });
+				}
 			}
 			Add<BoxCollider>(worlds.gameObject, c => { c.center = new Vector3(Step * (Worlds - 1) / 2, 0, 1); c.size = new Vector3(Step * (Worlds + 1), 10, 0.1f); });
 			Add<MenuSlider>(worlds.gameObject, s =>
@@ -136,6 +161,8 @@ namespace Player
 			Btn("Scores", levels.gameObject, 4, 2.2f, ButtonType.Scores, null, "ID_M_SCORES");
 			Btn("ShareWorld", levels.gameObject, 2, 2.2f, ButtonType.Share, null, "ID_M_SHARE");
 			for (int i = 0; i < WorldScene.Levels; i++) Level(levels.gameObject, i);
+			// A swipe up on the page goes back, as its Back button does.
+			Swipe(levels, camera).activateUp = levels.backButton;
 
 			// Options: sound, music, Google+ and cloud switches, language, reset, restore, buy; the credits scroll beside them.
 			options.backButton = Btn("Back", options.gameObject, -4, 2.2f, ButtonType.Back, main, "ID_M_BACK");
@@ -148,13 +175,41 @@ namespace Player
 			Btn("Reset", options.gameObject, -2, -1.5f, ButtonType.Restart, null, "ID_M_RESET");
 			var credits = Obj("Credits", options.gameObject, 2.5f, -2, 0.5f);
 			Loc("CreditsTitle", credits, 0, 0, "ID_M_CREDITS");
-			Add<MenuScroll>(credits, s => { s.scrollCollider = Add<BoxCollider>(credits); s.maxSpeed = 0.3f; s.startOffset = 0; s.maxOffset = 3; });
+			// Toy cans on a shelf that scrolls with the credits: a tap knocks one; the scroll's reset puts them back.
+			Add<BoxCollider>(Obj("Shelf", credits, 0, -0.6f), c => c.size = new Vector3(2, 0.2f, 1));
+			var cans = new MenuCan[3];
+			for (int i = 0; i < 3; i++)
+			{
+				var can = Obj("ToyCan" + (i + 1), credits, (i - 1) * 0.6f, -0.2f);
+				Add<BoxCollider>(can, c => c.size = new Vector3(0.3f, 0.6f, 0.3f));
+				Add<Rigidbody>(can);
+				Add<AudioSource>(can, a => a.playOnAwake = false);
+				Add<CustomAudioSource>(can, a => a.data = new CustomAudioSourceData { audioClips = new[] { clip } });
+				cans[i] = Add<MenuCan>(can);
+			}
+			Add<MenuScroll>(credits, s => { s.scrollCollider = Add<BoxCollider>(credits); s.maxSpeed = 0.3f; s.startOffset = 0; s.maxOffset = 3; s.cans = cans; });
 			mm.credits = credits;
 
 			// Info: collected stars, total score, speedy count, the score to beat.
 			info.backButton = Btn("Back", info.gameObject, -4, 2.2f, ButtonType.Back, main, "ID_M_BACK");
+			Swipe(info, camera).activateRight = info.backButton;
+			// The news board is the Stats page's News button: it shows, and takes taps, once its picture has come.
+			// It hangs from the menu root on the page's place, so it loads the news at start while the pages are
+			// off; its icon marks the main menu's Stats button.
+			var board = Btn("NewsBoard", root, info.transform.position.x - 2, info.transform.position.y - 2, ButtonType.News).gameObject;
+			Add<MeshRenderer>(board);
+			var newsIcon = Obj("NewsIcon", stats.gameObject, 0.8f, 0.3f);
+			Text(newsIcon).text = "!";
+			mm.newsPage = Add<IDNews>(board, n =>
+			{
+				n._Board = board.renderer; n._Collider = board.collider; n._IconNews = newsIcon;
+				// The news server's stand-in: the files of the news folder in the data folder.
+				string news = new Uri(Path.GetFullPath(Path.Combine(Application.persistentDataPath, "news")) + "/").AbsoluteUri;
+				n._AndroidNewsVersionAdress = news + "version.txt"; n._AndroidTextureAdress = news + "picture.png"; n._AndroidLink = news + "link.txt";
+			});
 			Add<MenuInfo>(info.gameObject, m =>
 			{
+				m.iDNews = mm.newsPage;
 				m.collectedStars = Txt("Stars", info.gameObject, 0, 1); m.totalScore = Txt("Score", info.gameObject, 0, 0);
 				m.speedyValue = Txt("Speedy", info.gameObject, 0, -1);
 				m.challengeButton = Btn("Challenge", info.gameObject, 3, -2, ButtonType.ChallengeFriends);
@@ -181,14 +236,26 @@ namespace Player
 			return Add<MenuButton>(go, b => { b.buttonType = type; b.activateMenu = to; b.intValue = value; });
 		}
 
-		// A back/quit icon: a pivot shown and hidden by its animations (the out clip ends in Hide).
-		static MenuBack Icon(string name, GameObject parent, float x, float y, float z = 0)
+		// A back/quit icon: a pivot shown and hidden by its animations (the out clip ends in Hide); its picture
+		// (a unit square) is glued to the top corner of the screen on the given side.
+		static MenuBack Icon(string name, GameObject parent, float x, float y, float z, Camera camera, eLepyHorizontal side)
 		{
 			var go = Obj(name, parent, x, y, z);
 			Add<Animation>(go);
 			var hide = new AnimationClip();
 			hide.events = new[] { new AnimationEvent { functionName = "Hide", time = hide.length } };
-			return Add<MenuBack>(go, b => { b.pivot = Obj("Pivot", go); b.animIn = new AnimationClip(); b.animOut = hide; });
+			var pivot = Obj("Pivot", go);
+			Add<MeshFilter>(pivot).sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(1, 1, 0)) };
+			Add<MeshRenderer>(pivot);
+			Add<IconGlue>(go, g => { g.GUICamera = camera; g.Pivot = pivot; g.Vertical = eLepyVertical.Gora; g.Horizontal = side; g.glueOnStart = true; });
+			return Add<MenuBack>(go, b => { b.pivot = pivot; b.animIn = new AnimationClip(); b.animOut = hide; });
+		}
+
+		// A swipe on the page (its collider behind the buttons) presses the button set for its direction.
+		static MenuDrag Swipe(MenuObject page, Camera camera)
+		{
+			Add<BoxCollider>(page.gameObject, c => { c.center = new Vector3(0, 0, 1); c.size = new Vector3(12, 8, 0.1f); });
+			return Add<MenuDrag>(page.gameObject, d => d.guiCamera = camera);
 		}
 
 		static TextMesh Text(GameObject go)
