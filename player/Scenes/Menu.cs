@@ -187,7 +187,7 @@ namespace Player
 				Add<CustomAudioSource>(can, a => a.data = new CustomAudioSourceData { audioClips = new[] { clip } });
 				cans[i] = Add<MenuCan>(can);
 			}
-			Add<MenuScroll>(credits, s => { s.scrollCollider = Add<BoxCollider>(credits); s.maxSpeed = 0.3f; s.startOffset = 0; s.maxOffset = 3; s.cans = cans; });
+			Add<MenuScroll>(credits, s => { s.scrollCollider = Add<BoxCollider>(credits, c => c.isTrigger = true); s.maxSpeed = 0.3f; s.startOffset = 0; s.maxOffset = 3; s.cans = cans; });
 			mm.credits = credits;
 
 			// Info: collected stars, total score, speedy count, the score to beat.
