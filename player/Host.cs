@@ -37,7 +37,7 @@ namespace Player
 				case "drag": Drag(string.Join(" ", p, 1, p.Length - 4), Num(p, p.Length - 3, 0f), Num(p, p.Length - 2, 0f), Num(p, p.Length - 1, 0.2f)); break;
 				case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), p[1])); break;
 				case "answer": if (!EtceteraAndroid.Answer(Arg(p))) Engine.Print("no alert with the button " + Arg(p)); break;
-				case "tilt": Input.SetAcceleration(new Vector3(Num(p, 1, 0f), Num(p, 2, 0f), Num(p, 3, -1f))); Engine.Frame(); break;
+				case "tilt": Input.SetAcceleration(new Vector3(Num(p, 1, 0f), Num(p, 2, 0f), Num(p, 3, -1f))); break;
 				case "pinch": Pinch(Num(p, 1, 0f), Num(p, 2, 0.5f)); break;
 				case "look": Engine.Print(Look(Arg(p))); break;
 				case "quit": quit = true; break;

@@ -26,6 +26,7 @@ namespace Player
 			var cam = Obj("Main Camera", pivot, 0, 0, -1);
 			cam.tag = "MainCamera";
 			var camera = Add<Camera>(cam);
+			// It tilts with the device, zooms with a pinch and shakes, fading, when a padlock explodes.
 			Add<CameraPivotMove>(cam, p => p.shakeModifier = AnimationCurve.Linear(0, 0.2f, 1, 0));
 			var layers = Obj("RenderLayers", cam);
 			Add<Camera>(layers, c => { c.cullingMask = 0; c.depth = 1; c.clearFlags = CameraClearFlags.Depth; });
