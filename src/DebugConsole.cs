@@ -89,9 +89,43 @@ public class DebugConsole : MonoBehaviour
 		instance = this;
 	}
 
+	/// <summary>
+	/// While Show FPS is on, counts the frames of each second and keeps their number in fps.
+	/// </summary>
+	void Update()
+	{
+		if(showFPS)
+		{
+			currentFrames += 1.0f;
+			fpsTimer += Time.deltaTime;
+			if(fpsTimer >= 1.0f)
+			{
+				fps = Mathf.RoundToInt(currentFrames / fpsTimer);
+				currentFrames = 0.0f;
+				fpsTimer = 0.0f;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Draws the active screen, then in the top right corner the FPS and the level's time while
+	/// they are switched on.
+	/// </summary>
 	void OnGUI()
 	{
 		SendMessage("ConsoleScreen_" + activeScreen);
+
+		Vector2 pos = new Vector2(1.0f - margin.x, margin.y);
+		if(showFPS)
+		{
+			Label(pos, "FPS: " + fps.ToString(), TextAnchor.UpperRight);
+		}
+
+		pos.y += offset.y;
+		if(showTimer && GameStatusSingleplayer.instance)
+		{
+			Label(pos, "Time: " + GameStatusSingleplayer.instance.GameTime().ToString("0.0"), TextAnchor.UpperRight);
+		}
 	}
 
 	/// <summary>

@@ -24,9 +24,11 @@ public class IDPlayGameServices : TSingleton<IDPlayGameServices>
 		GPGManager.loadScoresSucceededEvent += EvScoresLoaded;
 	}
 
+	// Signs in at start unless the player switched Google+ off in the options (MenuOption saves it).
 	void Start()
 	{
-		Reinit();
+		if (PlayerPrefs.GetInt("EnableGooglePlus", 1) > 0)
+			Reinit();
 	}
 
 	void OnDestroy()

@@ -23,6 +23,9 @@ namespace Player
 					s.worlds[i] = new WorldName { sceneName = n, levelName = n, fullNameID = "ID_" + n, levelNum = (i + 1).ToString(),
 						unlockWorld = 40 * i, unlockPlate = 60, enabled = i < 8 };
 					s.levelsNum[i] = i < 8 ? 20 : 2;
+					// The custom classic list (the console's Custom Classic): the world's level scenes.
+					s.worlds[i].classicLevels = new string[s.levelsNum[i]];
+					for (int l = 0; l < s.levelsNum[i]; l++) s.worlds[i].classicLevels[l] = n + "_" + (l + 1).ToString("d2");
 				}
 				s.androidFreeWorlds = 2;
 				s.androidFreeLevel = 1;

@@ -356,6 +356,11 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			foreach (MonoBehaviour mb in behaviours.ToArray()) if (!mb.destroyed && mb.go.live) Call(mb, "OnApplicationQuit");
+			// Then the player shuts down: every object is disabled and destroyed (OnDisable, OnDestroy),
+			// the last made first, and the prefs are written.
+			GameObject[] all = objects.ToArray();
+			Array.Reverse(all);
+			foreach (GameObject go in all) if (!go.destroyed) DestroyNow(go);
 			PlayerPrefs.Save();
 		}
 		public static void Pause(bool paused)
