@@ -80,7 +80,14 @@ namespace Player
 		void Tap(string name)
 		{
 			// GUI controls are drawn over the scene: one showing NAME takes the tap, the next frame shows its outcome.
-			int g = GUI.Drawn.FindIndex(d => d.text.Trim() == name);
+			int g = GUI.Drawn.FindIndex(d => d.text.Trim() == name), n = 1, space = name.LastIndexOf(' ');
+			// `TEXT N`, where no control shows the whole NAME: the Nth button, toggle or grid cell showing TEXT.
+			if (g < 0 && space > 0 && int.TryParse(name.Substring(space + 1), out n) && n > 0)
+			{
+				string text = name.Substring(0, space);
+				var pressable = GUI.Drawn.FindAll(d => d.text.Trim() == text && (d.kind == "Button" || d.kind == "Toggle" || d.kind == "Grid"));
+				if (pressable.Count >= n) { GUI.ClickText(pressable[n - 1].text, n); Engine.Frame(); Engine.Frame(); return; }
+			}
 			if (g >= 0) { GUI.ClickText(GUI.Drawn[g].text); Engine.Frame(); Engine.Frame(); return; }
 			Vector2? at = ScreenPoint(name);
 			if (at == null) { Engine.Print("nothing to tap: " + name); return; }
@@ -90,9 +97,19 @@ namespace Player
 			Engine.Frame();
 		}
 
+		// A GUI slider, named `Slider` or `Slider N` (the Nth drawn): the middle of its track on the screen.
+		static Vector2? SliderPoint(string name)
+		{
+			int n = 1;
+			var sliders = GUI.Drawn.FindAll(d => d.kind == "Slider");
+			if (name != "Slider" && !(name.StartsWith("Slider ") && int.TryParse(name.Substring(7), out n)) || n < 1 || n > sliders.Count) return null;
+			Rect r = sliders[n - 1].rect;
+			return new Vector2(r.x + r.width / 2, Screen.height - (r.y + r.height / 2));
+		}
+
 		void Drag(string name, float dx, float dy, float seconds)
 		{
-			Vector2? at = ScreenPoint(name);
+			Vector2? at = SliderPoint(name) ?? ScreenPoint(name);
 			if (at == null) { Engine.Print("nothing to drag: " + name); return; }
 			Input.FeedTouch(0, at.Value, TouchPhase.Began);
 			Engine.Frame();

@@ -764,12 +764,14 @@ public class DebugConsole : MonoBehaviour
 		
 		Vector2 pos = margin;
 
-		GameSettings.fullVersion = Toggle(pos, "Full Version", GameSettings.fullVersion, TextAnchor.UpperLeft);
+		// These rows show the state and set nothing: only a purchase gives the full version, and with
+		// it no ads.
+		Toggle(pos, "Full Version", GameSettings.fullVersion, TextAnchor.UpperLeft);
 
 		if(ReklamyManaga.instance)
 		{
 			pos.y += offset.y;
-			ReklamyManaga.instance.adsDisabled = !Toggle(pos, "Ads Enabled", !ReklamyManaga.instance.adsDisabled, TextAnchor.UpperLeft);
+			Toggle(pos, "Ads Enabled", !ReklamyManaga.instance.adsDisabled, TextAnchor.UpperLeft);
 
 			pos.y += offset.y;
 			Label(pos, "Ads Received: " + ReklamyManaga.instance.adsReceived.ToString(), TextAnchor.UpperLeft);

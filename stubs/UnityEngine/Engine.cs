@@ -356,10 +356,12 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			foreach (MonoBehaviour mb in behaviours.ToArray()) if (!mb.destroyed && mb.go.live) Call(mb, "OnApplicationQuit");
-			// Then the player shuts down: every object is disabled and destroyed (OnDisable, OnDestroy),
-			// the last made first, and the prefs are written.
+			// Then the player shuts down: every object is disabled (OnDisable), then every one destroyed
+			// (OnDestroy), the last made first; then the prefs are written.
 			GameObject[] all = objects.ToArray();
 			Array.Reverse(all);
+			foreach (GameObject go in all)
+				if (go.live && go.transform.parent == null) { go.activeSelfFlag = false; RefreshActivation(go); }
 			foreach (GameObject go in all) if (!go.destroyed) DestroyNow(go);
 			PlayerPrefs.Save();
 		}
