@@ -356,6 +356,13 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			foreach (MonoBehaviour mb in behaviours.ToArray()) if (!mb.destroyed && mb.go.live) Call(mb, "OnApplicationQuit");
+			// Then the player shuts down: every object is disabled (OnDisable), then every one destroyed
+			// (OnDestroy), the last made first; then the prefs are written.
+			GameObject[] all = objects.ToArray();
+			Array.Reverse(all);
+			foreach (GameObject go in all)
+				if (go.live && go.transform.parent == null) { go.activeSelfFlag = false; RefreshActivation(go); }
+			foreach (GameObject go in all) if (!go.destroyed) DestroyNow(go);
 			PlayerPrefs.Save();
 		}
 		public static void Pause(bool paused)
