@@ -25,8 +25,8 @@ public class DebugConsole : MonoBehaviour
 
 	public static int forceWorldIdx = 0;
 
-	public static string forcePrimaryLightSet;
-	public static string forceSecondaryLightSet;
+	public static string forcePrimaryLightSet = "";
+	public static string forceSecondaryLightSet = "";
 
 	static public int forceLightSetup = 0;
 
