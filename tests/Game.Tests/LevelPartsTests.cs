@@ -1,9 +1,11 @@
+using System.Globalization;
 using Player;
 using UnityEngine;
 using Xunit;
 
 // World 1's level parts (levels 7 on), each played as a player reaches it: the debug console unlocks the
-// levels, then the world and the level are tapped and the ball is thrown at the part.
+// levels, then the world and the level are tapped and the ball is thrown at the part. Then the ball kinds bought
+// in level 1's shop with the player's cans: the bomb and magnet powerups, the upgraded ball.
 public class LevelPartsTests
 {
 	Host host;
@@ -73,5 +75,59 @@ public class LevelPartsTests
 		Assert.InRange(Time.timeScale, 0.2f, 0.6f);
 		host.Run("wait 2");
 		Assert.Equal(1f, Time.timeScale);
+	}
+
+	void StartLevel(int cans)
+	{
+		host = TestData.Start();
+		GameSettings.instance.cansTotal = cans;
+		host.Run(TestData.ToLevel(1));
+	}
+
+	// A throw DY pixels over the can: a plain ball flies over it.
+	void ThrowOver(string can, string ball, float dy)
+	{
+		Vector2 from = Host.ScreenPoint(ball).Value, to = Host.ScreenPoint(can).Value;
+		host.Run(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} 0.25", ball, to.x - from.x, to.y - from.y + dy), "wait 5");
+	}
+
+	[Fact]
+	public void TheBombBallBlowsEveryCanOffWithOneThrowAndCountsTheBombHit()
+	{
+		StartLevel(100);
+		host.Run("tap Shop", "wait 1", "tap PowerupBomb", "wait 2");
+		Assert.Equal(0, GameSettings.instance.cansTotal);
+		host.Throw("Can2", "BombBall", 4);
+		Assert.Null(GameObject.Find("BombBall(Clone)"));
+		Assert.Equal(1, Ach.BombHitNo);
+		Assert.Equal(3, Ach.CansKnocked);
+		Assert.Equal(3 * LevelScene.CanScore, Game.GetScore());
+	}
+
+	[Fact]
+	public void TheMagnetBallPullsOffTheCansAPlainBallFliesOver()
+	{
+		StartLevel(100);
+		ThrowOver("Can3", "Ball", 40);
+		Assert.Equal(0, Ach.CansKnocked);
+		host.Run("tap Shop", "wait 1", "tap PowerupMagnet", "wait 2");
+		Assert.Equal(0, GameSettings.instance.cansTotal);
+		ThrowOver("Can3", "MagnetBall", 40);
+		Assert.True(Ach.CansKnocked > 0);
+	}
+
+	[Fact]
+	public void AnUpgradedBallKnocksTheCanFartherOnTheSameThrowAndStaysUpgradedOnTheNextLoad()
+	{
+		StartLevel(499);
+		host.Throw("Can2", wait: 1);
+		// The knocked can is the 500th: the upgrade's price.
+		float plain = GameObject.Find("Can2").transform.position.z;
+		host.Run("wait 3", "tap Shop", "wait 1", "tap UpgradeBall", "wait 2", "tap Pause", "wait 1", "tap PauseRestart", "wait 4");
+		Assert.Equal(1, GameSettings.instance.ballsLevel);
+		Assert.Equal(0, GameSettings.instance.cansTotal);
+		host.Throw("Can2", wait: 1);
+		float upgraded = GameObject.Find("Can2").transform.position.z;
+		Assert.True(plain > 0.5f && upgraded > 1.5f * plain, plain + " " + upgraded);
 	}
 }
