@@ -53,22 +53,30 @@ namespace Player
 		// (highest depth first) that renders its layer.
 		public static Vector2? ScreenPoint(string name)
 		{
+			GameObject go = Touched(name);
+			Vector3? at = go == null ? null : Seen(go);
+			return at == null ? (Vector2?)null : new Vector2(at.Value.x, at.Value.y);
+		}
+
+		// The active object NAME (or its clone, or the object at the path NAME) that a touch reaches first:
+		// of several, one seen with a collider, then the nearest.
+		static GameObject Touched(string name)
+		{
+			GameObject touched = null;
 			Vector3? at = null;
 			bool withCollider = false;
 			foreach (GameObject go in Engine.AllGameObjects)
 			{
 				if (go.name != name && go.name != name + "(Clone)" || !go.activeInHierarchy) continue;
 				Vector3? s = Seen(go);
-				// Of several (clones), the one a touch reaches first: with a collider, then the nearest.
 				if (s != null && (at == null || go.collider != null && !withCollider || (go.collider != null) == withCollider && s.Value.z < at.Value.z))
 				{
 					at = s;
+					touched = go;
 					withCollider = go.collider != null;
 				}
 			}
-			GameObject path = at == null ? GameObject.Find(name) : null;
-			if (path != null) at = Seen(path);
-			return at == null ? (Vector2?)null : new Vector2(at.Value.x, at.Value.y);
+			return touched ?? GameObject.Find(name);
 		}
 
 		static Vector3? Seen(GameObject target)
@@ -184,13 +192,15 @@ namespace Player
 		// renderer and texture, its collider.
 		public static string Look(string name)
 		{
-			GameObject go = null;
+			GameObject go = Touched(name);
 			foreach (GameObject g in Engine.AllGameObjects)
-				if (g.name == name && (go == null || g.activeInHierarchy && !go.activeInHierarchy)) go = g;
+				if (go == null && g.name == name) go = g;
 			if (go == null) return "no object " + name;
 			Func<Vector3, string> v = a => string.Format(CultureInfo.InvariantCulture, "({0:0.###}, {1:0.###}, {2:0.###})", a.x, a.y, a.z);
 			var sb = new StringBuilder(name).Append(go.activeInHierarchy ? ": active" : ": inactive");
 			sb.Append(", position ").Append(v(go.transform.position)).Append(", rotation ").Append(v(go.transform.rotation.eulerAngles));
+			Vector3? seen = go.activeInHierarchy ? Seen(go) : null;
+			if (seen != null && seen.Value.z > 0) sb.Append(string.Format(CultureInfo.InvariantCulture, ", on the screen at ({0:0}, {1:0})", seen.Value.x, seen.Value.y));
 			if (go.renderer != null)
 			{
 				Texture t = go.renderer.sharedMaterial.mainTexture;
