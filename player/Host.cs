@@ -96,7 +96,7 @@ namespace Player
 			if (g < 0 && space > 0 && int.TryParse(name.Substring(space + 1), out n) && n > 0)
 			{
 				string text = name.Substring(0, space);
-				var pressable = GUI.Drawn.FindAll(d => d.text.Trim() == text && (d.kind == "Button" || d.kind == "Toggle" || d.kind == "Grid"));
+				var pressable = GUI.Drawn.FindAll(d => d.text.Trim() == text && (d.kind == "Button" || d.kind == "Toggle" || d.kind.StartsWith("Grid")));
 				if (pressable.Count >= n) { GUI.ClickText(pressable[n - 1].text, n); Engine.Frame(); Engine.Frame(); return; }
 			}
 			if (g >= 0) { GUI.ClickText(GUI.Drawn[g].text); Engine.Frame(); Engine.Frame(); return; }
