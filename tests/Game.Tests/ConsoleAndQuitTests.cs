@@ -8,14 +8,6 @@ public class ConsoleAndQuitTests : System.IDisposable
 {
 	public void Dispose() { GameStatusSingleplayer.gameMode = GameMode.Normal; }
 
-	static Host Start(string data, params string[] commands)
-	{
-		var host = new Host(data);
-		host.Run("wait 3");
-		host.Run(commands);
-		return host;
-	}
-
 	// The player's `quit` and the end of its run.
 	static void Quit(Host host)
 	{
@@ -27,9 +19,9 @@ public class ConsoleAndQuitTests : System.IDisposable
 	public void GooglePlusSwitchedOffStaysOffAfterARestart()
 	{
 		string data = TestData.NewFolder();
-		var host = Start(data, "tap Options", "wait 2", "tap Google", "wait 1");
+		var host = TestData.StartIn(data, "tap Options", "wait 2", "tap Google", "wait 1");
 		Quit(host);
-		Start(data, "tap Options", "wait 2");
+		TestData.StartIn(data, "tap Options", "wait 2");
 		Assert.False(PlayGameServices.isSignedIn());
 		Assert.Contains("GoogleOff: Off", Host.Show());
 	}
@@ -38,12 +30,12 @@ public class ConsoleAndQuitTests : System.IDisposable
 	public void QuitKeepsTheCountersSinceTheLastMenuLoad()
 	{
 		string data = TestData.NewFolder();
-		var host = Start(data, TestData.ToLevel(1));
+		var host = TestData.StartIn(data, TestData.ToLevel(1));
 		host.Throw("Can1");
 		int thrown = Achievements.instance.ThrownBall, cans = Achievements.instance.CansKnocked;
 		Assert.True(thrown > 0 && cans > 0);
 		Quit(host);
-		Start(data);
+		TestData.StartIn(data);
 		Assert.Equal(thrown, Achievements.instance.ThrownBall);
 		Assert.Equal(cans, Achievements.instance.CansKnocked);
 	}

@@ -21,8 +21,7 @@ public class MenuPartsTests
 		string data = TestData.NewFolder(), news = Path.Combine(data, "news");
 		var output = new System.Text.StringBuilder();
 		Engine.Output = s => output.AppendLine(s);
-		var host = new Host(data);
-		host.Run("wait 3");
+		var host = TestData.StartIn(data);
 		GameObject board = Obj("NewsBoard");
 		Assert.False(board.renderer.enabled);
 		Assert.False(board.collider.enabled);
@@ -32,8 +31,7 @@ public class MenuPartsTests
 		File.WriteAllText(Path.Combine(news, "version.txt"), "1");
 		File.WriteAllText(Path.Combine(news, "link.txt"), "https://news.example/page");
 		File.WriteAllBytes(Path.Combine(news, "picture.png"), new Texture2D(64, 32).EncodeToPNG());
-		host = new Host(data);
-		host.Run("wait 3");
+		host = TestData.StartIn(data);
 		board = Obj("NewsBoard");
 		Assert.True(board.renderer.enabled);
 		Assert.Equal(64, board.renderer.material.mainTexture.width);
@@ -44,8 +42,7 @@ public class MenuPartsTests
 		host.Stop();
 
 		File.WriteAllText(Path.Combine(news, "version.txt"), "2");
-		host = new Host(data);
-		host.Run("wait 3");
+		host = TestData.StartIn(data);
 		Assert.True(Obj("NewsIcon").activeInHierarchy);
 		Assert.Equal(1, PlayerPrefs.GetInt("NewsVersion"));
 		host.Run("tap Info", "wait 2");

@@ -7,18 +7,10 @@ using Xunit;
 // The options, language, info and buy buttons, driven as a player drives them.
 public class OptionsTests
 {
-	static Host Start(string data, params string[] commands)
-	{
-		var host = new Host(data);
-		host.Command("wait 3");
-		host.Run(commands);
-		return host;
-	}
-
 	static Host Restart(Host host, string data, params string[] commands)
 	{
 		host.Stop();
-		return Start(data, commands);
+		return TestData.StartIn(data, commands);
 	}
 
 	// What the game printed while the commands ran.
@@ -64,7 +56,7 @@ public class OptionsTests
 	public void SoundAndMusicSwitchesChangeWhatPlaysAndAreKept()
 	{
 		string data = TestData.NewFolder();
-		var host = Start(data);
+		var host = TestData.StartIn(data);
 		Assert.True(MenuManager.instance.audio.isPlaying);
 		Assert.True(CrowdHeardFailing(host));
 
@@ -85,7 +77,7 @@ public class OptionsTests
 	[Fact]
 	public void GooglePlusAndCloudSwitchesSignInAndOut()
 	{
-		var host = Start(TestData.NewFolder(), "tap Options", "wait 2");
+		var host = TestData.Start("tap Options", "wait 2");
 		Assert.True(PlayGameServices.isSignedIn());
 
 		host.Command("tap Google");
@@ -112,7 +104,7 @@ public class OptionsTests
 	public void ResetAsksAndClearsTheSave()
 	{
 		string data = TestData.NewFolder();
-		var host = Start(data);
+		var host = TestData.StartIn(data);
 		Won(0, 900, 3, true);
 		host = Restart(host, data, "tap Options", "wait 2");
 		Assert.Equal(900, GameSettings.instance.totalScore);
@@ -134,7 +126,7 @@ public class OptionsTests
 	public void LanguageSwitchChangesTheTextsAndIsKept()
 	{
 		string data = TestData.NewFolder();
-		var host = Start(data, "tap Options", "wait 2");
+		var host = TestData.StartIn(data, "tap Options", "wait 2");
 		Assert.Contains("SoundLabel: Sound", Host.Show());
 
 		host.Command("tap Language");
@@ -149,7 +141,7 @@ public class OptionsTests
 	public void InfoShowsStarsScoreSpeedyAndTheScoreToBeat()
 	{
 		string data = TestData.NewFolder();
-		var host = Start(data);
+		var host = TestData.StartIn(data);
 		Won(0, 900, 3, true);
 		Won(1, 500, 2, false);
 		Restart(host, data, "tap Info", "wait 2");
@@ -196,7 +188,7 @@ public class OptionsTests
 	public void PaidPurchaseIsTheFullVersionWithoutAds()
 	{
 		string data = TestData.NewFolder();
-		var host = Start(data);
+		var host = TestData.StartIn(data);
 		GoogleIAB.paid = true;
 		try
 		{

@@ -21,10 +21,7 @@ public class ServicesTests : IDisposable
 	Host Start(string data, params string[] commands)
 	{
 		Engine.Output = log.Add;
-		var host = new Host(data);
-		host.Run("wait 3");
-		host.Run(commands);
-		return host;
+		return TestData.StartIn(data, commands);
 	}
 
 	// A start of the game in a new process on this device: the cloud wrapper's static state is read from its

@@ -14,9 +14,12 @@ public static class TestData
 	}
 
 	// A new player's start: boot, the expansion file found, the menu loaded and started; then the commands.
-	public static Host Start(params string[] commands)
+	public static Host Start(params string[] commands) => StartIn(NewFolder(), commands);
+
+	// The same start on the device whose data folder is given (a restart where it is not new).
+	public static Host StartIn(string data, params string[] commands)
 	{
-		var host = new Host(NewFolder());
+		var host = new Host(data);
 		host.Command("wait 3");
 		host.Run(commands);
 		return host;
