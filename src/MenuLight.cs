@@ -52,8 +52,7 @@ public class MenuLight : MonoBehaviour
             // Keeps the light on the menu plane at z = 0, under the camera.
             targetPosition.z = 0;
 
-            // Overwrites the intensity passed to SetupLight, so the light eases toward
-            // startIntensity instead.
+            // startIntensity holds the intensity last passed to SetupLight.
             targetIntensity = startIntensity;
 
             transform.position = targetPosition;
@@ -77,7 +76,7 @@ public class MenuLight : MonoBehaviour
     public void SetupLight(Color color, float intensity, float range)
     {
         targetColor = color;
-        targetIntensity = intensity;
+        startIntensity = intensity;
         targetRange = range;
     }
 

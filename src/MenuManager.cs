@@ -418,9 +418,7 @@ public class MenuManager : MonoBehaviour
 					( currentOver == buttonPressed && currentOver.handleTouch == HandleTouch.Released && dist < 50.0f )
 				    || currentOver.handleTouch == HandleTouch.ReleasedSpecial
 				) ) {
-					// The locked check uses buttonPressed, which can be null or differ from
-					// currentOver for ReleasedSpecial buttons.
-					if( buttonPressed.locked ) {
+					if( currentOver.locked ) {
 						AudioSource.PlayClipAtPoint(lockedSfx, Vector3.zero);
 					} else {
 						HandleButton(currentOver, pressedDelay, true);
@@ -2062,6 +2060,8 @@ public class MenuManager : MonoBehaviour
 		EnableInput(false);
 		EtceteraAndroid.showProgressDialog(string.Empty, string.Empty);
 		try {
+			// An earlier share's file is removed, so only this capture can count as saved.
+			File.Delete(path);
 			CaptureScreenshot(path);
 		} catch (System.Exception e) {
 			saved = false;

@@ -110,7 +110,7 @@ public class MenuSlider : MonoBehaviour {
 					grabPoint = hit.point;
 					// The slot under the camera at grab time; later selection may move at most one
 					// slot from it.
-					activeSlot = Mathf.RoundToInt((guiCamera.transform.position.x - startPosition.x)/step);
+					activeSlot = Mathf.RoundToInt((guiCamera.transform.position.x - localMenu.GetOffset().x - startPosition.x)/step);
 
 					speed = Vector2.zero;
 					grabbed = true;
@@ -278,6 +278,7 @@ public class MenuSlider : MonoBehaviour {
 		startPosition = transform.position;
 		targetPosition = startPosition;
 		endPosition = startPosition;
+		endPosition.x += range;
 	}
 
 	public MenuBack homeIcon;

@@ -156,7 +156,8 @@ public class MenuWorld : MonoBehaviour
         else if(buttonEndless)
         {
             buttonEndless.gameObject.SetActive(true);
-            padlockEndless.SetActive(false);
+            if (padlockEndless)
+                padlockEndless.SetActive(false);
         }
 
         if(unlockedEndless > 0 && unlockedEndless == worldNum)

@@ -204,4 +204,18 @@ public class ServicesTests : IDisposable
 		Assert.Equal(1, Printed("open URL https://video.example/trailer"));
 		Assert.Equal(1, Printed("[push] registered"));
 	}
+
+	// On Low quality nothing is captured: a share after an earlier one reports the failure, not the old picture.
+	[Fact]
+	public void ShareWithNothingCapturedReportsTheFailure()
+	{
+		try {
+			Start(TestData.NewFolder(), "tap Play", "wait 2", "tap World1", "wait 2", "tap ShareWorld", "wait 4",
+				"tap Console", "tap Display", "tap Low", "tap Back", "tap Back", "tap ShareWorld", "wait 4");
+		} finally {
+			QualityManager.SelectQuality(CustomQualityLevel.High);
+		}
+		Assert.Equal(1, Printed("share: I scored 0 points"));
+		Assert.Equal(1, Printed("Could not save picture!"));
+	}
 }
