@@ -78,9 +78,9 @@ public class DebugConsole : MonoBehaviour
 		}
 
 		margin = Vector2.one * 0.02f * scale;
-		// The x margin is multiplied by the aspect ratio so that, as a fraction of the width, it
+		// The x margin is divided by the aspect ratio so that, as a fraction of the width, it
 		// covers the same pixel distance as the y margin.
-		margin.x = margin.y * aspect;
+		margin.x = margin.y / aspect;
 
 		offset = new Vector2(0.12f, 0.05f) * scale;
 		

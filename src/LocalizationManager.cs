@@ -301,9 +301,8 @@ public class LocalizationManager : MonoBehaviour
 		{
 			string[] columns = _Text[i]._Columns;
 
-			// Column j holds language j - 1; j stops one short of _LanguagesData.Length, so the
-			// last language's column is not scanned.
-			for (int j = 1; j < _LanguagesData.Length; j++)
+			// Column j holds language j - 1, so j runs up to _LanguagesData.Length.
+			for (int j = 1; j <= _LanguagesData.Length; j++)
 			{
                 int nLang = j - 1;
 				if (_LanguagesData[nLang]._defaultFont)
@@ -473,8 +472,8 @@ public class LocalizationManager : MonoBehaviour
         ELanguageID eOldLanguageID = m_eSelectedLanguage;
         m_eSelectedLanguage = eLanguageID;
 
-        // Saves the index of the current selection, which only SwitchLanguage and Awake update; a
-        // direct LoadLanguage call keeps the old index.
+        // Saves the loaded language's index in the supported list.
+        m_nSelectedLanguage = Array.IndexOf(m_SupportedLanguages, eLanguageID);
         PlayerPrefsWrapper.SetIntSecure("SelectedLanguage", m_nSelectedLanguage);
 
         // With no subscribers, the font is not rebuilt either.

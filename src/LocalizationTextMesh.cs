@@ -36,7 +36,15 @@ public class LocalizationTextMesh : MonoBehaviour
         set 
         { 
             _TextMesh.text = value;
-            UpdateCharacterSize();
+            // An inactive renderer has no bounds, so the fit waits for OnEnable.
+            if (gameObject.activeInHierarchy)
+            {
+                UpdateCharacterSize();
+            }
+            else
+            {
+                m_bUpdateScale = true;
+            }
         }
     }
 

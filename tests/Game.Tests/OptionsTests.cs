@@ -137,6 +137,16 @@ public class OptionsTests
 		Assert.Contains("PlayLabel: Graj", Host.Show());
 	}
 
+	// The editor's push of the text table lists the characters of every language, the last (Polish) too.
+	[Fact]
+	public void TheEditorsTextTableListsTheLastLanguagesCharacters()
+	{
+		TestData.Start();
+		LocalizationManager l = LocalizationManager.singleton;
+		l.SetLocalizationFromEditor(l.GetLocalizationForEditor());
+		Assert.Contains("ź", l._CharactersList);
+	}
+
 	[Fact]
 	public void InfoShowsStarsScoreSpeedyAndTheScoreToBeat()
 	{
