@@ -51,6 +51,7 @@ public class BallExplode : Ball {
 	[ContextMenu("Bum")]
 	void Bum(bool collision_with_ball)
 	{
+		boom = true;
 		fx_obj.transform.position = transform.position;
 		fx_obj.SetActiveRecursively(true);
 		
@@ -74,7 +75,7 @@ public class BallExplode : Ball {
 						Vector3 distance = closestPoint - transform.position;
 						
 						// The closer the collider is to the explosion, the stronger the explosion.
-						float percentage = 1f - (distance.magnitude / explosionRadius * 1.2f);
+						float percentage = 1f - distance.magnitude / (explosionRadius * 1.2f);
 						float destructionForce = explosionForce * percentage * 0.15f;
 						
 						// destruct with explosion force

@@ -60,9 +60,6 @@ public class Platforma : DynamicObject
 		reverseAnim = false;
 		delayedStop = false;
 		animStopTime = -1f;
-		// startTime is a fraction of the cycle, later multiplied by animTimeTotal; here it is read
-		// as raw time before that total is known.
-		animTime = startTime;
 		if (center)
 			centerPosition = center.transform.position;
 		else
@@ -74,6 +71,8 @@ public class Platforma : DynamicObject
 	void Init()
 	{
 		RecalcAnimTime();
+		// startTime is a fraction of the cycle, so the first pose is that far through it.
+		animTime = startTime * animTimeTotal;
 		// Backdates the start so the animation begins startTime of the way through; startTime 0.25
 		// with a 4 second cycle starts 1 second in.
 		animStartTime = Time.time - startTime * animTimeTotal;
@@ -453,7 +452,7 @@ public class Platforma : DynamicObject
 	{
 		if (platformType == PlatformType.Lines)
 		{
-			if (linePoints.Length > 2)
+			if (linePoints.Length >= 2)
 			{
 				if (platformAnimType == PlatformAnimType.Loop)
 					Gizmos.color = Color.blue;

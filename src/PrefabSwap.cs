@@ -25,12 +25,12 @@ public class PrefabSwap : MonoBehaviour
 	void Awake()
 	{
 		currentElement = 0;
-		Swap(prefabQueue[currentElement].prefab, false);
-		
-		// Records the rest position that later swaps compare against; Awake assumes a child
-		// already exists.
+		// Records the rest position that every swap, the first included, compares against; Awake
+		// assumes a child already exists.
 		Transform child = transform.GetChild(0);
 		startPosition = child.localPosition;
+		
+		Swap(prefabQueue[currentElement].prefab, false);
 	}
 
 	void OnActivate()

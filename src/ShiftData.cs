@@ -115,8 +115,8 @@ public class IDT_UniversalShifter : MonoBehaviour
 			//Cycle thru defined shifts
 			foreach( ShiftData SD in _Shifts )
 			{
-				//Destroy the material used for shifting
-				if( SD._Shift == IDT_Enums.EShiftChannels.TEXTURE && SD._MaterialType == IDT_Enums.EMaterialInstance.SHARED )
+				//Destroy the material cloned for shifting; the shared one belongs to every object using it
+				if( SD._Shift == IDT_Enums.EShiftChannels.TEXTURE && SD._MaterialType == IDT_Enums.EMaterialInstance.INSTANCE )
 					DestroyImmediate( SD.m_Material );
 			}
 		}

@@ -83,7 +83,8 @@ public class SpawnPoint : MonoBehaviour
 						rot = Quaternion.Euler(Random.onUnitSphere * 180.0f);
 					
 					GameObject newGameObject = LevelSpawner.instance.SpawnObject(queue[0], transform.position, rot);
-					newGameObject.rigidbody.rotation = rot;
+					if (newGameObject.rigidbody)
+						newGameObject.rigidbody.rotation = rot;
 					Ball ball = newGameObject.GetComponent<Ball>();
 					if (ball != null)
 					{

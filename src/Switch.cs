@@ -222,6 +222,8 @@ public class Switch : MonoBehaviour
 	{
 		foreach (GameObject obj in activateObjects)
 		{
+			if (!obj)
+				continue;
 			ParticleSystem fx = obj.GetComponent<ParticleSystem>();
 			if (fx) 
 			{
@@ -239,6 +241,8 @@ public class Switch : MonoBehaviour
 	{
 		foreach (GameObject obj in activateObjects)
 		{
+			if (!obj)
+				continue;
 			AnimControl anim = (AnimControl) obj.GetComponent(typeof(AnimControl));
 			Animation regularAnim = (Animation) obj.GetComponent(typeof(Animation));
 			

@@ -37,8 +37,9 @@ public class Target : DynamicObject
 		if(Elements)
 			_rootObject = Elements;
 
-		// Pieces start kinematic and hidden, and only appear when the target shatters.
-		elements = _rootObject.GetComponentsInChildren<Rigidbody>();
+		// Pieces start kinematic and hidden, and only appear when the target shatters; the target's
+		// own body is not one of them.
+		elements = Array.FindAll(_rootObject.GetComponentsInChildren<Rigidbody>(), r => r != rigidbody);
 
 		if(switchBroken)
 			switchBroken.SetActive(false);
@@ -74,8 +75,8 @@ public class Target : DynamicObject
 	void OnCollisionEnter(Collision collision)
 	{
 		bool manyShotsDone = false;
-		// While a broken version is showing, any later hits are ignored.
-		if(switchBroken==null || switchBroken.gameObject.activeSelf == false)
+		// Only the first hit counts; while a broken version is showing, any later hits are ignored.
+		if(!hit && (switchBroken==null || switchBroken.gameObject.activeSelf == false))
 		{
 			if(collision.gameObject.tag == "ball")
 			{

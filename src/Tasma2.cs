@@ -67,8 +67,8 @@ public class Tasma2 : MonoBehaviour
 		if(wheels != null && wheels.Length > 0)
 		{
 			// Degrees turned per unit of belt travel for a wheel of that width, from 180/pi
-			// divided by the diameter.
-			wheelsAngularSpeed = 180.0f / Mathf.PI / (2.0f * wheels[0].gameObject.renderer.bounds.extents.x);
+			// divided by the radius.
+			wheelsAngularSpeed = 180.0f / Mathf.PI / wheels[0].gameObject.renderer.bounds.extents.x;
 		}
     }
     void LateUpdate()

@@ -68,7 +68,7 @@ namespace Player
 			(root, x) => { Stand(root, 0, -1.2f); Kit.Add<Explode>(Can("Bomb", root, 0, 0.5f, -1.2f).gameObject); },
 			// 10: an obstacle before a can.
 			(root, x) => { Stand(root, x); Can("Hidden", root, x); WorldScene.Box("Obstacle", root, new Vector3(x, 0.6f, -2), new Vector3(1.2f, 1.2f, 0.3f)).tag = "obstacle"; },
-			// 11: a hanging plate target with its shadow: any hit drops it.
+			// 11: a hanging plate target with its shadow and hit effect: any hit drops it.
 			(root, x) =>
 			{
 				GameObject plate = Body(Kit.Obj("Plate", root, x, 1.5f, 0), new Vector3(1.2f, 1.2f, 0.1f));
@@ -77,7 +77,7 @@ namespace Player
 				GameObject shadow = Kit.Prefab("PlateShadow");
 				Kit.Add<MeshRenderer>(shadow);
 				Kit.Add<Shadow>(plate, s => s.shadow = shadow);
-				Kit.Add<Target>(plate, t => { t.Elements = Kit.Obj("Pieces", plate); t.radius1 = 0; t.score = CanScore; });
+				Kit.Add<Target>(plate, t => { t.Emitter3 = Kit.Prefab("PlateHitFx"); t.radius1 = 0; t.score = CanScore; });
 			},
 			// 12: a solid prop (right) and a destructible one with its broken prefab (left).
 			(root, x) =>
@@ -101,7 +101,8 @@ namespace Player
 				Switch(root, -x, lift);
 			},
 			// 14: a switch (left) that works a launcher (a can popped onto the stand right), and on the shelf
-			// behind: a prefab swap, a lamp that changes material, an animation (AnimControl) and a rotor above.
+			// behind: a prefab swap (its pivot on the shelf, below its object), a lamp that changes material,
+			// an animation (AnimControl) and a rotor above.
 			(root, x) =>
 			{
 				Stand(root, x);
@@ -109,8 +110,8 @@ namespace Player
 				GameObject launcher = Kit.Obj("Launcher", root, x, 1, 0);
 				Kit.Add<Launcher>(launcher, l => { l.prefabs = new[] { launched }; l.launchVelocity = new Vector3(0, 2, 0); });
 				WorldScene.Box("Shelf", root, new Vector3(0, 1.9f, 2.5f), new Vector3(8, 0.2f, 1));
-				GameObject swap = Kit.Obj("Swap", root, -2, 2.4f, 2.5f);
-				Body(Kit.Obj("SwapStart", swap), Vector3.one * 0.8f);
+				GameObject swap = Kit.Obj("Swap", root, -2, 2, 2.5f);
+				Body(Kit.Obj("SwapStart", swap, 0, 0.4f), Vector3.one * 0.8f);
 				GameObject a = Body(Kit.Prefab("SwapA"), Vector3.one * 0.8f), b = Body(Kit.Prefab("SwapB"), new Vector3(0.6f, 0.8f, 0.6f));
 				Kit.Add<PrefabSwap>(swap, s => s.prefabQueue = new[] { new Prefab { prefab = a }, new Prefab { prefab = b } });
 				GameObject lamp = WorldScene.Box("Lamp", root, new Vector3(0, 2.4f, 2.5f), new Vector3(0.8f, 0.8f, 0.8f));

@@ -51,6 +51,32 @@ public class LevelPartsTests
 	}
 
 	[Fact]
+	public void APlateTargetWithoutPiecesHangsInItsPlace()
+	{
+		Level(11);
+		Assert.True(GameObject.Find("Plate").activeInHierarchy);
+	}
+
+	[Fact]
+	public void APlateStruckByTwoBallsShowsItsHitEffectOnce()
+	{
+		Level(11);
+		host.Throw("Plate", wait: 0);
+		host.Throw("Plate");
+		Assert.Single(Object.FindObjectsOfType<GameObject>(), g => g.name == "PlateHitFx(Clone)");
+	}
+
+	[Fact]
+	public void APrefabSwapShowsItsFirstPrefabInPlaceOfItsObjectAndTheSwitchTheNext()
+	{
+		Level(14);
+		Assert.Null(GameObject.Find("SwapStart"));
+		Assert.Equal(2.4f, GameObject.Find("SwapA(Clone)").transform.position.y, 2);
+		host.Throw("Switch");
+		Assert.NotNull(GameObject.Find("SwapB(Clone)"));
+	}
+
+	[Fact]
 	public void ASwitchHitByABallStartsThePlatform()
 	{
 		Level(13);
@@ -62,6 +88,56 @@ public class LevelPartsTests
 		Assert.True(lift.position.x > start.x + 0.5f);
 		Assert.Equal(lift.position.x, rider.position.x, 2);
 		Assert.Equal(1, Ach.HitSwitchNo);
+	}
+
+	// A copy of the lift set to start halfway through its 3 s path shows there before it runs.
+	[Fact]
+	public void APlatformSetToStartHalfwayStandsHalfwayAlongItsPath()
+	{
+		Level(13);
+		GameObject lift = GameObject.Find("Lift");
+		lift.GetComponent<Platforma>().startTime = 0.5f;
+		GameObject copy = (GameObject)Object.Instantiate(lift);
+		Assert.Equal(lift.transform.position.x + 1.5f, copy.transform.position.x, 2);
+	}
+
+	[Fact]
+	public void AFiredSwitchWithAnEmptySlotResetsToOff()
+	{
+		Level(13);
+		Switch sw = GameObject.Find("Switch").GetComponent<Switch>();
+		host.Throw("Switch");
+		Assert.True(sw.on);
+		sw.activateObjects = new[] { null, GameObject.Find("Lift") };
+		sw.Reset();
+		Assert.False(sw.on);
+	}
+
+	[Fact]
+	public void ASpawnPointSpawnsAnObjectWithoutABodyOnce()
+	{
+		Level(13);
+		Kit.Add<SpawnPoint>(Kit.Obj("Spawn", GameObject.Find("Level"), 0, 3, 0), s => { s.prefabs = new[] { Kit.Prefab("Confetti") }; s.spawnOnAwake = true; s.snapToScreenEdges = false; });
+		host.Run("wait 2");
+		Assert.Single(Object.FindObjectsOfType<GameObject>(), g => g.name == "Confetti(Clone)");
+	}
+
+	// A shifter scrolling the platform's shared material and its own copy of it, removed: the copy goes with it.
+	[Fact]
+	public void AShifterRemovedTakesItsMaterialCopyAndLeavesTheSharedMaterial()
+	{
+		Level(13);
+		Material shared = GameObject.Find("Platform").renderer.sharedMaterial;
+		GameObject stripe = Kit.Obj("Stripe", GameObject.Find("Level"));
+		Kit.Add<MeshFilter>(stripe);
+		Kit.Add<MeshRenderer>(stripe).sharedMaterials = new[] { shared, shared };
+		ShiftData own = new ShiftData { _MaterialIndex = 1, _MaterialType = IDT_Enums.EMaterialInstance.INSTANCE };
+		IDT_UniversalShifter shifter = Kit.Add<IDT_UniversalShifter>(stripe, s => s._Shifts = new[] { new ShiftData(), own });
+		host.Run("wait 1");
+		Object.Destroy(shifter);
+		host.Run("wait 1");
+		Assert.True(shared);
+		Assert.False(own.m_Material);
 	}
 
 	[Fact]
@@ -102,6 +178,16 @@ public class LevelPartsTests
 		Assert.Equal(1, Ach.BombHitNo);
 		Assert.Equal(3, Ach.CansKnocked);
 		Assert.Equal(3 * LevelScene.CanScore, Game.GetScore());
+	}
+
+	[Fact]
+	public void TheBombBallThrownBetweenTwoCansExplodesOnce()
+	{
+		StartLevel(100);
+		host.Run("tap Shop", "wait 1", "tap PowerupBomb", "wait 2");
+		Vector2 from = Host.ScreenPoint("BombBall").Value, to = (Host.ScreenPoint("Can1").Value + Host.ScreenPoint("Can2").Value) * 0.5f;
+		host.Run(string.Format(CultureInfo.InvariantCulture, "drag BombBall {0} {1} 0.25", to.x - from.x, to.y - from.y + 15), "wait 4");
+		Assert.Equal(1, Ach.BombHitNo);
 	}
 
 	[Fact]
