@@ -47,9 +47,10 @@ public class Achievements : MonoBehaviour
     void OnEnable()
     {
         // A pending reset takes the place of loading, so the stored counts are never read back
-        // over the zeroed ones.
+        // over the zeroed ones; the can count, which a reset keeps, is still loaded.
         if (resetRequested == true)
         {
+            this.local_CansKnocked = SecurePrefs.GetInt("AchCansKnocked", 0);
             ResetAchievements ();
             return;
         }

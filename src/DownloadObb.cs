@@ -76,17 +76,17 @@ public class DownloadObb : MonoBehaviour {
 				string uri = "file://" + mainPath;
 				print("downloading " + uri);
 	
-				// Version 0 is passed; the menu opens only when this load succeeds, and an error
-				// is only printed.
+				// Version 0 is passed; an error is printed and the menu opens all the same, as it
+				// does at a start that finds the file.
 				WWW www = WWW.LoadFromCacheOrDownload (uri, 0);
 	
 				yield return www;
 		
 				if (www.error != null) {
 						print("wwww error " + www.error);
-				} else {
-							Loader.instance.LaunchMenu();
 				}
+				www.Dispose();
+				Loader.instance.LaunchMenu();
 			}
 		}
 	}	

@@ -336,11 +336,13 @@ public class GameCenterWrapper : MonoBehaviour
 			yield return null;
 		}
 
-		// Only players already in the friends map get an avatar, so unknown ids are dropped.
-		if (string.IsNullOrEmpty(www.error) && www.texture && !string.IsNullOrEmpty(strPlayerID) && m_vFriends.ContainsKey(strPlayerID))
+		// Only players already in the friends map get an avatar, so unknown ids are dropped. The
+		// texture getter makes a new texture on each read, so it is read once, last.
+		Texture2D tex = null;
+		if (string.IsNullOrEmpty(www.error) && !string.IsNullOrEmpty(strPlayerID) && m_vFriends.ContainsKey(strPlayerID) && (tex = www.texture))
 		{
 
-			m_vFriends[strPlayerID].avatar = www.texture;
+			m_vFriends[strPlayerID].avatar = tex;
 
 				string image_path = m_strAvatarsPath + "/" + strPlayerID + ".jpg";
 				try
@@ -820,7 +822,7 @@ public class GameCenterWrapper : MonoBehaviour
                 {
                     // serialize the object into a string that should be readable by GetObject
                     xml.Serialize(ms, value);
-                    str = System.Text.Encoding.ASCII.GetString(ms.ToArray());
+                    str = System.Text.Encoding.UTF8.GetString(ms.ToArray());
                     // Drops any bytes before the first '<', such as a byte order mark, so
                     // GetObject can parse the string.
                     int eox = str.IndexOfAny(new char[] { '<' });

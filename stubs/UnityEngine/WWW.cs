@@ -36,5 +36,7 @@ namespace UnityEngine
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
+
+		public void Dispose() { }
 	}
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -11,6 +12,20 @@ public class MenuTests
 		Assert.Equal(GameSettings.menuSceneName, Application.loadedLevelName);
 		Assert.Equal(MenuType.Main, MenuManager.instance.currentMenu.menuType);
 		Assert.True(MenuManager.instance.IsInputEnabled());
+	}
+
+	// A start without the expansion file waits for its download; a failed load of the file then opens the menu all the same.
+	[Fact]
+	public void BootReachesTheMainMenuAfterTheDownloadedFileFailsToLoad()
+	{
+		var host = new Host(TestData.NewFolder());
+		string obb = Path.Combine(GooglePlayDownloader.GetExpansionFilePath(), GooglePlayDownloader.MainOBBFileName());
+		File.Delete(obb);
+		host.Run("wait 1");
+		// The downloader has laid the file and still holds it when the game loads it.
+		using (new FileStream(obb, FileMode.Create, FileAccess.Write, FileShare.None)) host.Run("wait 1");
+		host.Run("wait 3");
+		Assert.Equal(GameSettings.menuSceneName, Application.loadedLevelName);
 	}
 
 	[Fact]

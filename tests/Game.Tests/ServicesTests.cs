@@ -80,6 +80,22 @@ public class ServicesTests : IDisposable
 		Assert.Equal(1, Printed("achievement CK3_PS2: 10%"));
 	}
 
+	// A reset asked for while the game is not running is carried out at the next start; it keeps the cans knocked.
+	[Fact]
+	public void ResetAskedBeforeTheStartKeepsTheCansKnocked()
+	{
+		string data = TestData.NewFolder();
+		var host = Start(data);
+		Achievements.instance.CansKnocked = 5;
+		Achievements.instance.ThrownBall = 7;
+		host.Stop();
+		Achievements.RequestReset();
+		Start(data).Stop();
+		Start(data);
+		Assert.Equal(5, Achievements.instance.CansKnocked);
+		Assert.Equal(0, Achievements.instance.ThrownBall);
+	}
+
 	[Fact]
 	public void ScoresArePostedReadBackAndTheNextToBeatShows()
 	{
@@ -113,6 +129,18 @@ public class ServicesTests : IDisposable
 		Assert.Equal("Ben", toBeat(299).alias);
 		Assert.Equal("Player", toBeat(400).alias);
 		Assert.Equal(400, toBeat(400).score);
+	}
+
+	// The boards kept from the last start (here the service gives none) hold the players' names as they were.
+	[Fact]
+	public void KeptBoardsKeepNamesBeyondAscii()
+	{
+		string data = TestData.NewFolder(), board = Path.Combine(data, "playgames.json");
+		File.WriteAllText(board, Board("'CK3_ScoreClassic1':{'Łukasz':120}"));
+		Start(data).Stop();
+		File.Delete(board);
+		Start(data, "tap Play", "wait 2");
+		Assert.Contains("ToBeatNick: ŁUKASZ", Host.Show());
 	}
 
 	[Fact]
