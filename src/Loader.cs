@@ -31,7 +31,7 @@ public class Loader : MonoBehaviour {
         GoogleIAB.init(CLK);
     }
     void OnDestroy() {
-        instance = null;
+        if (instance == this) instance = null;
     }
     public void LaunchMenu() {
         // The scene load is delayed by 0.1 s so LoadMenu starts first and can destroy the

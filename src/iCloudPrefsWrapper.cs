@@ -120,6 +120,11 @@ public class iCloudPrefsWrapper
                         string strValue = coDataEnum.Current.Value as string;
                         if (!m_vData.ContainsKey(coDataEnum.Current.Key))
                         {
+                            // A key that lives locally in another slot moves here, so no
+                            // slot keeps its old value.
+                            for (int i = 0; i < m_vSlots.Length; i++)
+                                if (m_vSlots[i].HasKey(coDataEnum.Current.Key))
+                                    m_vSlots[i].RemoveKey(coDataEnum.Current.Key);
                             AddString(coDataEnum.Current.Key, strValue);
                             list.Add(coDataEnum.Current.Key);
                         }
@@ -143,6 +148,11 @@ public class iCloudPrefsWrapper
                         string strValue = coDataEnum.Current.Value as string;
                         if (!m_vData.ContainsKey(coDataEnum.Current.Key))
                         {
+                            // A key that lives locally in another slot moves here, so no
+                            // slot keeps its old value.
+                            for (int i = 0; i < m_vSlots.Length; i++)
+                                if (m_vSlots[i].HasKey(coDataEnum.Current.Key))
+                                    m_vSlots[i].RemoveKey(coDataEnum.Current.Key);
                             AddString(coDataEnum.Current.Key, strValue);
                         }
                         else
@@ -238,7 +248,7 @@ public class iCloudPrefsWrapper
                     // the outer class place it in another slot with free space.
                     RemoveKey(strKey);
                     if (EventNotEnoughSpaceForData != null)
-                        EventNotEnoughSpaceForData(strKey, strVal, nDataSize, m_nKey);
+                        EventNotEnoughSpaceForData(strKey, strVal, iCloudPrefsWrapper.GetDataSize(strKey, strVal), m_nKey);
                 }
 
             }
