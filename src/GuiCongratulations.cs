@@ -23,6 +23,8 @@ public class GuiCongratulations : MonoBehaviour
     {
         unlockWorld.SetActive(false);
         unlockEndless.SetActive(false);
+        unlockComingSoon.SetActive(false);
+        unlockBuyFull.SetActive(false);
         MenuManager.instance.menuShadowProjector.SetActive(true);
 
 		if(GameStatusSingleplayer.instance.unlockedBuyFull)
@@ -51,7 +53,7 @@ public class GuiCongratulations : MonoBehaviour
 
             unlockComingSoon.SetActive(true);
         }
-        else if(GameStatusSingleplayer.instance.unlockedWorld >= 0)
+        else if(GameStatusSingleplayer.instance.unlockedWorld > 0)
         {
             // unlockedWorld is one-based here; both the name lookup and the full name use
             // unlockedWorld - 1.
@@ -68,8 +70,7 @@ public class GuiCongratulations : MonoBehaviour
                 unlockWorldNameText.text = GameSettings.instance.GetFullName(GameStatusSingleplayer.instance.unlockedWorld - 1);
 			}
 
-			// Reads unlockWorldNameText outside the null check above.
-			LocalizationTextMesh loc = unlockWorldNameText.gameObject.GetComponent<LocalizationTextMesh>();
+			LocalizationTextMesh loc = unlockWorldNameText != null ? unlockWorldNameText.gameObject.GetComponent<LocalizationTextMesh>() : null;
 			if(loc != null)
 			{
 				loc.SetForced(true);

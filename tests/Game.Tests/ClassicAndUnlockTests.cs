@@ -145,6 +145,22 @@ public class ClassicAndUnlockTests : System.IDisposable
 		Assert.Contains("scenes: Menu", Screen());
 	}
 
+	// A world unlock screen whose name text is not assigned still shows the world, with no error.
+	[Fact]
+	public void AWorldUnlockWithoutItsNameTextStillShowsTheWorld()
+	{
+		host = new Host(data);
+		host.Run("wait 6");
+		SetStars(38);
+		host.Run("tap Play", "wait 2");
+		PlayLevel1();
+		Object.FindObjectOfType<GuiCongratulations>().unlockWorldNameText = null;
+		host.Run("tap SuccessQuit", "wait 3");
+		Assert.DoesNotContain("Exception", output.ToString());
+		Assert.Contains("menu: CongratulationsMenu", Screen());
+		Assert.NotNull(GameObject.Find("UnlockedWorld"));
+	}
+
 	[Fact]
 	public void EarningAWorldsEndlessPlaysItsPlateAndOpensTheClassicButton()
 	{
