@@ -239,13 +239,14 @@ public class GuiSuccess : MonoBehaviour
         }
         else
         {
-            if (timeBonus >= GameStatusSingleplayer.instance.levelConfig.speedyScore)
+            if (GameStatusSingleplayer.instance && timeBonus >= GameStatusSingleplayer.instance.levelConfig.speedyScore)
             {
                 Invoke("SpeedyGonzalesBonus", 0.2f);
             }
 
-            // Checked once, after the last star, so the hiscore icon and sound never repeat.
-            if (totalScore > hiscore && hiscoreIcon.active == false)
+            // Checked once, after the last star, so the hiscore icon and sound never repeat. The
+            // final score is compared, as the count may not have reached it yet.
+            if (levelScore + ballsBonus + timeBonus > hiscore && hiscoreIcon.active == false)
             {
                 NewHiscore();
             }
@@ -426,7 +427,7 @@ public class GuiSuccess : MonoBehaviour
 
         loadedScore += timeBonus;
 
-        if (timeBonus >= GameStatusSingleplayer.instance.levelConfig.speedyScore)
+        if (GameStatusSingleplayer.instance && timeBonus >= GameStatusSingleplayer.instance.levelConfig.speedyScore)
         {
             GameSettings.instance.SetLevelSpeedy();
         }
@@ -457,7 +458,7 @@ public class GuiSuccess : MonoBehaviour
             totalStars = 4;
         }
 
-        if (loadedScore > 0)
+        if (loadedScore > 0 && GameStatusSingleplayer.instance)
         {
             if (totalStars >= 3)
             {
@@ -495,7 +496,7 @@ public class GuiSuccess : MonoBehaviour
 
 	        GameSettings.instance.RecalcStars();
 
-			unlocked = GameStatusSingleplayer.instance.CheckUnlocked();
+			unlocked = GameStatusSingleplayer.instance && GameStatusSingleplayer.instance.CheckUnlocked();
 
 	        int maxWorlds = GameSettings.instance.maxWorlds;
 

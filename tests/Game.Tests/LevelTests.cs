@@ -134,4 +134,19 @@ public class LevelTests
 		Assert.Equal(best, GameSettings.instance.GetLevelScore(0));
 		Assert.Equal(2, GameSettings.instance.GetLevelStars(0));
 	}
+
+	// A one-star replay that beats the best by less than a third of its time bonus still marks the new best.
+	[Fact]
+	public void ANewBestWithOneStarShowsTheHiscoreIcon()
+	{
+		StartLevel(1);
+		host.Run("wait 14");
+		host.ClearLevel();
+		int best = Shown("TotalScore");
+		host.Run("tap SuccessRestart", "wait 15");
+		host.ClearLevel();
+		int now = Shown("TotalScore");
+		Assert.True(now > best && now < 2250, best + " then " + now);
+		Assert.NotNull(GameObject.Find("NewHiscore"));
+	}
 }
