@@ -46,7 +46,7 @@ public class GuiPause : MonoBehaviour
 		}
 		else
 		{
-            targetPositionY = position.y;
+            targetPositionY = transform.localPosition.y;
 		}
     }
 	

@@ -54,6 +54,21 @@ public class InLevelTests
 		Assert.Equal(MenuType.SelectLevel, MenuManager.instance.currentMenu.menuType);
 	}
 
+	// A pause panel (GuiPause) with no start delay, under a parent raised by 2, keeps the place it was given.
+	[Fact]
+	public void APausePanelUnderARaisedParentStaysWhereItIsPlaced()
+	{
+		StartLevel(1);
+		GameObject parent = new GameObject("PanelPivot"), panel = new GameObject("Panel");
+		parent.transform.parent = GameObject.Find("GuiMain").transform;
+		parent.transform.localPosition = new Vector3(0, 2, 0);
+		panel.transform.parent = parent.transform;
+		panel.transform.localPosition = Vector3.zero;
+		panel.AddComponent<GuiPause>();
+		host.Run("wait 1");
+		Assert.Equal(0, panel.transform.localPosition.y, 3);
+	}
+
 	[Fact]
 	public void ALevelWithATutorialShowsItFirstAndClosingItBringsTheBalls()
 	{
