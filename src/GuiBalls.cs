@@ -138,7 +138,7 @@ public class GuiBalls : MonoBehaviour
 		{
 			animatedBalls[i].localRotation = rot * animatedBalls[i].localRotation;
 			
-			if(animatedBalls[i] != scaleBall)
+			if(balls[i] != scaleBall)
 			{
 			float analogPos = balls[i].localScale.x;
 				if(analogPos > 1)

@@ -413,8 +413,8 @@ public class GuiClassicFinished : MonoBehaviour
 
     public void UpdateToBeatPhoto(string id)
     {
-        // Copies the avatar the menu already holds for this player; it is overwritten below by the
-        // photo or the default texture.
+        // Copies the avatar the menu already holds for this player; the photo, once loaded, replaces
+        // it, and the default texture is used only for another player.
         if(id == MenuManager.instance.scoreToBeatPlayerId)
         {
             scoreToBeatAvatar.material.mainTexture = MenuManager.instance.scoreToBeatAvatar.material.mainTexture;
@@ -431,7 +431,7 @@ public class GuiClassicFinished : MonoBehaviour
         {
             scoreToBeatAvatar.material.mainTexture = photo;
         }
-        else
+        else if(id != MenuManager.instance.scoreToBeatPlayerId)
         {
             scoreToBeatAvatar.material.mainTexture = MenuManager.instance.scoreToBeatDefaultTexture;
         }

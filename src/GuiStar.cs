@@ -106,12 +106,12 @@ public class GuiStar : MonoBehaviour
                     {
                         popFx.transform.parent  = transform;
                     }
+                }
                     
-                    // Play animation
-                    if(animation)
-                    {
-                        animation.Play();
-                    }
+                // Play animation
+                if(animation)
+                {
+                    animation.Play();
                 }
                 
                 // Apply explosion force
@@ -127,6 +127,11 @@ public class GuiStar : MonoBehaviour
         {
             on.gameObject.active = false;
             if(off) off.gameObject.active = true;
+
+            if(glow != null)
+            {
+                glow.renderer.enabled = false;
+            }
         }
     }
 }

@@ -44,10 +44,10 @@ public class PadlockChainShake : MonoBehaviour {
 
     void StopShake()
     {
-        // Timer drops below zero here, so the offset is zero and objects ease back toward their
-        // start.
-        UpdateShake(0);
+        // Timer drops below zero in UpdateShake, so the offset is zero and objects ease back toward
+        // their start.
         timer = 0.0f;
+        UpdateShake(0);
     }
 
 	void Update ()
