@@ -54,8 +54,11 @@ public class AudioManager : MonoBehaviour
                 // Play
                 if (d.audio != null)
                 {
-                    // Entries made with only a clip are dropped here without playing anything.
                     d.audio.Play();
+                }
+                else if (d.clip != null)
+                {
+                    d.clip.Play();
                 }
                 AudioManager.queueSfx.RemoveAt(i);
             }

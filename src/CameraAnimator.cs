@@ -74,6 +74,7 @@ public class CameraAnimator : MonoBehaviour {
             targetPosition.z = -5;
             targetPosition += offset;
             transform.position = targetPosition;
+            onFinish = callback;
             Finish();
             return;
         }

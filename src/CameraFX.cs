@@ -119,9 +119,9 @@ public class CameraFX : MonoBehaviour {
         float currentTime = (float)(time - startTimeAmbient);
         if (startTimeAmbient < time)
         {
-            // Elapsed time is compared with startTimeAmbient plus the duration, so the absolute
-            // start time widens this window and the last value may be written past t = 1.
-            if (currentTime <= startTimeAmbient + fadeTimeAmbient)
+            // Writes while the elapsed time is within the duration, so nothing is overwritten after
+            // the fade.
+            if (currentTime <= fadeTimeAmbient)
             {
                 float t = Mathf.Clamp01(currentTime / fadeTimeAmbient);
                 t = Mathf.Max(animCurrentAmbient.Evaluate(t), 0.0f);
@@ -147,7 +147,11 @@ public class CameraFX : MonoBehaviour {
     }
     private void FadeEnd()
     {
-        onFadeEnd();
+        // The callback runs once: it is cleared first, so a later fade or flash without one does
+        // not run it again.
+        Callback callback = onFadeEnd;
+        onFadeEnd = null;
+        callback();
     }
 
     /// <summary>

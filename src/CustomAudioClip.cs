@@ -27,8 +27,6 @@ public class CustomAudioClip {
 
 
 	public void Play () {
-		AudioSource.PlayClipAtPoint(this.audio.clip, Vector3.zero);
-
 		if (this.audio && this.audio.clip && this.audio.enabled) {
 			this.audio.Play();
 			Debug.Log("Play: " + this.audio.clip.name + " / " + this.audio.clip.length);

@@ -21,10 +21,10 @@ public class CustomFlare : MonoBehaviour {
 	}
 
 	private void Update () {
-		var v = (this.transform.position - this.camera.transform.position).normalized;
-		var ray = new Ray(this.camera.transform.position, v);
-		// Only colliders on layerMask within 1000 units can hide the flare.
-		var raycast = Physics.Raycast(ray, 1000f, this.layerMask);
+		var v = this.transform.position - this.camera.transform.position;
+		var ray = new Ray(this.camera.transform.position, v.normalized);
+		// Only colliders on layerMask between the camera and the flare can hide it.
+		var raycast = Physics.Raycast(ray, v.magnitude, this.layerMask);
 
 		if (!raycast) {
 			// Lerping by 0.01 per frame closes 1% of the gap each frame, so the fade speed depends

@@ -181,9 +181,11 @@ public class CustomPlane : MonoBehaviour {
 		this.mesh.normals = normals;
 		this.mesh.triangles = this.triangles;
 		this.mesh.uv = this.uv;
-		// Optimize may reorder the mesh data, while LateUpdate writes its arrays in the original
-		// grid order.
-		this.mesh.Optimize();
+		// Optimize may reorder the mesh data, so an animated plane, whose LateUpdate writes its
+		// arrays in the original grid order, keeps that order.
+		if (this.animSpeed<=0) {
+			this.mesh.Optimize();
+		}
 		this.mesh.RecalculateBounds();
 		this.meshFilter.mesh = this.mesh;
 	}
@@ -207,9 +209,8 @@ public class CustomPlane : MonoBehaviour {
 		if (GameStatusSingleplayer.instance && GameStatusSingleplayer.instance.IsPaused()) {
 			return;
 		}
-		// uv is null when useUV is off, so reading uv.Length here needs useUV set on any animated
-		// plane.
-		if (this.animSpeed>0 && this.vertices.Length>0 && this.uv.Length>0) {
+		// uv is null when useUV is off: then only the vertices are animated.
+		if (this.animSpeed>0 && this.vertices.Length>0) {
 
 			int j = 0;
 			for (int i=0; i<=this.rows; i++){
@@ -224,7 +225,9 @@ public class CustomPlane : MonoBehaviour {
 					v.x *= 2f + 0.4f*Mathf.Sin(k);
 
 					// UVs scroll with real time, but the wave uses game time.
-					this.uv[j] += uvAnimSpeed * GameStatusSingleplayer.realtimeDelta;
+					if (this.uv != null) {
+						this.uv[j] += uvAnimSpeed * GameStatusSingleplayer.realtimeDelta;
+					}
 					
 					// The wave is written to tempVertices so the base vertices never build up
 					// distortion.

@@ -64,7 +64,7 @@ public class CustomProjector : MonoBehaviour {
 	private void PrepareProjection () {
 		if (this.orthographic) {
 			float _target_view = this.orthographicSize * 0.5f;
-			this.projection = Matrix4x4.Ortho(-_target_view*this.fieldOfView, _target_view*this.fieldOfView, _target_view, _target_view, this.nearClipPlane, this.farClipPlane);
+			this.projection = Matrix4x4.Ortho(-_target_view*this.aspectRatio, _target_view*this.aspectRatio, -_target_view, _target_view, this.nearClipPlane, this.farClipPlane);
 		}
 		else {
 			this.projection = Matrix4x4.Perspective(this.fieldOfView, this.aspectRatio, this.nearClipPlane, this.farClipPlane);	

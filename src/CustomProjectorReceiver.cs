@@ -53,7 +53,7 @@ public class CustomProjectorReceiver : MonoBehaviour {
 				dynamic |= shadowCustomProjector.dynamicProjection;
 			}
 		 	
-		 	if (ignoreShadows) {
+		 	if (ignoreShadows && ShadowProjector.main) {
 		 		renderer.material.shader = ShadowProjector.main.bkgWithoutShadowsShader;
 		 	}
 		}
@@ -61,12 +61,12 @@ public class CustomProjectorReceiver : MonoBehaviour {
 	}
 
 	private void LateUpdate () {
-		// Static receivers compute their projection once in the first LateUpdate and then disable
-		// themselves.
+		// Static receivers compute their projection once and then disable themselves; one that
+		// UpdateProjection skips (its renderer not yet visible) stays on to try again.
 		if (!this.dynamic) {
 			this.UpdateProjection();
 		}
-		this.enabled = false;
+		this.enabled = !this.dynamic && this.projector && !this.renderer.isVisible && !this.shadowCustomProjector;
 	}
 
 	private void OnDestroy () {

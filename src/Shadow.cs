@@ -12,7 +12,8 @@ public class Shadow : MonoBehaviour
 	public Vector3 projection = Vector3.forward;
 	public float WallDistance = 6.8f;
 
-	void Awake()
+	// The shadow is spawned each time the object is enabled, as OnDisable destroys it.
+	void OnEnable()
 	{
 		shad = LevelSpawner.instance.SpawnObject(shadow) as GameObject;
 		shadow_orginal = shad.transform.localScale;

@@ -51,6 +51,20 @@ public class LevelPartsTests
 	}
 
 	[Fact]
+	public void APlateDisabledAndEnabledAgainGetsItsShadowBack()
+	{
+		Level(11);
+		GameObject plate = GameObject.Find("Plate");
+		plate.SetActive(false);
+		host.Run("wait 0.5");
+		plate.SetActive(true);
+		host.Run("wait 0.5");
+		Shadow shadow = plate.GetComponent<Shadow>();
+		Assert.True(shadow.shad);
+		Assert.Equal(shadow.WallDistance, shadow.shad.transform.position.z);
+	}
+
+	[Fact]
 	public void ASwitchHitByABallStartsThePlatform()
 	{
 		Level(13);

@@ -109,4 +109,42 @@ public class MenuPartsTests
 		host.Run("wait 3");
 		Assert.True(Vector3.Distance(cam.localPosition, new Vector3(0, 0, -1 / 1.625f)) < 0.01f);
 	}
+
+	// A camera jump (a zero-time move) runs its own callback, not that of the move it cuts short.
+	[Fact]
+	public void ACameraJumpRunsItsOwnCallback()
+	{
+		TestData.Start();
+		var animator = Object.FindObjectOfType<CameraAnimator>();
+		string called = "";
+		animator.MoveCamera(new Vector3(0, 0, -5), Vector3.zero, Vector3.zero, null, null, 0.4f, 0, () => called += "move");
+		animator.MoveCamera(new Vector3(0, -30, -5), Vector3.zero, Vector3.zero, callback: () => called += "jump");
+		Assert.Equal("jump", called);
+	}
+
+	// A fade's callback runs once: a flash after the fade does not run it again.
+	[Fact]
+	public void AFlashAfterAFadeDoesNotRunTheFadesCallbackAgain()
+	{
+		var host = TestData.Start();
+		int ends = 0;
+		MenuManager.instance.cameraFX.FadeIn(() => ends++);
+		host.Run("wait 1");
+		Assert.Equal(1, ends);
+		MenuManager.instance.cameraFX.Flash(Color.black, 0.4f);
+		host.Run("wait 1");
+		Assert.Equal(1, ends);
+	}
+
+	// After a padlock's explosion has dimmed and lit the menu again, the music fades out with the screen
+	// when a level is picked.
+	[Fact]
+	public void TheMusicFadesWithTheScreenAfterAPadlocksExplosion()
+	{
+		TestData.Start("tap Console", "tap SAVE", "tap World 2", "tap Back", "tap Back", "tap Play", "wait 2.5",
+			"tap World2", "wait 2", "tap Level1", "wait 0.4");
+		float shade = GameObject.Find("Fade").renderer.material.color.a;
+		Assert.True(shade > 0.2f);
+		Assert.Equal(1 - shade, MenuManager.instance.audio.volume, 3);
+	}
 }
