@@ -112,9 +112,8 @@ public class AudioManager : MonoBehaviour
     private string GetPath(string clip_name)
     {
         string dir = System.IO.Directory.GetParent(Application.dataPath).ToString();
-        // Uses a backslash separator, so the path is built in Windows form. It points to a _Sfx
-        // folder beside the data folder.
-        string path = dir + "\\_Sfx\\" + clip_name + ".conf";
+        // It points to a _Sfx folder beside the data folder.
+        string path = System.IO.Path.Combine(System.IO.Path.Combine(dir, "_Sfx"), clip_name + ".conf");
         return path;
     }
 

@@ -67,7 +67,7 @@ public class BloomRenderer : MonoBehaviour
         }
 
         // Lowers every shader to LOD 50 for the glow render; the earlier value is kept in
-        // previousLOD for OnDisable.
+        // previousLOD, which OnPostRender and OnDisable restore.
         if (reduceShaderLOD)
         {
             previousLOD = Shader.globalMaximumLOD;
@@ -105,6 +105,10 @@ public class BloomRenderer : MonoBehaviour
     private RenderLayers bloomLayer;
 	
 	void OnPostRender() {
+        if (reduceShaderLOD)
+        {
+            Shader.globalMaximumLOD = previousLOD;
+        }
         // The first OnPostRender only sets initialized, so blits begin on the following frame.
         if (initialized)
         {

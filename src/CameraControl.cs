@@ -95,6 +95,11 @@ public class CameraControl : MonoBehaviour {
                 renderTextureBlured.Release();
             Destroy(renderTextureBlured);
         }
+        // The materials made in Awake and Start.
+        if (blendMaterial)
+            Destroy(blendMaterial);
+        if (blurMaterial)
+            Destroy(blurMaterial);
     }
 
     public void StartBlur(float speed)

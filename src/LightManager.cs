@@ -142,8 +142,8 @@ public class LightManager : MonoBehaviour {
 		string resName = "LightAnimations/" + savedAnim.animPath;
 		TextAsset textAnim = (TextAsset)Resources.Load (resName, typeof(TextAsset));
 		LightAnim lightAnim = null;
-		// On a load or parse failure the exception is only logged and lightAnim stays null, so the
-		// lerpAnim read below throws.
+		// On a load or parse failure the exception is logged and lightAnim stays null: the level
+		// then gets its setups without the animation curve.
 		try {
 			System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer (typeof(LightAnim));
 			using (System.IO.StringReader sr = new System.IO.StringReader(textAnim.ToString())) {
@@ -172,7 +172,7 @@ public class LightManager : MonoBehaviour {
 			levelLightConfig.secondaryLightSetup = defaultSetup;
 		}
 		levelLightConfig.wrapMode = savedAnim.wrapMode;
-		levelLightConfig.lerpAnim = lightAnim.lerpAnim;
+		levelLightConfig.lerpAnim = lightAnim != null ? lightAnim.lerpAnim : null;
 		primarySetup = levelLightConfig.primaryLightSetup;
 		secondarySetup = levelLightConfig.secondaryLightSetup;
 		SetLightConfig (LightSetupType.Custom, 1f, levelLightConfig);

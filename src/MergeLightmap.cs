@@ -60,6 +60,12 @@ public class MergeLightmap : MonoBehaviour {
             }
             Destroy(renderTextureNoShadow);
         }
+
+        // The material made from combineShader in Start.
+        if (combineShader && combineMaterial)
+        {
+            Destroy(combineMaterial);
+        }
     }
 
     public void CombineLightmaps()

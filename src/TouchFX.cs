@@ -13,10 +13,11 @@ public class TouchFX : MonoBehaviour {
 	void Start () {
         flare = transform.FindChild("flare").gameObject;
         flare.active = false;
-        emit = true;
+        emit = false;
         particleSystem = gameObject.GetComponent<ParticleSystem>();
         // The inspector emission rate is stored so Emit(true) can restore it.
         rate = particleSystem.emissionRate;
+        particleSystem.emissionRate = 0;
 	}
 
     public void Emit(bool em) {
