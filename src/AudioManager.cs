@@ -54,8 +54,11 @@ public class AudioManager : MonoBehaviour
                 // Play
                 if (d.audio != null)
                 {
-                    // Entries made with only a clip are dropped here without playing anything.
                     d.audio.Play();
+                }
+                else if (d.clip != null)
+                {
+                    d.clip.Play();
                 }
                 AudioManager.queueSfx.RemoveAt(i);
             }
@@ -109,9 +112,8 @@ public class AudioManager : MonoBehaviour
     private string GetPath(string clip_name)
     {
         string dir = System.IO.Directory.GetParent(Application.dataPath).ToString();
-        // Uses a backslash separator, so the path is built in Windows form. It points to a _Sfx
-        // folder beside the data folder.
-        string path = dir + "\\_Sfx\\" + clip_name + ".conf";
+        // It points to a _Sfx folder beside the data folder.
+        string path = System.IO.Path.Combine(System.IO.Path.Combine(dir, "_Sfx"), clip_name + ".conf");
         return path;
     }
 
