@@ -60,6 +60,8 @@ public class Platforma : DynamicObject
 		reverseAnim = false;
 		delayedStop = false;
 		animStopTime = -1f;
+		// startTime is a fraction of the cycle; Init scales it once animTimeTotal is known.
+		animTime = startTime;
 		if (center)
 			centerPosition = center.transform.position;
 		else
@@ -71,8 +73,7 @@ public class Platforma : DynamicObject
 	void Init()
 	{
 		RecalcAnimTime();
-		// startTime is a fraction of the cycle, so the first pose is that far through it.
-		animTime = startTime * animTimeTotal;
+		animTime *= animTimeTotal;
 		// Backdates the start so the animation begins startTime of the way through; startTime 0.25
 		// with a 4 second cycle starts 1 second in.
 		animStartTime = Time.time - startTime * animTimeTotal;

@@ -290,9 +290,9 @@ public static class Util {
     public static void ShareScreenshot(string strFileName, string strAlbumName, string strTitle, string strSubject, string strText, string strLink, Action actionCanceled = null,
         Action<string> actionCompleted = null) {
         try {
-            // Application.CaptureScreenshot writes its file only at the end of the frame, so the
-            // picture is read at once and written before the share starts.
-            ShareImage(strFileName, GetScreenShot(Camera.main, Screen.width, Screen.height, 16), strAlbumName, strTitle, strSubject, strText, strLink, actionCanceled, actionCompleted);
+            Application.CaptureScreenshot(strFileName);
+            string strFilePath = Application.persistentDataPath + "/" + strFileName;
+            ShareImage(strFilePath, strAlbumName, strTitle, strSubject, strText, strLink, actionCanceled, actionCompleted);
         }
         catch (Exception e) {
             Debug.LogError(e);
