@@ -38,6 +38,16 @@ public class ClassicAndUnlockTests : System.IDisposable
 		Assert.Contains("menu: SuccessMenu", Screen());
 	}
 
+	// A start with world 1's stars two short of world 2, whose level 1 then gives the two.
+	void PlayLevel1WithWorld2InReach()
+	{
+		host = new Host(data);
+		host.Run("wait 6");
+		SetStars(38);
+		host.Run("tap Play", "wait 2");
+		PlayLevel1();
+	}
+
 	void StartClassic()
 	{
 		host = new Host(data);
@@ -106,11 +116,7 @@ public class ClassicAndUnlockTests : System.IDisposable
 	[Fact]
 	public void EarningAWorldsStarsPlaysItsUnlockAndOpensOneFreeLevelThatOffersTheFullVersion()
 	{
-		host = new Host(data);
-		host.Run("wait 6");
-		SetStars(38);
-		host.Run("tap Play", "wait 2");
-		PlayLevel1();
+		PlayLevel1WithWorld2InReach();
 		host.Run("tap SuccessQuit", "wait 3");
 		string screen = Screen();
 		Assert.Contains("menu: CongratulationsMenu", screen);
@@ -149,11 +155,7 @@ public class ClassicAndUnlockTests : System.IDisposable
 	[Fact]
 	public void AWorldUnlockWithoutItsNameTextStillShowsTheWorld()
 	{
-		host = new Host(data);
-		host.Run("wait 6");
-		SetStars(38);
-		host.Run("tap Play", "wait 2");
-		PlayLevel1();
+		PlayLevel1WithWorld2InReach();
 		Object.FindObjectOfType<GuiCongratulations>().unlockWorldNameText = null;
 		host.Run("tap SuccessQuit", "wait 3");
 		Assert.DoesNotContain("Exception", output.ToString());
