@@ -862,9 +862,9 @@ public class MenuManager : MonoBehaviour
         }
 
 		if( button.buttonType == ButtonType.Share && GameCenterWrapper.instance.checkInternetConnection() ) {
-			string sss = GetSocialWorldScoreText( LocalizationManager.singleton.GetText("ID_SYS_031") );
+			string shareText = GetSocialWorldScoreText( LocalizationManager.singleton.GetText("ID_SYS_031") );
 
-			ShareScreenshot(sss);
+			ShareScreenshot(shareText);
 			FlurryWrapper.logEvent("Button pressed: Share (LevelSelector)", false);
 		}
 	}
@@ -879,9 +879,7 @@ public class MenuManager : MonoBehaviour
 		int world = GameSettings.instance.selectedWorld;
 		score = GameSettings.instance.GetWorldScore(world);
 		endText = ": " + GameSettings.instance.GetFullName(world);
-		string sss = string.Format (source_txt, score, endText);
-
-		return sss;
+		return string.Format (source_txt, score, endText);
 	}
 
 	public void RecreateFX()
@@ -1040,9 +1038,9 @@ public class MenuManager : MonoBehaviour
 			FlurryWrapper.logEvent("Button pressed: News", false);
 		}
 		if( button.buttonType == ButtonType.Share && GameCenterWrapper.instance.checkInternetConnection() ) {
-			string sss = GetSocialGlobalScoreText( LocalizationManager.singleton.GetText("ID_SYS_031") );
+			string shareText = GetSocialGlobalScoreText( LocalizationManager.singleton.GetText("ID_SYS_031") );
 			
-			ShareScreenshot(sss);
+			ShareScreenshot(shareText);
 			FlurryWrapper.logEvent("Button pressed: Share (global)", false);
 		}
 	}
@@ -1056,9 +1054,7 @@ public class MenuManager : MonoBehaviour
 		int score = 0;
 		string endText = string.Empty;
 		score = GameSettings.instance.totalScore;
-		string sss = string.Format (source_txt, score, endText);
-		
-		return sss;
+		return string.Format (source_txt, score, endText);
 	}
 
 	void HandleGUIMain(MenuButton button)
@@ -1224,9 +1220,9 @@ public class MenuManager : MonoBehaviour
 		}
 		if( button.buttonType == ButtonType.Share && GameCenterWrapper.instance.checkInternetConnection() ) {
 			
-			string sss = GetSocialLevelScoreText( LocalizationManager.singleton.GetText("ID_SYS_031") );
+			string shareText = GetSocialLevelScoreText( LocalizationManager.singleton.GetText("ID_SYS_031") );
 			
-			ShareScreenshot(sss);
+			ShareScreenshot(shareText);
 
 			if( GameStatusSingleplayer.gameMode == GameMode.Normal ) {
 				FlurryWrapper.logEvent("Button pressed: Share (summary)", false);
@@ -1258,9 +1254,7 @@ public class MenuManager : MonoBehaviour
 			score = GameSettings.instance.GetCurrentWorldScoreClassic();
 			endText = string.Format(": {0} ({1})", GameSettings.instance.GetFullName(world), LocalizationManager.singleton.GetText("ID_M_024"));
 		}
-		string sss = string.Format (source_txt, score, endText);
-		
-		return sss;
+		return string.Format (source_txt, score, endText);
 	}
 
 	void HandleGUIFailed(MenuButton button)
