@@ -242,8 +242,8 @@ public class MenuManager : MonoBehaviour
 		// scene that reaches it must set currentMenu.
 		Vector3 targetPosition = targetMenu.GetTargetPosition();
 
-		// Without a Loader, the menu starts at once. Otherwise StartMenu is presumably called by
-		// other code; only its public access is shown here.
+		// Without a Loader, the menu starts at once. Otherwise the Loader calls StartMenu once it
+		// has loaded.
 		if( !Loader.instance ) {
 			StartMenu();
 		}
@@ -1526,7 +1526,7 @@ public class MenuManager : MonoBehaviour
 
             if (GameSettings.instance.randomClassicLevels) {
                 // Set one below the target level because the shared step further down adds 1. For
-                // example, Random.Range(0, 10) picking 3 gives -1+... → 2, then 3 after the
+                // example, Random.Range(0, 10) picking 3 gives 2, then 3 after the
                 // increment.
                 GameSettings.instance.selectedLevel = Random.Range(0, levelsNum) - 1;
             } else if (level >= levelsNum) {

@@ -1,11 +1,11 @@
 using UnityEngine;
 
+/// <summary>
+/// Settings for one 3D menu: camera offset and rotation, light setup, and the menus hidden
+/// while it shows.
+/// </summary>
 public class MenuObject : MonoBehaviour
 {
-	/// <summary>
-	/// Settings for one 3D menu: camera offset and rotation, light setup, and the menus hidden
-	/// while it shows.
-	/// </summary>
 	public bool disableOnAwake = true;
 	public MenuType menuType;
 	public Vector3 offset = Vector3.zero;

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Swings a padlock physically in response to camera motion, pushing it opposite-free along the
-/// camera's travel, capped at forceMax.
+/// Swings a padlock physically in response to camera motion, pushing it along the camera's
+/// travel, capped at forceMax.
 /// </summary>
 public class PadlockAnimator : MonoBehaviour
 {
