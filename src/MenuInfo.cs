@@ -106,12 +106,12 @@ public class MenuInfo : MonoBehaviour
 
     public void UpdateToBeatPhoto(string id)
     {
-        Texture2D tmp = GameCenterWrapper.instance.GetPlayerPhoto(id);
+        Texture2D photo = GameCenterWrapper.instance.GetPlayerPhoto(id);
         // Falls back to the default texture while the photo is not loaded, so no stale avatar
         // stays on screen.
-        if (tmp)
+        if (photo)
         {
-            scoreToBeatAvatar.material.mainTexture = tmp;
+            scoreToBeatAvatar.material.mainTexture = photo;
         }
         else
         {

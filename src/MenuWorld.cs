@@ -484,12 +484,12 @@ public class MenuWorld : MonoBehaviour
             if (category == boardId)
             {
                 int value = GameSettings.instance.GetWorldScoreClassic(worldNum - 1);
-                HighScore score = GameCenterWrapper.instance.GetHiscoreToBeat(boardId, value);
-                if (score != null)
+                HighScore scoreToBeat = GameCenterWrapper.instance.GetHiscoreToBeat(boardId, value);
+                if (scoreToBeat != null)
                 {
-                    UpdateToBeatPhoto(score.playerId);
-                    scoreToBeatNick.text = score.alias;
-                    scoreToBeatValue.text = score.score.ToString();
+                    UpdateToBeatPhoto(scoreToBeat.playerId);
+                    scoreToBeatNick.text = scoreToBeat.alias;
+                    scoreToBeatValue.text = scoreToBeat.score.ToString();
                     if (scoreToBeatNickLocText != null)
                     {
                         scoreToBeatNickLocText.SetForced(true);
