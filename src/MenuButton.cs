@@ -144,8 +144,6 @@ public class MenuButton : MonoBehaviour
             return;
         }
 
-        float factorTest = 10.0f;
-
         if (pushTimer > 0.0f)
         {
             pushTimer -= Time.deltaTime;

@@ -98,7 +98,7 @@ public class MenuObject : MonoBehaviour
 	/// </summary>
 	public Vector3 GetOffset() {
 		float aspectRatio = (float)Screen.height/(float)Screen.width;
-		float d = Mathf.InverseLerp(1333f/1000f, 1.778f, aspectRatio);
+		float d = Mathf.InverseLerp(1.333f, 1.778f, aspectRatio);
 
 		return Vector3.Lerp(offset, offsetWideScreen, d);
 	}

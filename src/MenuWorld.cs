@@ -287,7 +287,7 @@ public class MenuWorld : MonoBehaviour
         {
             if (targetScoreNormal > 0 || targetScoreClassic > 0 || targetStars > 0)
             {
-                if (targetScoreNormal > 0 && currentScoreNormal >= (float)targetScoreNormal - 0.9f)
+                if (targetScoreNormal > 0 && currentScoreNormal >= targetScoreNormal - 0.9f)
                 {
                     currentScoreNormal = targetScoreNormal;
                     targetScoreNormal = -1;
@@ -300,7 +300,7 @@ public class MenuWorld : MonoBehaviour
                         fxGreen.transform.parent = score.transform;
                 }
 
-                if (targetScoreClassic > 0 && currentScoreClassic >= (float)targetScoreClassic - 0.9f)
+                if (targetScoreClassic > 0 && currentScoreClassic >= targetScoreClassic - 0.9f)
                 {
                     currentScoreClassic = targetScoreClassic;
                     targetScoreClassic = -1;
@@ -313,7 +313,7 @@ public class MenuWorld : MonoBehaviour
                         fxGreen.transform.parent = scoreClassic.transform;
                 }
 
-                if (targetStars > 0 && currentStars >= (float)targetStars - 0.9f)
+                if (targetStars > 0 && currentStars >= targetStars - 0.9f)
                 {
                     currentStars = targetStars;
                     targetStars = -1;
