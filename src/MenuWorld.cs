@@ -287,7 +287,7 @@ public class MenuWorld : MonoBehaviour
         {
             if (targetScoreNormal > 0 || targetScoreClassic > 0 || targetStars > 0)
             {
-                if (targetScoreNormal > 0 && currentScoreNormal >= (float)targetScoreNormal - 0.9f)
+                if (targetScoreNormal > 0 && currentScoreNormal >= targetScoreNormal - 0.9f)
                 {
                     currentScoreNormal = targetScoreNormal;
                     targetScoreNormal = -1;
@@ -300,7 +300,7 @@ public class MenuWorld : MonoBehaviour
                         fxGreen.transform.parent = score.transform;
                 }
 
-                if (targetScoreClassic > 0 && currentScoreClassic >= (float)targetScoreClassic - 0.9f)
+                if (targetScoreClassic > 0 && currentScoreClassic >= targetScoreClassic - 0.9f)
                 {
                     currentScoreClassic = targetScoreClassic;
                     targetScoreClassic = -1;
@@ -313,7 +313,7 @@ public class MenuWorld : MonoBehaviour
                         fxGreen.transform.parent = scoreClassic.transform;
                 }
 
-                if (targetStars > 0 && currentStars >= (float)targetStars - 0.9f)
+                if (targetStars > 0 && currentStars >= targetStars - 0.9f)
                 {
                     currentStars = targetStars;
                     targetStars = -1;
@@ -484,12 +484,12 @@ public class MenuWorld : MonoBehaviour
             if (category == boardId)
             {
                 int value = GameSettings.instance.GetWorldScoreClassic(worldNum - 1);
-                HighScore score = GameCenterWrapper.instance.GetHiscoreToBeat(boardId, value);
-                if (score != null)
+                HighScore scoreToBeat = GameCenterWrapper.instance.GetHiscoreToBeat(boardId, value);
+                if (scoreToBeat != null)
                 {
-                    UpdateToBeatPhoto(score.playerId);
-                    scoreToBeatNick.text = score.alias;
-                    scoreToBeatValue.text = score.score.ToString();
+                    UpdateToBeatPhoto(scoreToBeat.playerId);
+                    scoreToBeatNick.text = scoreToBeat.alias;
+                    scoreToBeatValue.text = scoreToBeat.score.ToString();
                     if (scoreToBeatNickLocText != null)
                     {
                         scoreToBeatNickLocText.SetForced(true);
