@@ -49,13 +49,13 @@ public class IconGlue : MonoBehaviour
         glued = true;
         if (Vertical == eLepyVertical.Gora)
         {
-            Vector3 wardown = GUICamera.WorldToScreenPoint(_renderer.bounds.max);
+            Vector3 screenPoint = GUICamera.WorldToScreenPoint(_renderer.bounds.max);
             // Only the y of the converted point is used, so the x passed in has no effect on the
             // result.
-            Vector3 up = GUICamera.ScreenToWorldPoint(new Vector3(wardown.y, Screen.height, wardown.z));
+            Vector3 worldPoint = GUICamera.ScreenToWorldPoint(new Vector3(screenPoint.y, Screen.height, screenPoint.z));
 
             Vector3 rep = _transform.position;
-            rep.y += (up.y - _renderer.bounds.max.y);
+            rep.y += (worldPoint.y - _renderer.bounds.max.y);
             // Offset is added once per edge rule applied, so with both a vertical and a horizontal
             // rule it is added twice.
             rep += Offset;
@@ -63,11 +63,11 @@ public class IconGlue : MonoBehaviour
         }
         if (Vertical == eLepyVertical.Dol)
         {
-            Vector3 wardown = GUICamera.WorldToScreenPoint(_renderer.bounds.min);
-            Vector3 up = GUICamera.ScreenToWorldPoint(new Vector3(wardown.y, 0, wardown.z));
+            Vector3 screenPoint = GUICamera.WorldToScreenPoint(_renderer.bounds.min);
+            Vector3 worldPoint = GUICamera.ScreenToWorldPoint(new Vector3(screenPoint.y, 0, screenPoint.z));
 
             Vector3 rep = _transform.position;
-            rep.y += (up.y - _renderer.bounds.min.y);
+            rep.y += (worldPoint.y - _renderer.bounds.min.y);
             rep += Offset;
             _transform.position = rep;
         }

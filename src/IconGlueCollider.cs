@@ -25,22 +25,22 @@ public class IconGlueCollider : MonoBehaviour {
         // edge.
         if (Vertical == eLepyVertical2.Gora)
         {
-            Vector3 wardown = GUICamera.WorldToScreenPoint(collider.bounds.max);
-            Vector3 up = GUICamera.ScreenToWorldPoint(new Vector3(wardown.y, Screen.height, wardown.z));
+            Vector3 screenPoint = GUICamera.WorldToScreenPoint(collider.bounds.max);
+            Vector3 worldPoint = GUICamera.ScreenToWorldPoint(new Vector3(screenPoint.y, Screen.height, screenPoint.z));
 
             Vector3 rep = transform.position;
-            rep.y += (up.y - collider.bounds.max.y);
+            rep.y += (worldPoint.y - collider.bounds.max.y);
             rep += Offset;
             transform.position = rep;
         }
         if (Vertical == eLepyVertical2.Dol)
         {
             // The bottom rule shifts the bounds' minimum y down to screen y = 0.
-            Vector3 wardown = GUICamera.WorldToScreenPoint(collider.bounds.min);
-            Vector3 up = GUICamera.ScreenToWorldPoint(new Vector3(wardown.y, 0, wardown.z));
+            Vector3 screenPoint = GUICamera.WorldToScreenPoint(collider.bounds.min);
+            Vector3 worldPoint = GUICamera.ScreenToWorldPoint(new Vector3(screenPoint.y, 0, screenPoint.z));
 
             Vector3 rep = transform.position;
-            rep.y += (up.y - collider.bounds.min.y);
+            rep.y += (worldPoint.y - collider.bounds.min.y);
             rep += Offset;
             transform.position = rep;
         }
