@@ -983,15 +983,15 @@ public class DebugConsole : MonoBehaviour
 					{
 						for(int j = 0; j < probesDensity; ++j)
 						{
-							GameObject tmp = GameObject.CreatePrimitive(PrimitiveType.Sphere);
-							tmp.transform.position = mp + Vector3.Scale(new Vector3((float)j, (float)i, (float)z), offset);
-							tmp.transform.localScale = Vector3.one * 0.5f;
-							tmp.renderer.sharedMaterial = mat;
-							tmp.renderer.useLightProbes = true;
+							GameObject sphere = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+							sphere.transform.position = mp + Vector3.Scale(new Vector3((float)j, (float)i, (float)z), offset);
+							sphere.transform.localScale = Vector3.one * 0.5f;
+							sphere.renderer.sharedMaterial = mat;
+							sphere.renderer.useLightProbes = true;
 							// The spheres are children of this object, which survives scene loads,
 							// so they stay until the display type or density changes again.
-							tmp.transform.parent = this.transform;
-							probesMatrix[count++] = tmp;
+							sphere.transform.parent = this.transform;
+							probesMatrix[count++] = sphere;
 						}
 					}
 				}

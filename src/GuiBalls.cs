@@ -140,11 +140,11 @@ public class GuiBalls : MonoBehaviour
 			
 			if(balls[i] != scaleBall)
 			{
-			float analogPos = balls[i].localScale.x;
-				if(analogPos > 1)
-					analogPos = Mathf.Lerp(analogPos, 1f,0.1f);
+			float scale = balls[i].localScale.x;
+				if(scale > 1)
+					scale = Mathf.Lerp(scale, 1f,0.1f);
 			
-			balls[i].localScale = Vector3.one * analogPos;
+			balls[i].localScale = Vector3.one * scale;
 			}
 		}
 		

@@ -31,13 +31,13 @@ public class TutorialArrow : MonoBehaviour
 		this.Line.SetPosition(1, this.ArrowHead.transform.localPosition);
 		
 		//Set transparency
-		float tmp = this.ArrowHead.transform.localPosition.magnitude;
+		float tipAlpha = this.ArrowHead.transform.localPosition.magnitude;
 		// Line tip opacity grows with length and is full at 25 units.
-		tmp = Mathf.Clamp(tmp, 0.0F, 25.0F)/25.0F;
+		tipAlpha = Mathf.Clamp(tipAlpha, 0.0F, 25.0F)/25.0F;
 		Color pc = Color.white;
 		Color sc = Color.white;
 		pc.a = (0.0F)*fade;
-		sc.a = (tmp)*fade;
+		sc.a = (tipAlpha)*fade;
 		this.Line.SetColors(pc, sc);
 		fade+= fade_dir;
 		fade = Mathf.Clamp01(fade);
