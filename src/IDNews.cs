@@ -80,16 +80,16 @@ public class IDNews : MonoBehaviour
 		}
 	}
 	
-	IEnumerator DownloadNewsVersion(string strTexName)
+	IEnumerator DownloadNewsVersion(string strURL)
 	{	
 		// The time query string makes each request a new URL so a cached response isn't returned.
-		strTexName = strTexName + "?dummy="+Time.time;
-		WWW www = new WWW(strTexName);
+		strURL = strURL + "?dummy="+Time.time;
+		WWW www = new WWW(strURL);
         yield return www;
 		
 		if (!string.IsNullOrEmpty(www.error))
 		{
-            print("No text file with version number " + strTexName + " Error = " + www.error);
+            print("No text file with version number " + strURL + " Error = " + www.error);
 			if(EventTextureFailDownloaded != null)
 					EventTextureFailDownloaded();
         }
@@ -99,20 +99,20 @@ public class IDNews : MonoBehaviour
             {
 				// The body must be a plain integer; anything else goes to the catch, resets the
 				// version and raises the fail event.
-				int nDownloadedersion = int.Parse( www.text );
-				if(nDownloadedersion != m_nNewsVersion)
+				int nDownloadedVersion = int.Parse( www.text );
+				if(nDownloadedVersion != m_nNewsVersion)
 				{
 					// On the first run the version is only stored, so the news icon shows only for
 					// a version newer than the one the player already saw.
 					int prev_version = PlayerPrefs.GetInt("NewsVersion", -1);
 					if(prev_version < 0)
-						PlayerPrefs.SetInt("NewsVersion", nDownloadedersion);
-					else if(nDownloadedersion > prev_version)
+						PlayerPrefs.SetInt("NewsVersion", nDownloadedVersion);
+					else if(nDownloadedVersion > prev_version)
 					{
 						_IconNews.SetActive(true);
 					}
 					
-					m_nNewsVersion = nDownloadedersion;
+					m_nNewsVersion = nDownloadedVersion;
 					// Texture and link download side by side; either one failing sets the version
 					// back to -1.
 					StartCoroutine( DownloadTexture(m_strTextureAdress) );
@@ -122,7 +122,7 @@ public class IDNews : MonoBehaviour
             catch(Exception ex)
             {
 				m_nNewsVersion = -1;
-				print("Error = " + ex.Message + "\nNiepoprawna zawartosc pliku txt z " + strTexName + " = " + www.text);
+				print("Error = " + ex.Message + "\nNiepoprawna zawartosc pliku txt z " + strURL + " = " + www.text);
 				if(EventTextureFailDownloaded != null)
 						EventTextureFailDownloaded();
             }
@@ -132,10 +132,10 @@ public class IDNews : MonoBehaviour
 		yield return null;
 	}
 	
-	IEnumerator DownloadNewsLink(string strTexName)
+	IEnumerator DownloadNewsLink(string strURL)
 	{	
-		strTexName = strTexName + "?dummy="+Time.time;
-		WWW www = new WWW(strTexName);
+		strURL = strURL + "?dummy="+Time.time;
+		WWW www = new WWW(strURL);
         yield return www;
 		
 		if (!string.IsNullOrEmpty(www.error))
@@ -155,16 +155,16 @@ public class IDNews : MonoBehaviour
 		yield return null;
 	}
 	
-	IEnumerator DownloadTexture(string strTexName)
+	IEnumerator DownloadTexture(string strURL)
 	{	
-		strTexName = strTexName + "?dummy="+Time.time;
-		WWW www = new WWW(strTexName);
+		strURL = strURL + "?dummy="+Time.time;
+		WWW www = new WWW(strURL);
         yield return www;
 		
 		if (!string.IsNullOrEmpty(www.error))
 		{            
 			m_nNewsVersion = -1;
-			print("No texture to download from " + strTexName);
+			print("No texture to download from " + strURL);
 			if(EventTextureFailDownloaded != null)
 					EventTextureFailDownloaded();
         }
