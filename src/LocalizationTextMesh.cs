@@ -107,7 +107,6 @@ public class LocalizationTextMesh : MonoBehaviour
 
     public virtual void UpdateFontAndMaterial(LocalizationManager.ELanguageID eLanguageID)
     {
-        LocalizationManager.LanguageData fontData = null;
     }
 
 	[ContextMenu("Reset Text")]
