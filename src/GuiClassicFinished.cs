@@ -70,7 +70,7 @@ public class GuiClassicFinished : MonoBehaviour
         unlocked = false;
         scoreToBeatNickLocText = toBeatNameText.gameObject.GetComponent<LocalizationTextMesh>();
             
-        // Enable all childs
+        // Disable all children
         gameObject.SetActiveRecursively(false);
         gameObject.active = true;
 
