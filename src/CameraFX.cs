@@ -106,9 +106,9 @@ public class CameraFX : MonoBehaviour {
                     // Music volume falls as the overlay becomes opaque: at musicVolume 1 and alpha
                     // 0.4 it is 0.6.
                     if (MenuManager.isGame)
-                        (GameStatusSingleplayer.instance).audio.volume = Mathf.Clamp01(GameSettings.musicVolume - meshRenderer.material.color.a);
+                        GameStatusSingleplayer.instance.audio.volume = Mathf.Clamp01(GameSettings.musicVolume - meshRenderer.material.color.a);
                     else
-                        (MenuManager.instance).audio.volume = Mathf.Clamp01(GameSettings.musicVolume - meshRenderer.material.color.a);
+                        MenuManager.instance.audio.volume = Mathf.Clamp01(GameSettings.musicVolume - meshRenderer.material.color.a);
                 }
             }
         }

@@ -65,7 +65,7 @@ public class LightManager : MonoBehaviour {
 		}
 		if (lightSetups == null) {
 			lightSetups = new Dictionary<string, LightSetup> ();
-			Transform setups = base.transform.FindChild ("LightSetups");
+			Transform setups = transform.FindChild ("LightSetups");
 			foreach (Transform setup in setups) {
 				LightSetup component = setup.GetComponent<LightSetup> ();
 				if (component != null) {
@@ -208,7 +208,7 @@ public class LightManager : MonoBehaviour {
 		UpdateProbes ();
 		// With scene-light animation off in the quality settings, this component disables itself,
 		// so LateUpdate no longer moves the clock or refreshes probes.
-		base.enabled = QualityManager.selected.animateSceneLights;
+		enabled = QualityManager.selected.animateSceneLights;
 	}
 
 	public void SetLightSet (LightSet light_set)
@@ -294,11 +294,11 @@ public class LightManager : MonoBehaviour {
 		LightSetup s1 = primarySetup;
 		LightSetup s2 = secondarySetup;
 		if (lockedSetup != null) {
-			s1 = (s2 = lockedSetup);
-			lerpVal = (lerp = 1f);
+			s1 = s2 = lockedSetup;
+			lerpVal = lerp = 1f;
 		} else {
 			// This reads back lerpVal set just above, so the curve result is what is applied.
-			lerpVal = (lerp = GetLightmapLerp ());
+			lerpVal = lerp = GetLightmapLerp ();
 		}
 		Color bkgDiffuse = Color.white;
 		Color bkgEmissive = Color.black;

@@ -55,9 +55,9 @@ public class LightSetup : MonoBehaviour {
 		string levelName = Application.loadedLevelName;
 		string[] filePath = levelName.Split ('/');
 		levelName = filePath [filePath.Length - 1];
-		string fileName = "LightProbes/" + levelName + "_" + base.name;
+		string fileName = "LightProbes/" + levelName + "_" + name;
 		TextAsset csv = (TextAsset)Resources.Load (fileName, typeof(TextAsset));
-		if ((bool)csv) {
+		if (csv) {
 			coefficients = new float[csv.bytes.Length / 4];
 			Buffer.BlockCopy (csv.bytes, 0, coefficients, 0, csv.bytes.Length);
 		}

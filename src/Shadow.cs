@@ -15,7 +15,7 @@ public class Shadow : MonoBehaviour
 	// The shadow is spawned each time the object is enabled, as OnDisable destroys it.
 	void OnEnable()
 	{
-		shad = LevelSpawner.instance.SpawnObject(shadow) as GameObject;
+		shad = LevelSpawner.instance.SpawnObject(shadow);
 		shadow_orginal = shad.transform.localScale;
 		Recalc();
 	}
