@@ -105,16 +105,14 @@ public class AudioManager : MonoBehaviour
 
     private AudioClip LoadClip(string clip_name, bool sound_3d)
     {
-        AudioClip ad = new AudioClip();
-        return ad;
+        return new AudioClip();
     }
 
     private string GetPath(string clip_name)
     {
         string dir = System.IO.Directory.GetParent(Application.dataPath).ToString();
         // It points to a _Sfx folder beside the data folder.
-        string path = System.IO.Path.Combine(System.IO.Path.Combine(dir, "_Sfx"), clip_name + ".conf");
-        return path;
+        return System.IO.Path.Combine(System.IO.Path.Combine(dir, "_Sfx"), clip_name + ".conf");
     }
 
     private void SaveConfig(string clip_name, bool sound_3D)

@@ -34,9 +34,7 @@ public class CameraAnimator : MonoBehaviour {
     {
         if (fade)
         {
-            float timeDelta = Time.deltaTime;
-
-            fadeTimer += timeDelta;
+            fadeTimer += Time.deltaTime;
 		
             if(fadeTimer >= animTime)
             {
@@ -114,8 +112,7 @@ public class CameraAnimator : MonoBehaviour {
         // Uses the anim field curve, not the clip or time_modifier passed to MoveCamera.
         time = anim.Evaluate(time);
 
-        Vector3 v = Vector3.Lerp(startPosition, targetPosition, time);
-        transform.position = v;
+        transform.position = Vector3.Lerp(startPosition, targetPosition, time);
     }
 
     public void ResetCallback()

@@ -331,8 +331,7 @@ public class LightManager : MonoBehaviour {
 		shadowProjector.shadowColor = shadowColor;
 		BloomRenderer.instance.filterColor = bloomFilter;
 		BloomRenderer.instance.cutoffColor = bloomCutoff;
-		Material[] array = backgroudMaterials;
-		foreach (Material mat in array) {
+		foreach (Material mat in backgroudMaterials) {
 			if (mat) {
 				mat.SetColor ("_DiffuseColor", bkgDiffuse);
 				mat.SetColor ("_LerpColor", Color.white * lerp);
@@ -414,8 +413,7 @@ public class LightManager : MonoBehaviour {
 
 	public void SetBackgroundShaderLOD (int lod)
 	{
-		Material[] array = backgroudMaterials;
-		foreach (Material backgroudMaterial in array) {
+		foreach (Material backgroudMaterial in backgroudMaterials) {
 			if (backgroudMaterial != null && backgroudMaterial.shader.maximumLOD != lod) {
 				backgroudMaterial.shader.maximumLOD = lod;
 			}
