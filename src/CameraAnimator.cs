@@ -86,7 +86,7 @@ public class CameraAnimator : MonoBehaviour {
         startRotation = transform.rotation;
         targetRotation = Quaternion.Euler(rotation);
         
-        animTime = time * 1.0f;
+        animTime = time;
 
         fadeAnim = anim;
 

@@ -86,7 +86,7 @@ public class CameraPivotMove : MonoBehaviour {
 
             // Finger spacing is divided by GameSettings.dpi, so the zoom responds the same on
             // different screen densities.
-            fingerDistance = Vector2.Distance(hand, handH) / (1 * scale);
+            fingerDistance = Vector2.Distance(hand, handH) / scale;
 
             float zoomAlpha = 0;
 
@@ -143,7 +143,7 @@ public class CameraPivotMove : MonoBehaviour {
 
     public static bool isZooming;
 	public AnimationCurve shakeModifier;
-    public Vector3 shakeAmplitude = new Vector3(2.0f, 1.0f, 0.1f * 1f);
+    public Vector3 shakeAmplitude = new Vector3(2.0f, 1.0f, 0.1f);
     public float shakeTime = 2.0f;
     public float shakeFrequency = 20;
     public float shakeOffsetZ = 0;

@@ -16,7 +16,7 @@ public class LightAnim
 	public bool isGenerated;
 	public float cosDensity;
 	public float constValue;
-	public int samples = 0xc8;
+	public int samples = 200;
 	public float amplitude = 1f;
 	public Vector2 offset = Vector2.zero;
 	public float maxValue = 1f;

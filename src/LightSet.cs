@@ -9,7 +9,7 @@ public class LightSet : MonoBehaviour {
 	public WrapMode wrapMode;
 	public float minValue;
 	public float random;
-	public int samples = 0xc8;
+	public int samples = 200;
 	public float amplitude = 1f;
 	public Vector2 offset = Vector2.zero;
 	public float maxValue = 1f;
