@@ -56,10 +56,10 @@ public class LightSetup : MonoBehaviour {
 		string[] filePath = levelName.Split ('/');
 		levelName = filePath [filePath.Length - 1];
 		string fileName = "LightProbes/" + levelName + "_" + name;
-		TextAsset csv = (TextAsset)Resources.Load (fileName, typeof(TextAsset));
-		if (csv) {
-			coefficients = new float[csv.bytes.Length / 4];
-			Buffer.BlockCopy (csv.bytes, 0, coefficients, 0, csv.bytes.Length);
+		TextAsset asset = (TextAsset)Resources.Load (fileName, typeof(TextAsset));
+		if (asset) {
+			coefficients = new float[asset.bytes.Length / 4];
+			Buffer.BlockCopy (asset.bytes, 0, coefficients, 0, asset.bytes.Length);
 		}
 	}
 
