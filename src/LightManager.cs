@@ -16,7 +16,7 @@ public class LightAnim
 	public bool isGenerated;
 	public float cosDensity;
 	public float constValue;
-	public int samples = 0xc8;
+	public int samples = 200;
 	public float amplitude = 1f;
 	public Vector2 offset = Vector2.zero;
 	public float maxValue = 1f;
@@ -65,7 +65,7 @@ public class LightManager : MonoBehaviour {
 		}
 		if (lightSetups == null) {
 			lightSetups = new Dictionary<string, LightSetup> ();
-			Transform setups = base.transform.FindChild ("LightSetups");
+			Transform setups = transform.FindChild ("LightSetups");
 			foreach (Transform setup in setups) {
 				LightSetup component = setup.GetComponent<LightSetup> ();
 				if (component != null) {
@@ -208,7 +208,7 @@ public class LightManager : MonoBehaviour {
 		UpdateProbes ();
 		// With scene-light animation off in the quality settings, this component disables itself,
 		// so LateUpdate no longer moves the clock or refreshes probes.
-		base.enabled = QualityManager.selected.animateSceneLights;
+		enabled = QualityManager.selected.animateSceneLights;
 	}
 
 	public void SetLightSet (LightSet light_set)
@@ -294,11 +294,11 @@ public class LightManager : MonoBehaviour {
 		LightSetup s1 = primarySetup;
 		LightSetup s2 = secondarySetup;
 		if (lockedSetup != null) {
-			s1 = (s2 = lockedSetup);
-			lerpVal = (lerp = 1f);
+			s1 = s2 = lockedSetup;
+			lerpVal = lerp = 1f;
 		} else {
 			// This reads back lerpVal set just above, so the curve result is what is applied.
-			lerpVal = (lerp = GetLightmapLerp ());
+			lerpVal = lerp = GetLightmapLerp ();
 		}
 		Color bkgDiffuse = Color.white;
 		Color bkgEmissive = Color.black;
@@ -331,8 +331,7 @@ public class LightManager : MonoBehaviour {
 		shadowProjector.shadowColor = shadowColor;
 		BloomRenderer.instance.filterColor = bloomFilter;
 		BloomRenderer.instance.cutoffColor = bloomCutoff;
-		Material[] array = backgroudMaterials;
-		foreach (Material mat in array) {
+		foreach (Material mat in backgroudMaterials) {
 			if (mat) {
 				mat.SetColor ("_DiffuseColor", bkgDiffuse);
 				mat.SetColor ("_LerpColor", Color.white * lerp);
@@ -414,8 +413,7 @@ public class LightManager : MonoBehaviour {
 
 	public void SetBackgroundShaderLOD (int lod)
 	{
-		Material[] array = backgroudMaterials;
-		foreach (Material backgroudMaterial in array) {
+		foreach (Material backgroudMaterial in backgroudMaterials) {
 			if (backgroudMaterial != null && backgroudMaterial.shader.maximumLOD != lod) {
 				backgroudMaterial.shader.maximumLOD = lod;
 			}
