@@ -153,7 +153,7 @@ public class Ball : DynamicObject
 		// ball shadow
 		if(shadow)
 		{
-			shadow = (GameObject) LevelSpawner.instance.SpawnObject(shadow);
+			shadow = LevelSpawner.instance.SpawnObject(shadow);
 			shadow.name = "shadow_ball";
 			shadow.renderer.enabled = true;
 			shadow.transform.parent = GameStatusSingleplayer.instance.ballsDir;

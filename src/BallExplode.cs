@@ -28,7 +28,7 @@ public class BallExplode : Ball {
 					  | 1 << LayerMask.NameToLayer("Static_simplified")
 					  | 1 << LayerMask.NameToLayer("Static_full");
 					  
-		fx_obj = (GameObject)LevelSpawner.instance.SpawnObject(fx, transform.position, Quaternion.identity);
+		fx_obj = LevelSpawner.instance.SpawnObject(fx, transform.position, Quaternion.identity);
 		fx_obj.SetActiveRecursively(false);
 		
 		boom = false;

@@ -61,7 +61,7 @@ public class PrefabSwap : MonoBehaviour
 				if (dynObj)
 					dynObj.score = 0;
 				
-				GameObject newGO = LevelSpawner.instance.SpawnObject(next, child.position, child.rotation) as GameObject;
+				GameObject newGO = LevelSpawner.instance.SpawnObject(next, child.position, child.rotation);
 				newGO.transform.parent = transform;
 				newGO.rigidbody.velocity = child.rigidbody.velocity;
 				newGO.rigidbody.angularVelocity = child.rigidbody.angularVelocity;

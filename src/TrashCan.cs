@@ -31,7 +31,7 @@ public class TrashCan : MonoBehaviour
 			// Instantiate popup with score
 			if(scorePopup && obj.score2x != 0)
 			{
-				GameObject go = (GameObject)LevelSpawner.instance.SpawnObject(scorePopup, pos, Quaternion.identity);
+				GameObject go = LevelSpawner.instance.SpawnObject(scorePopup, pos, Quaternion.identity);
 				if(showScore)
 				{
 					TextMesh tmesh = go.GetComponent<TextMesh>();
