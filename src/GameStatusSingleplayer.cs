@@ -389,9 +389,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 
 	public Vector3 FixScoresPosition(Vector3 point)
 	{
-		Vector3 res = point;
-
-		return res;
+		return point;
 	}
 
 	public void TargetHit(int hit)
@@ -575,7 +573,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 			if(!showStats)
 			{
 				// zabij pierwszą kulę (która nie leci)
-				bool res = false;
+				bool ballRemoved = false;
 				foreach(DynamicObject obj in objects)
 				{
 					if(obj.type == DynamicObjectType.Ball)
@@ -589,13 +587,13 @@ public class GameStatusSingleplayer : MonoBehaviour
 							LevelSpawner.instance.SpawnObject(toxicFailFx, b.transform.position, Quaternion.identity);
 							b.RemoveToxic();
 							b.Unregister();
-							res = true;
+							ballRemoved = true;
 							break;
 						}
 					}
 				}
 
-				if(!res)
+				if(!ballRemoved)
 				{
 					RemoveBall();
 				}
@@ -1862,11 +1860,10 @@ public class GameStatusSingleplayer : MonoBehaviour
 		}
 	}
 
-	public static string GetBoardName(int num)
+	public static string GetBoardName(int worldNumber)
 	{
 		// The leaderboard name is the game prefix followed by "ScoreClassic" and the number.
 		// Callers pass the world index plus one.
-		string boardName = GameSettings.gameIDPrefix + "ScoreClassic" + num.ToString();
-		return boardName;
+		return GameSettings.gameIDPrefix + "ScoreClassic" + worldNumber.ToString();
 	}
 }
