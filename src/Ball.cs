@@ -83,8 +83,8 @@ public class Ball : DynamicObject
 	public static bool powershotOldMethod = true;
 	
 	/// <summary>
-	/// Shared by all balls so one finger can hold at most one ball; an id is added on grab, and the
-	/// shown code never removes it.
+	/// Shared by all balls so one finger can hold at most one ball; an id is added on grab and
+	/// removed by GameStatusSingleplayer when its touch ends.
 	/// </summary>
 	public static List<int> fingers;	// finger ids of active balls
 	private float angularDrag;
@@ -206,7 +206,7 @@ public class Ball : DynamicObject
 			
 			// alpha
 			Color c = shadow.renderer.material.color;
-			// Alpha falls from 1 at z = -8 to 0 at z = -18.71; for example z = -13.36 gives about
+			// Alpha falls from 1 at z = -18.71 to 0 at z = -8; for example z = -13.36 gives about
 			// 0.5.
 			c.a = Mathf.InverseLerp(-8f, -18.71101f, transform.position.z);
 			shadow.renderer.material.color = c;

@@ -414,7 +414,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 				}
 			} 
 
-			// A ball that registers when no required cans remain pops its score at once and
+			// A ball that registers when no required cans remain pops its score after 1 s and
 			// extends the timeout by 1 s. In Endless it instead reopens the round.
 			if(go.type == DynamicObjectType.Ball && cansNo <= 0)
 			{

@@ -9,10 +9,10 @@ public class ShootArea : MonoBehaviour {
         float screenWidth = Screen.width;
         float screenHeight = Screen.height;
 
-        // Aspect ratio relative to 4:3; for example 16:9 gives about 2.37, and 3:4 portrait gives
+        // Aspect ratio relative to 3:4; for example 16:9 gives about 2.37, and 3:4 portrait gives
         // 1.0.
         float aspectRatio = (screenWidth / screenHeight) / (0.75f);
-        // Barriers move inward by 0.8 per unit of aspect below 4:3; wider screens clamp to zero
+        // Barriers move inward by 0.8 per unit of aspect below 3:4; wider screens clamp to zero
         // shift, e.g. 0.75 relative gives 0.2.
         float shift = 0.2f * (1 - aspectRatio) * 4;
         shift = Mathf.Max(0, shift);

@@ -49,9 +49,9 @@ public class Tasma2 : MonoBehaviour
 
 			tasmaTopMaterial = tasmaTop.renderer.material;
 			tasmaTopOffset = tasmaTopMaterial.GetTextureOffset("_MainTex");
-			// Gives texture offset per world unit: scale 2 over a belt 4 units wide gives 2/4 =
-			// 0.5, which is stored negated as -2 units per offset... inverted to -1/2 so the
-			// scroll keeps pace with moving bodies.
+			// Gives texture offset per world unit: scale 2 over a belt 4 units wide repeats every
+			// 4/2 = 2 units, inverted and negated to -1/2 so the scroll keeps pace with moving
+			// bodies.
 			tasmaTopSpeed = (2.0f * tasmaTop.renderer.bounds.extents.x / tasmaTopMaterial.GetTextureScale("_MainTex").x);
 			tasmaTopSpeed = -1.0f / tasmaTopSpeed;
 		}
