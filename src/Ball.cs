@@ -565,15 +565,15 @@ public class Ball : DynamicObject
 			rotate = Vector3.zero;
 			
 			// Spin comes from the last 30% of the path; for 10 points it uses index 7 to 9.
-			int quarterIndex = Mathf.RoundToInt(throwingCurve.Count * 0.7f);
+			int tailStartIndex = Mathf.RoundToInt(throwingCurve.Count * 0.7f);
 			
-			Vector2 halfThrowVector = throwingCurve[throwingCurve.Count - 1].pos - throwingCurve[quarterIndex].pos;
-			halfThrowVector = Vector2.Scale(halfThrowVector, new Vector2(1f / Screen.width, 1f / Screen.height));
+			Vector2 tailThrowVector = throwingCurve[throwingCurve.Count - 1].pos - throwingCurve[tailStartIndex].pos;
+			tailThrowVector = Vector2.Scale(tailThrowVector, new Vector2(1f / Screen.width, 1f / Screen.height));
 			
 			// Horizontal swipe turns about y and vertical about x, both in screen fractions; a
 			// full-width swipe gives 28 rad/s.
-			rotate.y = -halfThrowVector.x * 28f;
-			rotate.x = -halfThrowVector.y * 50f;
+			rotate.y = -tailThrowVector.x * 28f;
+			rotate.x = -tailThrowVector.y * 50f;
 		}
 		
 		rigidbody.angularDrag = angularDrag;
