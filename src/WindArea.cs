@@ -54,7 +54,7 @@ public class WindArea : MonoBehaviour {
     void Update() {
         if (Mathf.Abs(force.sqrMagnitude) > float.Epsilon && !GameStatusSingleplayer.instance.IsPaused()) {
             foreach (DynamicObject obj in dynamicObjects) {
-                if (obj && obj && obj.rigidbody) {
+                if (obj && obj.rigidbody) {
                     // Push grows with the object's speed, so objects at rest feel no wind; e.g.
                     // speed 50 gives half of force per second.
                     Vector3 velFactor = force * Time.deltaTime * (obj.rigidbody.velocity.magnitude / 100);
