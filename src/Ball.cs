@@ -83,8 +83,8 @@ public class Ball : DynamicObject
 	public static bool powershotOldMethod = true;
 	
 	/// <summary>
-	/// Shared by all balls so one finger can hold at most one ball; an id is added on grab, and the
-	/// shown code never removes it.
+	/// Shared by all balls so one finger can hold at most one ball; an id is added on grab and
+	/// removed by GameStatusSingleplayer when its touch ends.
 	/// </summary>
 	public static List<int> fingers;	// finger ids of active balls
 	private float angularDrag;
@@ -153,7 +153,7 @@ public class Ball : DynamicObject
 		// ball shadow
 		if(shadow)
 		{
-			shadow = (GameObject) LevelSpawner.instance.SpawnObject(shadow);
+			shadow = LevelSpawner.instance.SpawnObject(shadow);
 			shadow.name = "shadow_ball";
 			shadow.renderer.enabled = true;
 			shadow.transform.parent = GameStatusSingleplayer.instance.ballsDir;
@@ -206,7 +206,7 @@ public class Ball : DynamicObject
 			
 			// alpha
 			Color c = shadow.renderer.material.color;
-			// Alpha falls from 1 at z = -8 to 0 at z = -18.71; for example z = -13.36 gives about
+			// Alpha falls from 1 at z = -18.71 to 0 at z = -8; for example z = -13.36 gives about
 			// 0.5.
 			c.a = Mathf.InverseLerp(-8f, -18.71101f, transform.position.z);
 			shadow.renderer.material.color = c;
@@ -565,15 +565,15 @@ public class Ball : DynamicObject
 			rotate = Vector3.zero;
 			
 			// Spin comes from the last 30% of the path; for 10 points it uses index 7 to 9.
-			int quarterIndex = Mathf.RoundToInt(throwingCurve.Count * 0.7f);
+			int tailStartIndex = Mathf.RoundToInt(throwingCurve.Count * 0.7f);
 			
-			Vector2 halfThrowVector = throwingCurve[throwingCurve.Count - 1].pos - throwingCurve[quarterIndex].pos;
-			halfThrowVector = Vector2.Scale(halfThrowVector, new Vector2(1f / Screen.width, 1f / Screen.height));
+			Vector2 tailThrowVector = throwingCurve[throwingCurve.Count - 1].pos - throwingCurve[tailStartIndex].pos;
+			tailThrowVector = Vector2.Scale(tailThrowVector, new Vector2(1f / Screen.width, 1f / Screen.height));
 			
 			// Horizontal swipe turns about y and vertical about x, both in screen fractions; a
 			// full-width swipe gives 28 rad/s.
-			rotate.y = -halfThrowVector.x * 28f;
-			rotate.x = -halfThrowVector.y * 50f;
+			rotate.y = -tailThrowVector.x * 28f;
+			rotate.x = -tailThrowVector.y * 50f;
 		}
 		
 		rigidbody.angularDrag = angularDrag;
