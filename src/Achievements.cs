@@ -362,7 +362,7 @@ public class Achievements : MonoBehaviour
             this.reportAchievement(identifier);    
         }
 
-        bool flag = false;
+        bool found = false;
         // Percent of the limit, which can go above 100. For example, val 150 with limit 100 gives
         // 150.
         float accomplished = (100.0f * val) / limit;
@@ -375,13 +375,13 @@ public class Achievements : MonoBehaviour
                 // Progress never goes down within one batch. The larger of the queued and the new
                 // percent is kept.
                 this.achievements[i].percentComplete = Mathf.Max(a.percentComplete, accomplished);
-                flag = true;
+                found = true;
             }
         }
 
         // Hidden achievements only update entries that are already queued; they never add new
         // ones.
-        if (flag == false && hidden == false)
+        if (found == false && hidden == false)
         {
             Achievement ach = new Achievement();
             ach.identifier = identifier;
