@@ -188,8 +188,8 @@ public static class Util {
     }
 
     public static void WriteAllBytes(string filename, byte[] bytes) {
-        using (BinaryWriter binReader = new BinaryWriter(File.Open(filename, FileMode.Create))) {
-            binReader.Write(bytes, 0, bytes.Length);
+        using (BinaryWriter binWriter = new BinaryWriter(File.Open(filename, FileMode.Create))) {
+            binWriter.Write(bytes, 0, bytes.Length);
         }
     }
 
@@ -204,8 +204,8 @@ public static class Util {
     }
 
     public static void WriteAllText(string filename, string contents) {
-        using (StreamWriter reader = new StreamWriter(filename)) {
-            reader.Write(contents);
+        using (StreamWriter writer = new StreamWriter(filename)) {
+            writer.Write(contents);
         }
     }
 
