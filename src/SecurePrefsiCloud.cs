@@ -122,9 +122,9 @@ public static class SecurePrefsiCloud
 		{
 			string	strValue = GetString( name, string.Empty, type );
 			
-			object qqq = s_SetPrefs[(int)type]( name, strValue );
+			object value = s_SetPrefs[(int)type]( name, strValue );
 			DeleteKey( name, false );
-			return qqq;
+			return value;
 		}
 		return( null );
 	}
