@@ -48,13 +48,11 @@ public class Loader : MonoBehaviour {
         loading = true;
     }
     IEnumerator LoadMenu() {
-        float t1 = Time.realtimeSinceStartup;
         // destroy preloader object
         if (Preloader.instance != null) {
             Destroy(Preloader.instance.gameObject);
         }
 
-        float time = Time.realtimeSinceStartup;
         // build font (depend on system language)
         if (LocalizationManager.singleton != null) {
             LocalizationManager.singleton.BuildFont();
