@@ -480,7 +480,7 @@ public class iCloudPrefsWrapper
 
     /// <summary>
     /// Extra characters counted for characters that JSON may write in longer form: 6 for most
-    /// control characters and 127 or above, 2 for 8 to 10, 12, 13 and 134, and 3 for a quote or
+    /// control characters and 127 or above, 2 for 8 to 10, 12 and 13, and 3 for a quote or
     /// backslash. For example, "a\"b" adds 3.
     /// </summary>
     static int StringExtraSize(string strString)
