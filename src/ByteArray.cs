@@ -24,7 +24,7 @@ public class ByteArray
 		var bytes = new byte[this.stream.Length];
 
 
-		// Rewinds before reading; the next write lands after the read position, not at the end.
+		// Rewinds before reading; reading everything leaves the position at the end again.
 		this.stream.Position = 0;
 		this.stream.Read(bytes, 0, bytes.Length);
 		return bytes;
