@@ -224,8 +224,8 @@ public static class SecurePrefsiCloud
 					nValue += 50;
 				}
 				
-				int qqq = (char)( nValue ^ m_strKey[m_nCurrKeyIndex] );
-				strDecrypted += (char)qqq;
+				int nDecrypted = (char)( nValue ^ m_strKey[m_nCurrKeyIndex] );
+				strDecrypted += (char)nDecrypted;
 				
 				if( ++m_nCurrKeyIndex >= m_strKey.Length )
 					m_nCurrKeyIndex = 0;
